@@ -1,0 +1,7 @@
+namespace LitJson {
+
+	/// <summary>
+	/// Creates a new IJsonWrapper with no input.
+	/// </summary>
+	public delegate IJsonWrapper WrapperFactory ();
+}
