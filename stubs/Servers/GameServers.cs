@@ -1,0 +1,134 @@
+// Stand-in for the game's own servers: one web server on 127.0.0.1 (http on 80, https on 443) that routes each request by
+// its Host header and path to the API that answers it (a file per API). Each API keeps its state in memory and computes
+// every answer from that state and the request. Tests start it in-process (Start/Stop) and read or set its state.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.WebUtilities;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+
+public class GameServers
+{
+	public int httpPort = 80;
+	public int httpsPort = 443;
+	// Milliseconds every answer waits before it is sent (a slow server).
+	public int replyDelay = 0;
+
+	public GameApi game = new GameApi();
+	public PortalApi portal;
+	public GuildApi guild;
+	public StatusApi status = new StatusApi();
+	public NotifyApi notify;
+
+	Dictionary<string, Func<Call, string>> routes = new Dictionary<string, Func<Call, string>>();
+	WebApplication app;
+	object stateLock = new object();
+
+	public GameServers()
+	{
+		portal = new PortalApi(game);
+		guild = new GuildApi(game);
+		notify = new NotifyApi(game);
+		route("api.game-server.example", "/api", game.Handle);
+		route("api.game-server.example", "/user/appauth", portal.Handle);
+		route("api.guild.gameservice.example", "/", guild.Handle);
+		route("api.game.example", "/status/mmo", status.Handle);
+		route("api.game.example", "/horses/", guild.HandleHorse);
+		route("notify.example", "/register", notify.Handle);
+	}
+
+	public void route(string host, string path, Func<Call, string> handler)
+	{
+		routes[host + path] = handler;
+	}
+
+	public void Start()
+	{
+		WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
+		builder.Logging.ClearProviders();
+		builder.WebHost.ConfigureKestrel(k => {
+			k.Listen(IPAddress.Loopback, httpPort);
+			k.Listen(IPAddress.Loopback, httpsPort, l => l.UseHttps(ServerCertificate.Load()));
+		});
+		app = builder.Build();
+		app.Run(serve);
+		app.StartAsync().Wait();
+	}
+
+	// Until the process is told to stop (Ctrl+C, SIGTERM).
+	public void Wait()
+	{
+		app.WaitForShutdown();
+	}
+
+	public void Stop()
+	{
+		if (app != null) {
+			app.StopAsync().Wait();
+			((IDisposable)app).Dispose();
+			app = null;
+		}
+	}
+
+	async Task serve(HttpContext context)
+	{
+		Call call = await readCall(context.Request);
+		if (replyDelay > 0) {
+			await Task.Delay(replyDelay);
+		}
+		string reply;
+		Func<Call, string> handler = find(call.host + call.path);
+		if (handler == null) {
+			reply = call.refuse(404, "not found");
+		} else {
+			lock (stateLock) {
+				reply = handler(call);
+			}
+		}
+		context.Response.StatusCode = call.status;
+		context.Response.Headers["Connection"] = "close";
+		context.Response.ContentType = "text/plain; charset=utf-8";
+		await context.Response.WriteAsync(reply ?? string.Empty);
+	}
+
+	Func<Call, string> find(string target)
+	{
+		string key = routes.Keys.Where(k => target.StartsWith(k)).OrderByDescending(k => k.Length).FirstOrDefault();
+		return key == null ? null : routes[key];
+	}
+
+	static async Task<Call> readCall(HttpRequest request)
+	{
+		Call call = new Call();
+		call.method = request.Method;
+		call.host = request.Host.Host.ToLowerInvariant();
+		call.path = request.Path.Value;
+		call.query = request.QueryString.HasValue ? request.QueryString.Value.Substring(1) : string.Empty;
+		using (StreamReader reader = new StreamReader(request.Body, Encoding.UTF8)) {
+			call.body = await reader.ReadToEndAsync();
+		}
+		foreach (var header in request.Headers) {
+			call.headers[header.Key.ToLowerInvariant()] = header.Value.ToString();
+		}
+		addFields(call, call.query);
+		if (request.HasFormContentType) {
+			addFields(call, call.body);
+		}
+		return call;
+	}
+
+	static void addFields(Call call, string text)
+	{
+		foreach (var pair in QueryHelpers.ParseQuery(text)) {
+			call.fields[pair.Key] = pair.Value.ToString();
+		}
+	}
+}
