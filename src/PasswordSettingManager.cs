@@ -54,7 +54,7 @@ public class PasswordSettingManager : MonoBehaviour
         Dictionary<string, string> data = new Dictionary<string, string>();
         data.Add("id", idField.value);
         data.Add("pass", passField.value);
-        data.Add("playerid",Player.myPlayer().playerid);
+        data.Add("playerid",Server.Player.myPlayer().playerid);
         pc.sendAsync(method, data, true, done);
     }
 
