@@ -265,13 +265,12 @@ namespace UnityEngine
 					}
 		}
 
-		// The objects under go (and go) whose own active flag is set: those whose state follows go's.
+		// go and the objects under it whose own active flag is set: those whose state follows go's.
 		static List<GameObject> Subtree(GameObject go)
 		{
-			List<GameObject> list = new List<GameObject>();
-			if (!go.activeSelf) return list;
-			list.Add(go);
-			foreach (Transform child in go.transform.children.ToArray()) list.AddRange(Subtree(child.gameObject));
+			List<GameObject> list = new List<GameObject> { go };
+			foreach (Transform child in go.transform.children.ToArray())
+				if (child.gameObject.activeSelf) list.AddRange(Subtree(child.gameObject));
 			return list;
 		}
 
