@@ -20,6 +20,10 @@ namespace UnityEngine
 		}
 
 		public static bool quit;
+		// When set, Step keeps pace with the wall clock (each frame lasts its deltaTime), as a device would; the host sets it.
+		public static bool realTime;
+		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		static double nextFrameAt;
 
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -40,7 +44,8 @@ namespace UnityEngine
 
 		public static void Step(float deltaTime = 1f / 30f)
 		{
-			WWW.WaitForReplies(deltaTime);
+			if (realTime) KeepPace(deltaTime);
+			else WWW.WaitForReplies(deltaTime);
 			inFrame = true;
 			try
 			{
@@ -74,6 +79,14 @@ namespace UnityEngine
 				LoadLevel(level);
 			}
 			Input.EndFrame();
+		}
+
+		static void KeepPace(float deltaTime)
+		{
+			double now = clock.Elapsed.TotalSeconds;
+			if (nextFrameAt < now - 1.0) nextFrameAt = now;
+			if (nextFrameAt > now) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(nextFrameAt - now));
+			nextFrameAt += deltaTime;
 		}
 
 		public static void Run(float seconds, float deltaTime = 1f / 30f)
@@ -516,6 +529,7 @@ namespace UnityEngine
 		internal static bool Message(GameObject go, string name, object value)
 		{
 			bool received = false;
+			if (!go.activeInHierarchy) return false;
 			foreach (Component c in go.components.ToArray())
 				if (c is MonoBehaviour mb && !mb.destroyed) received |= Call(mb, name, value, 1);
 			return received;
@@ -596,7 +610,7 @@ namespace UnityEngine
 					c.done = true;
 					continue;
 				}
-				if (phase == Phase.Update && c.lastFrame == Time.frameCount && !(c.waitingFor is WaitForSeconds)) continue;
+				if (phase == Phase.Update && c.lastFrame == Time.frameCount) continue;
 				if (!c.ReadyIn(phase)) continue;
 				c.lastFrame = Time.frameCount;
 				c.Advance();
