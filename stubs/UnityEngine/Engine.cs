@@ -377,8 +377,12 @@ namespace UnityEngine
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			List<GameObject> made = new List<GameObject>();
 			GameObject root = CloneTree(source, null, map, made);
-			foreach (Object o in map.Values)
-				if (o is Component c && !(c is Transform)) Repoint(c, map);
+			foreach (KeyValuePair<Object, Object> pair in map)
+			{
+				if (!(pair.Value is Component c) || c is Transform) continue;
+				if (IsGameType(c.GetType())) CopySerialized(pair.Key, c, map, 0);
+				else Repoint(c, map);
+			}
 			root.name = source.name + "(Clone)";
 			Transform t = root.transform;
 			t.localPosition = position ?? source.transform.position;
@@ -428,8 +432,17 @@ namespace UnityEngine
 			foreach (Component c in source.components)
 			{
 				if (c is Transform || c.destroyed) continue;
-				Component copy = (Component)c.CloneObject();
-				copy.owner = go;
+				Component copy;
+				if (IsGameType(c.GetType()))
+				{
+					copy = Construct(c.GetType(), go);
+					if (copy is Behaviour b) b.enabled = ((Behaviour)c).enabled;
+				}
+				else
+				{
+					copy = (Component)c.CloneObject();
+					copy.owner = go;
+				}
 				if (copy is MonoBehaviour mb)
 				{
 					mb.awoken = false;
@@ -442,6 +455,69 @@ namespace UnityEngine
 			foreach (Transform child in st.children.ToArray())
 				if (!child.destroyed) CloneTree(child.gameObject, go, map, made);
 			return go;
+		}
+
+		// The game's own components are cloned as the engine does: a new instance (its constructor and field initializers run),
+		// then the serialized fields (public or [SerializeField], of a type the engine serializes) are copied from the original.
+		static bool IsGameType(Type type) { return type.Assembly.GetName().Name == "Assembly-CSharp"; }
+
+		static Component Construct(Type type, GameObject go)
+		{
+			GameObject before = constructingFor;
+			constructingFor = go;
+			try
+			{
+				Component c = (Component)Activator.CreateInstance(type, true);
+				c.owner = go;
+				return c;
+			}
+			finally
+			{
+				constructingFor = before;
+			}
+		}
+
+		static void CopySerialized(object source, object copy, Dictionary<Object, Object> map, int depth)
+		{
+			for (Type type = copy.GetType(); type != null && type != typeof(object) && type.Assembly != typeof(Engine).Assembly; type = type.BaseType)
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType, true))
+						f.SetValue(copy, CopyValue(f.GetValue(source), map, depth));
+		}
+
+		static bool Serializable(Type t, bool collection)
+		{
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsValueType && t.Assembly == typeof(Engine).Assembly) return true;
+			if (t.IsArray) return collection && t.GetArrayRank() == 1 && Serializable(t.GetElementType(), false);
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return collection && Serializable(t.GetGenericArguments()[0], false);
+			return (t.Attributes & TypeAttributes.Serializable) != 0 && !t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly
+				&& (t.Namespace == null || !t.Namespace.StartsWith("System"));
+		}
+
+		static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
+		{
+			if (v == null) return null;
+			if (v is Object o) return map.TryGetValue(o, out Object n) ? n : o;
+			Type t = v.GetType();
+			if (t.IsPrimitive || t.IsEnum || v is string || t.Assembly == typeof(Engine).Assembly) return v;
+			if (v is Array array)
+			{
+				Array copy = (Array)array.Clone();
+				for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyValue(copy.GetValue(i), map, depth), i);
+				return copy;
+			}
+			if (v is IList list && t.IsGenericType)
+			{
+				IList copy = (IList)Activator.CreateInstance(t);
+				foreach (object e in list) copy.Add(CopyValue(e, map, depth));
+				return copy;
+			}
+			if (depth >= 7) return null;
+			object made = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+			CopySerialized(v, made, map, depth + 1);
+			return made;
 		}
 
 		// Fields of a cloned component that point inside the cloned tree are pointed at the clones; lists and arrays are copied.
