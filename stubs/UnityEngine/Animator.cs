@@ -25,9 +25,10 @@ namespace UnityEngine
 
 		public void Play(string stateName) { Play(stateName, 0, 0f); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
+		// A state's full name is "Base Layer.<name>", as the engine hashes it for nameHash.
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
-			state = stateName;
+			state = stateName.Contains(".") ? stateName : "Base Layer." + stateName;
 			stateTime = Time.time - normalizedTime;
 		}
 		public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }

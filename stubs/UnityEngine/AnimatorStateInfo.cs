@@ -17,7 +17,7 @@ namespace UnityEngine
 		public float length { get { return 1f; } }
 		public bool IsName(string name)
 		{
-			return name == stateName || (stateName != null && name.EndsWith("." + stateName));
+			return name == stateName || (stateName != null && stateName.EndsWith("." + name));
 		}
 	}
 }

@@ -35,6 +35,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 		static string pendingLevel;
 		static bool inFrame;
+		static bool loading;
 		static float fixedTimeLeft;
 
 		internal static bool buildingPrefab;
@@ -138,7 +139,7 @@ namespace UnityEngine
 
 		internal static void LoadLevel(string name)
 		{
-			if (inFrame)
+			if (inFrame || loading)
 			{
 				pendingLevel = name;
 				return;
@@ -153,6 +154,7 @@ namespace UnityEngine
 				if (!go.destroyed && go.transform.parent == null && !go.keptOnLoad) go.DestroyNow(true);
 			Application.loadedLevelName = name;
 			Time.LevelLoaded();
+			loading = true;
 			try
 			{
 				loader(name);
@@ -160,6 +162,10 @@ namespace UnityEngine
 			catch (Exception e)
 			{
 				Debug.LogException(e);
+			}
+			finally
+			{
+				loading = false;
 			}
 		}
 
@@ -477,6 +483,7 @@ namespace UnityEngine
 			}
 		}
 
+#pragma warning disable SYSLIB0050
 		static void CopySerialized(object source, object copy, Dictionary<Object, Object> map, int depth)
 		{
 			for (Type type = copy.GetType(); type != null && type != typeof(object) && type.Assembly != typeof(Engine).Assembly; type = type.BaseType)
@@ -494,6 +501,8 @@ namespace UnityEngine
 			return (t.Attributes & TypeAttributes.Serializable) != 0 && !t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly
 				&& (t.Namespace == null || !t.Namespace.StartsWith("System"));
 		}
+
+#pragma warning restore SYSLIB0050
 
 		static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
 		{

@@ -68,9 +68,9 @@ namespace UnityEngine
 
 		static Object Asset(string file, Type asked)
 		{
-			string key = file + "|" + asked.FullName;
-			if (loaded.TryGetValue(key, out Object cached) && cached) return cached;
 			string ext = Path.GetExtension(file).ToLowerInvariant();
+			string key = ext == ".prefab" || Array.IndexOf(textExtensions, ext) >= 0 ? file : file + "|" + asked.FullName;
+			if (loaded.TryGetValue(key, out Object cached) && cached) return cached;
 			string name = Path.GetFileNameWithoutExtension(file);
 			Object asset;
 			if (Array.IndexOf(textExtensions, ext) >= 0) asset = new TextAsset(name, File.ReadAllBytes(file));
