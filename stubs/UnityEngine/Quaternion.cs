@@ -80,7 +80,7 @@ namespace UnityEngine
 			Vector3 f = forward.normalized;
 			if (f == Vector3.zero) return identity;
 			Vector3 r = Vector3.Cross(upwards, f);
-			if (r.sqrMagnitude < 1E-10f) r = Vector3.Cross(Mathf.Abs(f.y) < 0.9f ? Vector3.up : Vector3.right, f);
+			if (r.sqrMagnitude < 1E-10f) return FromToRotation(Vector3.forward, f);
 			r = r.normalized;
 			Vector3 u = Vector3.Cross(f, r);
 			return FromAxes(r, u, f);
