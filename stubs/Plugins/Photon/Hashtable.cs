@@ -1,0 +1,18 @@
+// Stand-in for ExitGames.Client.Photon.Hashtable (Photon's client library): a dictionary whose indexer gives null for a missing key.
+using System.Collections.Generic;
+
+namespace ExitGames.Client.Photon
+{
+	public class Hashtable : Dictionary<object, object>
+	{
+		public new object this[object key]
+		{
+			get
+			{
+				object value;
+				return TryGetValue(key, out value) ? value : null;
+			}
+			set { base[key] = value; }
+		}
+	}
+}
