@@ -338,8 +338,8 @@ namespace UnityEngine
 			go.destroyed = true;
 			go.transform.destroyed = true;
 			Transform parent = go.transform.parentTransform;
-			if (parent != null) parent.children.Remove(go.transform);
-			objects.Remove(go);
+			if (parent != null) parent.children.RemoveAll(t => ReferenceEquals(t, go.transform));
+			objects.RemoveAll(o => ReferenceEquals(o, go));
 		}
 
 		internal static void DestroyComponent(Component c, bool callbacks)
@@ -350,7 +350,7 @@ namespace UnityEngine
 				return;
 			}
 			RemoveComponent(c, callbacks);
-			if (c.gameObject != null) c.gameObject.components.Remove(c);
+			if (c.gameObject != null) c.gameObject.components.RemoveAll(o => ReferenceEquals(o, c));
 		}
 
 		static void RemoveComponent(Component c, bool callbacks)
@@ -363,7 +363,7 @@ namespace UnityEngine
 				if (callbacks && mb.live) Call(mb, "OnDisable");
 				mb.live = false;
 				if (callbacks && mb.awoken) Call(mb, "OnDestroy");
-				behaviours.Remove(mb);
+				behaviours.RemoveAll(o => ReferenceEquals(o, mb));
 			}
 			c.destroyed = true;
 		}

@@ -109,7 +109,7 @@ namespace UnityEngine
 			Vector3 p = position, s = lossyScale;
 			Quaternion r = rotation;
 			bool was = gameObject.activeInHierarchy;
-			if (parentTransform != null) parentTransform.children.Remove(this);
+			if (parentTransform != null) parentTransform.children.RemoveAll(t => ReferenceEquals(t, this));
 			parentTransform = newParent;
 			if (newParent != null) newParent.children.Add(this);
 			if (worldPositionStays)
@@ -132,11 +132,11 @@ namespace UnityEngine
 		}
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
+		public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.FindIndex(t => ReferenceEquals(t, this)); }
 		public void SetSiblingIndex(int index)
 		{
 			if (parentTransform == null) return;
-			parentTransform.children.Remove(this);
+			parentTransform.children.RemoveAll(t => ReferenceEquals(t, this));
 			parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
 		}
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
