@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.Input (Unity 4.x engine): touches, mouse, keys and axes are state that the host or a test sets;
-// "Down"/"Up" hold for the frame after the state changed.
+// "Down"/"Up" hold for the frame after the state changed. As on a device, the first touch also moves the mouse and holds
+// button 0; a touch that began or moved is stationary from the next frame on, one that ended or was canceled is gone.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,7 +16,12 @@ namespace UnityEngine
 		static readonly HashSet<string> keysBefore = new HashSet<string>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
-		public static void SetTouches(params Touch[] current) { touches = current ?? new Touch[0]; }
+		public static void SetTouches(params Touch[] current)
+		{
+			touches = current == null ? new Touch[0] : (Touch[])current.Clone();
+			if (touches.Length > 0) mouse = touches[0].position;
+			buttons[0] = touches.Length > 0 && touches[0].phase != TouchPhase.Ended && touches[0].phase != TouchPhase.Canceled;
+		}
 		public static void SetMouse(Vector3 position, bool button0) { SetMouse(position, button0, false); }
 		public static void SetMouse(Vector3 position, bool button0, bool button1)
 		{
@@ -78,6 +85,12 @@ namespace UnityEngine
 
 		internal static void EndFrame()
 		{
+			touches = Array.FindAll(touches, t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled);
+			for (int i = 0; i < touches.Length; i++)
+			{
+				if (touches[i].phase == TouchPhase.Began || touches[i].phase == TouchPhase.Moved) touches[i].phase = TouchPhase.Stationary;
+				touches[i].deltaPosition = Vector2.zero;
+			}
 			buttons.CopyTo(buttonsBefore, 0);
 			keysBefore.Clear();
 			keysBefore.UnionWith(keys);
