@@ -15,7 +15,7 @@ public static class BasicStateImplements
     public static IEnumerator IdleState(this BasicStatePack enemy,
                                         BasicEnemy.BreakCondition condition,
                                         BasicEnemy.OnLoopBroken broken,
-                                        float duration)
+                                        float duration = 2f)
     {
         if(Player.myPlayer != null && Player.myPlayer.isGrabbed)
         {

@@ -3,7 +3,7 @@ using System.Collections;
 
 public class LevelWindow : MonoBehaviour {
 
-    public static void Show(string textureUrl, string name, int newLevel, int oldLevel,  float showingDuration, float delay = 0) {
+    public static void Show(string textureUrl, string name, int newLevel, int oldLevel,  float showingDuration = 4f, float delay = 0) {
         LevelWindow instance = ((GameObject)Instantiate(Resources.Load("Outdoor/LevelWindow"))).GetComponent<LevelWindow>();
         // Refresh and Dismiss both count from the moment Show is called, so the panel stays up for
         // showingDuration after the delay.

@@ -91,7 +91,7 @@ public class NowLoading : MonoBehaviour
 	/// Safe to call from any thread because it only stores values; Update does the rest on the next
 	/// frame.
 	/// </summary>
-	public void end(Server.OnGetInfo del, object content)
+	public void end(Server.OnGetInfo del = null, object content = null)
 	{
 		deleteFlag = true;
 		myContent = content;

@@ -511,7 +511,7 @@ public class RankingManager : MonoBehaviour {
 			}
 		//<SHOW_RESULT_FIN 関連
 		}else if(mode == SHOW_CHARACTER){
-			FadeAnimation.fadeUI(GameObject.Find("BackGround_mask"),0.5f,0,0,0.75f);
+			ScreenUtil.fadeUI(GameObject.Find("BackGround_mask"),0.5f,0,0,0.75f);
 			characterWindow.Show();
 		//>SHOW_CHARACTER 関連
 			showUpCharaLevel();
@@ -536,7 +536,7 @@ public class RankingManager : MonoBehaviour {
 
 		}else if(mode == SHOW_RANKING){
 			paramsWindow.SetActive(false);
-			FadeAnimation.fadeUI(GameObject.Find("BackGround_mask"),0.5f,0,0.75f,0);
+			ScreenUtil.fadeUI(GameObject.Find("BackGround_mask"),0.5f,0,0.75f,0);
 
 			try{
 				if(isClear == true){

@@ -199,7 +199,7 @@ public class RoomLower : MonoBehaviour {
 						});
 				}, delegate() {
 					return;
-				}, StaminaBar.show(StaminaBarPrehab, false));
+				}, StaminaBar.Show(StaminaBarPrehab, false));
 			}
 		}
 

@@ -19,7 +19,7 @@ public class StateObserver : MonoBehaviour {
 		return o;
 	}
 
-	public void Observe(ObserveFunc f, OnFinishedDel del, StateIds[] fromIds, StateIds[] fromIdsWithout, StateIds toId) {
+	public void Observe(ObserveFunc f, OnFinishedDel del, StateIds[] fromIds, StateIds[] fromIdsWithout, StateIds toId = StateIds.Null) {
 		StartCoroutine (ObserveCoroutine (f, del, fromIds, fromIdsWithout, toId));
 	}
 	

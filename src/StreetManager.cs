@@ -76,7 +76,7 @@ public class StreetManager : MonoBehaviour {
 		isInGatya = false;
 
 		imobManager.showBannerAd();
-		staminaBar = StaminaBar.show (staminaBarPrehab, true);
+		staminaBar = StaminaBar.Show (staminaBarPrehab, true);
 
 		questionBtn.show ("exp_street", questionBtn.SHOW_POSITION_RIGHT_MIDDLE, null, null);
 

@@ -17,7 +17,7 @@ public class SubtitleManager : MonoBehaviour {
     public delegate void OnFinishedSubtitle();
     OnFinishedSubtitle del;
 
-    public static void playSubtitle(string labelName, float delay, bool shutDownPrevSubtitle, OnFinishedSubtitle del, int index = 0) {
+    public static void playSubtitle(string labelName, float delay = 0f, bool shutDownPrevSubtitle = false, OnFinishedSubtitle del = null, int index = 0) {
         Story.GameSubTitle subtitle;
         try {
             // Indexing [0] throws when nothing matches, so the catch covers a missing label; if
