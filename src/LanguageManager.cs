@@ -26,6 +26,32 @@ public class LanguageManager  : MonoBehaviour {
 
 	private static int _nowLanguage = 0;
 
+	/// <summary>
+	/// Indices of named entries of the string tables.
+	/// </summary>
+	public static class StringTableIndex
+	{
+		public const int COLUMN_OPEN = 70;
+		public const int COLUMN_CLOSE = 71;
+		public const int COLUMN_NO_SELECTED_MISSION = 72;
+		public const int COLUMN_SELECTED_MISSION = 73;
+		public const int COLUMN_STAMINA = 74;
+		public const int COLUMN_READY = 75;
+		public const int COLUMN_NOT_READY = 76;
+		public const int COLUMN_OPEN_LOGIN_PAGE = 77;
+		public const int COLUMN_INVALID_USERNAME = 79;
+		public const int COLUMN_T_YOUR_INVITE_CODE = 80;
+		public const int COLUMN_MAKE_YOUR_NAME_WITH_THIS_NAME = 81;
+		public const int COLUMN_ALREADY_EXIST_USERNAME = 82;
+		public const int COLUMN_FAILED_TO_RESISTER_US = 83;
+		public const int COLUMN_CANT_ACCESS_TO_MAILBOX = 84;
+		public const int COLUMN_OPEN_WEBPAGE = 85;
+		public const int COLUMN_CAMPAIGN = 86;
+		public const int COLUMN_THIS_VERSION_EXPIRED = 87;
+		public const int COLUMN_WHY_KANA_SD = 88;
+	}
+
+
 	public static int nowLanguage
 	{
 		get 

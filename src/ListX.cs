@@ -16,7 +16,7 @@ public class ListX<T> : List<T> {
         foreach (T v in args) this.Add (v);
     }
     
-    public static ListX<string> listWithSplit(string str,string sepalator){
+    public static ListX<string> listWithSplit(string str,string sepalator = ","){
         return new ListX<string>(str.Split(new string[]{sepalator},System.StringSplitOptions.None));
     }
 

@@ -1,0 +1,34 @@
+using System.Collections;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class LanguageTests
+{
+	[Fact]
+	public void EveryTableSplitsIntoItsIndexedEntries()
+	{
+		string chooseJa = null;
+		foreach (string lang in LanguageManager.LANG_NAMES) {
+			ArrayList entries = ScreenUtil.devideDatas(((TextAsset)Resources.Load("string_" + lang)).text, "+");
+			Assert.Equal(397, entries.Count);
+			for (int i = 0; i < entries.Count; i++) {
+				Assert.StartsWith(i + ":", (string)entries[i]);
+			}
+			string choose = ((string)entries[207]).Split(':')[1];
+			if (lang == "ja") chooseJa = choose;
+			else Assert.NotEqual(chooseJa, choose);
+		}
+	}
+
+	[Fact]
+	public void MissingEntryFallsBackToJapaneseInBrackets()
+	{
+		LanguageManager.nowLanguage = LanguageManager.LANG_EN;
+		Assert.Equal("Close", LanguageManager.getString(9));
+		typeof(LanguageManager).GetField("lang_strings", BindingFlags.NonPublic | BindingFlags.Static)
+			.SetValue(null, ScreenUtil.devideDatas("0:Zero", "+"));
+		Assert.Equal("<とじる>", LanguageManager.getString(9));
+		LanguageManager.nowLanguage = LanguageManager.LANG_JA;
+	}
+}
