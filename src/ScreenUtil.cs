@@ -8,8 +8,9 @@ using System.Globalization;
 /// Shared helpers: the UI tweens (fade, move, scale, shake, blackout) run on frames through a
 /// host object kept across scenes; the rest parse and format the save and network texts.
 /// Moves and sizes are screen-relative, as UIAnchor.relativeOffset and UIStretch.relativeSize.
+/// The network lookups are in ScreenUtil.Network.cs, which builds once the MMO classes do.
 /// </summary>
-public static class ScreenUtil {
+public static partial class ScreenUtil {
 
 	public delegate void onBlackoutFinished();
 	public delegate void onFindGameObject(GameObject g);
@@ -322,18 +323,6 @@ public static class ScreenUtil {
 			if (g.transform.parent == null) roots.Add(g);
 		}
 		return roots;
-	}
-
-	/// <summary>
-	/// The object named by a network id: an MMO object id in MMO mode, else a Photon view id.
-	/// </summary>
-	public static GameObject findWithNetworkId(string id){
-		if (OnlineManager.isMMOMode) return MMONetwork.findByObjId(id);
-		int viewId = int.Parse(id);
-		foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(PhotonView))) {
-			if (((PhotonView)o).viewID == viewId) return ((PhotonView)o).gameObject;
-		}
-		return null;
 	}
 
 	public static bool stateEquals(this Animator animator, string stateName){

@@ -24,4 +24,16 @@ public class ScreenUtilTests
 		var sections = ScreenUtil.devideDatas("#Title\r\n#SOUND ON\n#\n#Purpose\n", "#");
 		Assert.Equal(new object[] {"Title", "SOUND ON", "Purpose"}, sections.ToArray());
 	}
+
+	[Fact]
+	public void BlackOutCallsBackOnceTheScreenIsCovered()
+	{
+		Engine.Reset();
+		bool done = false;
+		ScreenUtil.blackOut(1f, 0f, () => done = true);
+		Engine.Run(0.9f);
+		Assert.False(done);
+		Engine.Run(0.2f);
+		Assert.True(done);
+	}
 }
