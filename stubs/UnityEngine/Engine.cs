@@ -31,7 +31,7 @@ namespace UnityEngine
 		static readonly List<InvokeTimer> invokes = new List<InvokeTimer>();
 		static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Action<string>> scenes = new Dictionary<string, Action<string>>();
-		static readonly Dictionary<string, MethodInfo[]> methods = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 		static string pendingLevel;
 		static bool inFrame;
@@ -560,14 +560,13 @@ namespace UnityEngine
 
 		static MethodInfo[] MethodsNamed(Type type, string name)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name;
-			if (methods.TryGetValue(key, out MethodInfo[] found)) return found;
+			if (methods.TryGetValue((type, name), out MethodInfo[] found)) return found;
 			List<MethodInfo> list = new List<MethodInfo>();
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1) list.Add(m);
 			found = list.ToArray();
-			methods[key] = found;
+			methods[(type, name)] = found;
 			return found;
 		}
 
