@@ -19,7 +19,7 @@ public static partial class ScreenUtil {
 	public const int CURVEMODE_EASEIN = 1;
 	public const int CURVEMODE_EASEOUT = 2;
 
-	const float BASE_ASPECT = 16f / 9f;
+	const float BASE_ASPECT = 960f / 640f;
 	const string ID_CHARS = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
 
 	class TweenHost : MonoBehaviour {
@@ -240,7 +240,7 @@ public static partial class ScreenUtil {
 	}
 
 	/// <summary>
-	/// Corrects a UIStretch width laid out for a 16:9 screen to the present screen's aspect.
+	/// Corrects a UIStretch width laid out for a 960x640 screen to the present screen's aspect.
 	/// </summary>
 	public static void sizeAdjust(GameObject go){
 		UIStretch stretch = go.GetComponent<UIStretch>();
