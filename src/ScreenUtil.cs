@@ -101,7 +101,10 @@ public static partial class ScreenUtil {
 	}
 
 	public static void fadeUI(GameObject go, float duration, float delay, float fromAlpha, float toAlpha, bool withChildren = false){
-		tween(go, duration, delay, CURVEMODE_NONE, false, () => fadeStep(go, fromAlpha, toAlpha, withChildren));
+		tween(go, duration, delay, CURVEMODE_NONE, false, () => {
+			if (toAlpha > fromAlpha) go.SetActive(true);
+			return fadeStep(go, fromAlpha, toAlpha, withChildren);
+		});
 	}
 
 	/// <summary>

@@ -15,7 +15,7 @@ public class WallPopupManager : MonoBehaviour {
 	}
 	
 	public void setPositionOffset(float x, float y){			
-		ScreenUtil.moveUI(this.gameObject, new Vector2(-0.19f, -0.05f), 0, ScreenUtil.CURVEMODE_NONE, false, 0, false, true);
+		ScreenUtil.moveUI(this.gameObject, new Vector2(-0.19f, -0.05f), 0, ScreenUtil.CURVEMODE_NONE, true, 0, false, true);
 	}
 	
 	public void init(OnClickTap onClickTap){
