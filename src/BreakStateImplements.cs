@@ -96,7 +96,7 @@ public static class BreakStateImplements
                 }
                 condition(true);
 
-                if (enemy.nextState != StateIds.ExposingNeck)
+                if (enemy.nextState != StateIds.ExposeNeck)
                 {
                     Debug.LogWarning("[EXPOSE INTERRUPTED!] state:" + enemy.nextState.ToString("F"));
                     break;
@@ -110,7 +110,7 @@ public static class BreakStateImplements
             while (true)
             {
                 condition(false);
-                if (enemy.nextState != StateIds.ExposingNeck) break;
+                if (enemy.nextState != StateIds.ExposeNeck) break;
                 yield return null;
             }
         }

@@ -135,7 +135,7 @@ public static class ChawlStateImplements
 
                 condition(true);
 
-                if (enemy.nextState != StateIds.CrawlExposingNeck) break;
+                if (enemy.nextState != StateIds.CrawlExposeNeck) break;
 
                 yield return null;
             }
@@ -145,7 +145,7 @@ public static class ChawlStateImplements
             while (true)
             {
                 condition(false);
-                if (enemy.nextState != StateIds.CrawlExposingNeck) break;
+                if (enemy.nextState != StateIds.CrawlExposeNeck) break;
                 yield return null;
             }
         }

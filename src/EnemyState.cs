@@ -28,8 +28,18 @@ public class EnemyState : Object {
 		"AttackOK", "AttackMiss", "Stagger", "Eat",
 		"Run", "PainLocked", "Pain",
 		"SideStep_left","SideStep_right","PunchAttack",
-		"BreakLeftWithHand"
+		"BreakLeftWithHand",
+		"FallAttackFailed", "FallEat", "SubtitanRun", "Tutorial"
 	};
+
+	public const int FallAttackState = 9;
+	public const int FallAttackFailedState = 21;
+	public const int FallEatState = 22;
+	public const int FemaleLeftWalkState = 17;
+	public const int FemaleSideStepState = 18;
+	public const int FemalePunchState = 19;
+	public const int SubtitanRunState = 23;
+	public const int TutorialState = 24;
 	
 	/// <summary>
 	/// Four fields joined by "&lt;PS&gt;" in a fixed order: animType, left toe, right toe, neck.

@@ -43,7 +43,7 @@ public static class FallStateImplements{
       }
       condition(enemy.isThinking);
       // Non-thinking copies loop until the thinking side supplies the next state.
-      if (enemy.isThinking && enemy.nextState != StateIds.NotSpecified) break;
+      if (enemy.isThinking && enemy.nextState != StateIds.Null) break;
       yield return null;
     }
   }
@@ -55,7 +55,7 @@ public static class FallStateImplements{
     }
     while (true) {
       condition(enemy.isThinking);
-      if(enemy.nextState != StateIds.NotSpecified) break;
+      if(enemy.nextState != StateIds.Null) break;
       if(enemy.isThinking){
         float time = enemy.animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
         // Ends after 90% of the recovery clip. The check makes sure the clip is really playing,
@@ -90,7 +90,7 @@ public static class FallStateImplements{
       Debug.Log ("[Chase] Player Damaged : " + damage.ToString());
       while (true) {
         condition(true);
-        if(enemy.nextState != StateIds.NotSpecified) break;
+        if(enemy.nextState != StateIds.Null) break;
         float time = enemy.animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
         if (time > 0.9f && enemy.animator.stateEquals(EnemyState.animNames[EnemyState.FallAttackFailedState])) {
           broken(0);
@@ -101,7 +101,7 @@ public static class FallStateImplements{
     } else {
       while(true) {
         condition(false);
-        if(enemy.nextState != StateIds.NotSpecified) break;
+        if(enemy.nextState != StateIds.Null) break;
         yield return null;
       }
     }
@@ -122,13 +122,13 @@ public static class FallStateImplements{
           broken(0);
           break;
         }
-        if(enemy.nextState != StateIds.NotSpecified) break;
+        if(enemy.nextState != StateIds.Null) break;
         yield return null;
       }
     } else {
       while(true) {
         condition(false);
-        if(enemy.nextState != StateIds.NotSpecified) break;
+        if(enemy.nextState != StateIds.Null) break;
         yield return null;
       }
     }

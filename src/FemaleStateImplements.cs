@@ -58,13 +58,13 @@ public static class FemaleStateImplements{
           break;
         }
         condition(true);
-        if(enemy.nextState != StateIds.NotSpecified) break;
+        if(enemy.nextState != StateIds.Null) break;
         yield return null;
       }
     } else {
       while(true) {
         condition(false);
-        if(enemy.nextState != StateIds.NotSpecified) break;
+        if(enemy.nextState != StateIds.Null) break;
         yield return null;
       }
     }
@@ -114,7 +114,7 @@ public static class FemaleStateImplements{
         }
       }
       condition(enemy.isThinking);
-      if (enemy.isThinking && enemy.nextState != StateIds.NotSpecified) break;
+      if (enemy.isThinking && enemy.nextState != StateIds.Null) break;
       yield return null;
     }
   }
@@ -176,7 +176,7 @@ public static class FemaleStateImplements{
       }
 
       condition(enemy.isThinking);
-      if (enemy.isThinking && enemy.nextState != StateIds.NotSpecified) break;
+      if (enemy.isThinking && enemy.nextState != StateIds.Null) break;
       yield return null;
     }
   }

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Server;
+using static Server;
 using System;
 
 public class RankingManager : MonoBehaviour {
@@ -63,7 +63,7 @@ public class RankingManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		Player player = Player.myPlayer();
+		Server.Player player = Server.Player.myPlayer();
 		Debug.Log("id : " + player.playerid + " name : " + player.name );
 		myPlayerId = player.playerid;
 
@@ -81,7 +81,7 @@ public class RankingManager : MonoBehaviour {
 
 		mode = SHOW_RESULT;
 
-		Player.PlayerJSON json = Player.myPlayer().json;
+		Server.Player.PlayerJSON json = Server.Player.myPlayer().json;
 
 		//playerStatus
 
@@ -103,7 +103,7 @@ public class RankingManager : MonoBehaviour {
 			gotPoint *= 2;
 		}
 
-		rankingPoint = - (int)Mathf.Min(6000,( Result.lastResult.rank.cleartime*10)) + 6000 + Result.lastResult.rank.killnum*200 + Result.lastResult.rank.killsupportnum*100;
+		rankingPoint = - (int)Mathf.Min(6000,(float)( Result.lastResult.rank.cleartime*10)) + 6000 + Result.lastResult.rank.killnum*200 + Result.lastResult.rank.killsupportnum*100;
 		
 		
 		if(prevRank == 0){
@@ -112,7 +112,7 @@ public class RankingManager : MonoBehaviour {
 		
 		//add exp to player data
 		int gettingExp = isClear?gotPoint:0;
-		(new Request<Player.PlayerJSON>()).SendreqAsync("addExp,id="+player.playerid+",exp=" + gettingExp, recievePlayerData);
+		(new Request<Server.Player.PlayerJSON>()).SendreqAsync("addExp,id="+player.playerid+",exp=" + gettingExp, recievePlayerData);
 
 		
 		//add exp to character data
@@ -212,11 +212,11 @@ public class RankingManager : MonoBehaviour {
 	
 	private void recievePlayerData(object o){
 		try {
-			Player.PlayerJSON result = (Player.PlayerJSON)o;
+			Server.Player.PlayerJSON result = (Server.Player.PlayerJSON)o;
 			if (o != null) {
 				
 				//save player data
-				Player player = Player.myPlayer ();
+				Server.Player player = Server.Player.myPlayer ();
 				player.json = result;
 				player.saveAsMe ();
 			}

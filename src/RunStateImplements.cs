@@ -22,7 +22,7 @@ public static class RunStateImplements{
         }
 
         condition(true);
-        if(enemy.nextState != StateIds.NotSpecified) break;
+        if(enemy.nextState != StateIds.Null) break;
         yield return null;
       }
     }
@@ -31,7 +31,7 @@ public static class RunStateImplements{
       while(true)
       {
         condition(false);
-        if (enemy.nextState != StateIds.NotSpecified) break;
+        if (enemy.nextState != StateIds.Null) break;
         yield return null;
       }
     }

@@ -12,7 +12,7 @@ public static class TutorialStateImplements{
       enemy.ChangeAnimation(EnemyState.TutorialState);
       while (true) {
         condition(true);
-        if(enemy.nextState != StateIds.NotSpecified) break;
+        if(enemy.nextState != StateIds.Null) break;
         yield return null;
       }
     }
@@ -21,7 +21,7 @@ public static class TutorialStateImplements{
     else{
       while(true) {
         condition(false);
-        if(enemy.nextState != StateIds.NotSpecified) break;
+        if(enemy.nextState != StateIds.Null) break;
         yield return null;
       }
     }
