@@ -1,10 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays a titan's animations by their index in EnemyState.animNames: the controller goes to the state
-/// numbered "num" when "Change" is set, as the horse's and the remote players' controllers do.
+/// Plays a titan's animations by their index in EnemyState.animNames, fading into the named state.
 /// </summary>
 public class AnimatorManager : MonoBehaviour {
+	public static float FADE_DURATION = 0.1f;
 	private Animator anim;
 
 	void Awake () {
@@ -12,7 +12,6 @@ public class AnimatorManager : MonoBehaviour {
 	}
 
 	public void changeAnimation(int animationType){
-		anim.SetInteger("num", animationType);
-		anim.SetTrigger("Change");
+		anim.CrossFade(EnemyState.animNames[animationType], FADE_DURATION);
 	}
 }
