@@ -87,7 +87,7 @@ public class CameraWork : MonoBehaviour {
 				transform.rotation = Quaternion.Slerp(transform.rotation , bakedTransform.rotation,Time.deltaTime * 2f);
 			}
 			curves.enabled = true;
-			curves.saturation = - Mathf.Min(( Time.time - Result.lastResult.rank.cleartime)/5f,1f) + 1;
+			curves.saturation = - Mathf.Min((float)( Time.time - Result.lastResult.rank.cleartime)/5f,1f) + 1;
 			return;
 		}
 		// Distance grows with speed, and pulling the jog stick back (negative y) moves the camera

@@ -1,6 +1,6 @@
 using UnityEngine;
 using GAuth;
-using GAuth.Client;
+using static GAuth.Client;
 
 /// <summary>
 /// Rideable horse. Only the owning client (isMe) simulates movement, stamina, sound and dust; other

@@ -1,6 +1,7 @@
 using UnityEngine;
+using System;
 using System.Reflection;
-using KSParser;
+using static KSParser;
 
 public class LevelBandMaker : MonoBehaviour
 {            

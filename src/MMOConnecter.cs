@@ -1,5 +1,4 @@
 using UnityEngine;
-using KSParser;
 using System.Linq;
 using System;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using KSParser;
 using System.Threading;
 using System.Net.Sockets;
 using System.Linq;

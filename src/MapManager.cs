@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using GAuth;
-using GAuth.Client;
+using static GAuth.Client;
 using LitJson;
 
 /// <summary>

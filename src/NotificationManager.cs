@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using GAuth;
-using GAuth.Client;
+using static GAuth.Client;
 
 public class NotificationManager : MonoBehaviour {
 	private const string Server_Base_Url = "http://notify.example";

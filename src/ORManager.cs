@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using ExitGames.Client.Photon;
-using M;
 
 public class ORManager : MonoBehaviour {
 	

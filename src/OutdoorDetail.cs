@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Linq;
-using GuildAccount;
+using static GuildAccount;
 
 /// <summary>
 /// Detail page of one room: shows mode, members and average level, and drives join, leave, start

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System;
-using Server;
+using static Server;
 
 public class PasswordSettingManager : MonoBehaviour
 {
