@@ -36,6 +36,7 @@ public static class Program
 		string scene = args.Length > 0 ? args[0] : "Opening";
 		float seconds = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 10f;
 		game = Assembly.Load("Assembly-CSharp");
+		Engine.realTime = true;
 		for (int i = 0; i < scenes.GetLength(0); i++) {
 			string manager = scenes[i, 1];
 			Engine.RegisterScene(scenes[i, 0], name => load(name, manager));

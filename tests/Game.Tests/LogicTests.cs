@@ -91,6 +91,7 @@ public class PureLogicTests : EngineTest
 		Assert.Equal("no server", error.Message);
 	}
 
+#pragma warning disable CS0169, CS0649
 	class Cached
 	{
 		public int level;
@@ -98,6 +99,7 @@ public class PureLogicTests : EngineTest
 		public string Name { get; set; }
 		public static int shared;
 	}
+#pragma warning restore CS0169, CS0649
 
 	[Fact]
 	public void ReflectionCache_MapsFieldsAndBackingFieldsByName()
