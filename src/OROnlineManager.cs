@@ -220,7 +220,7 @@ public class OROnlineManager : MonoBehaviour {
 		RoomProperty rp = new RoomProperty (Mission.selectedData);
 		
 		// The zero is the expected max players, so any room size matches; a room matches only if
-		// its missionid equals the selected mission.
+		// its missionId equals the selected mission.
 		PhotonNetwork.JoinRandomRoom (rp.CustomRoomProperties, 0);
 	}
 

@@ -129,7 +129,7 @@ public class OpeningManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// opmiveにより終了後に呼ばれるメソッド。titleのボタンをアクティブにする。
+	/// opmovieにより終了後に呼ばれるメソッド。titleのボタンをアクティブにする。
 	/// </summary>
 	public static void OnfinishOpening()
 	{

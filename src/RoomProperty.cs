@@ -15,7 +15,7 @@ public class RoomProperty {
 		get {		
 		ExitGames.Client.Photon.Hashtable myCustomRoomProperties = new ExitGames.Client.Photon.Hashtable();
 	
-		myCustomRoomProperties.Add("missionid", missionData.Id);		
+		myCustomRoomProperties.Add("missionId", missionData.Id);		
 
 		return myCustomRoomProperties;
 		}	
