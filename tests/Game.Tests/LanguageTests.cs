@@ -3,8 +3,32 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class LanguageTests
+public class LanguageTests : EngineTest
 {
+	[Fact]
+	public void Language()
+	{
+		Engine.RegisterScene("Language", _ => {
+			new GameObject("poplist").AddComponent<UIPopupList>();
+			new GameObject("choose").AddComponent<UILabel>();
+			new GameObject("LanguageSelect").AddComponent<LanguageSelect>();
+		});
+		Engine.RegisterScene("Home", _ => { });
+		Application.LoadLevel("Language");
+		Engine.Step();
+		UILabel choose = GameObject.Find("choose").GetComponent<UILabel>();
+		Assert.Equal("言語を選んでください", choose.text);
+
+		GameObject.Find("poplist").GetComponent<UIPopupList>().value = "English";
+		Assert.Equal(LanguageManager.LANG_EN, LanguageManager.nowLanguage);
+		Assert.Equal("Choose a language", choose.text);
+
+		GameObject.Find("LanguageSelect").GetComponent<LanguageSelect>().done();
+		Assert.True(FlagManager.getFlag(FlagManager.FLAG_LANGUAGE_SELECTED));
+		Assert.Equal("Home", Application.loadedLevelName);
+		LanguageManager.nowLanguage = LanguageManager.LANG_JA;
+	}
+
 	[Fact]
 	public void EveryTableSplitsIntoItsIndexedEntries()
 	{
