@@ -82,7 +82,12 @@ public class GameServers
 	{
 		Call call = await readCall(context.Request);
 		if (replyDelay > 0) {
-			await Task.Delay(replyDelay);
+			try {
+				await Task.Delay(replyDelay, app.Lifetime.ApplicationStopping);
+			} catch (TaskCanceledException) {
+				context.Abort();
+				return;
+			}
 		}
 		string reply;
 		Func<Call, string> handler = find(call.host + call.path);
