@@ -60,7 +60,7 @@ public class AssetData
 	/// </summary>
 	public void Set (GameObject model, Transform parent)
 	{
-		GameObject at = Player.findObject (parent, bone);
+		GameObject at = parent.gameObject.ChildrenRecursive ().Find (g => g.name == bone);
 		Transform t = at == null ? parent : at.transform;
 		model.name = id;
 		model.transform.parent = t;
