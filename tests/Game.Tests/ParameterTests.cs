@@ -2,12 +2,10 @@ using System.Linq;
 using Xunit;
 
 // The player's parameters and items: stats summed from the equipment, item counts, rewards.
-public class ParameterTests
+public class ParameterTests : EngineTest
 {
 	public ParameterTests()
 	{
-		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", System.IO.Directory.CreateTempSubdirectory("parameter-tests").FullName);
-		UnityEngine.Engine.Reset();
 		SecurePrefs.SetString(FlagManager.OBJECT_SERVER_PLAYER, Server.toJson(new Server.Player("p1", "me")));
 	}
 
