@@ -27,6 +27,9 @@ public class GameServers
 	public GuildApi guild;
 	public StatusApi status = new StatusApi();
 	public NotifyApi notify;
+	public MapApi map = new MapApi();
+	public ItemsApi items = new ItemsApi();
+	public MmoServer mmo = new MmoServer();
 
 	Dictionary<string, Func<Call, string>> routes = new Dictionary<string, Func<Call, string>>();
 	WebApplication app;
@@ -43,6 +46,8 @@ public class GameServers
 		route("api.game.example", "/status/mmo", status.Handle);
 		route("api.game.example", "/horses/", guild.HandleHorse);
 		route("notify.example", "/register", notify.Handle);
+		route("world.dev.mapserver.example", "/", map.Handle);
+		route("items.game-server.example", "/", items.Handle);
 	}
 
 	public void route(string host, string path, Func<Call, string> handler)
@@ -61,6 +66,7 @@ public class GameServers
 		app = builder.Build();
 		app.Run(serve);
 		app.StartAsync().Wait();
+		mmo.Start();
 	}
 
 	// Until the process is told to stop (Ctrl+C, SIGTERM).
@@ -71,6 +77,7 @@ public class GameServers
 
 	public void Stop()
 	{
+		mmo.Stop();
 		if (app != null) {
 			app.StopAsync().Wait();
 			((IDisposable)app).Dispose();
