@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -55,17 +56,26 @@ public class GameServers
 		routes[host + path] = handler;
 	}
 
+	// Waits up to 30 seconds for the ports while another run on this machine holds them.
 	public void Start()
 	{
-		WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
-		builder.Logging.ClearProviders();
-		builder.WebHost.ConfigureKestrel(k => {
-			k.Listen(IPAddress.Loopback, httpPort);
-			k.Listen(IPAddress.Loopback, httpsPort, l => l.UseHttps(ServerCertificate.Load()));
-		});
-		app = builder.Build();
-		app.Run(serve);
-		app.StartAsync().Wait();
+		for (int tries = 1; ; tries++) {
+			WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
+			builder.Logging.ClearProviders();
+			builder.WebHost.ConfigureKestrel(k => {
+				k.Listen(IPAddress.Loopback, httpPort);
+				k.Listen(IPAddress.Loopback, httpsPort, l => l.UseHttps(ServerCertificate.Load()));
+			});
+			app = builder.Build();
+			app.Run(serve);
+			try {
+				app.StartAsync().Wait();
+				break;
+			} catch (AggregateException e) when (e.InnerException is IOException && tries < 300) {
+				((IDisposable)app).Dispose();
+				Thread.Sleep(100);
+			}
+		}
 		mmo.Start();
 	}
 

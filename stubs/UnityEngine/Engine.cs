@@ -739,6 +739,10 @@ namespace UnityEngine
 		internal static Type FindType(string name)
 		{
 			if (types.TryGetValue(name, out Type found)) return found;
+			// Component types of an assembly not loaded yet (the plug-ins, before anything touched them) count too.
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+				foreach (AssemblyName r in a.GetReferencedAssemblies())
+					try { Assembly.Load(r); } catch (Exception) { }
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				Type[] all;

@@ -1,0 +1,48 @@
+using System;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+
+// Base of the tests whose job talks to the game's servers: the servers stand-in runs in-process on 127.0.0.1 (ports 80 and
+// 443; the host names point there by the hosts setting) with fresh state, and a player of the game API is ready.
+public abstract class ServersTest : EngineTest, IDisposable
+{
+	protected readonly GameServers servers = new GameServers();
+
+	protected ServersTest()
+	{
+		typeof(GuildConnecter).GetField("_client", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		servers.Start();
+		ThreadUtil.Initialize();
+		new GameObject("UI Root");
+	}
+
+	void IDisposable.Dispose()
+	{
+		servers.Stop();
+		Dispose();
+	}
+
+	// A player the servers know, saved on this device as the game's own player.
+	protected Server.Player player(string id, string name)
+	{
+		servers.game.players[id] = new PlayerRecord { playerid = id, name = name, invite_code = "INVITE" + id, stamina_prev_time = GameApi.timeText(DateTime.Now) };
+		SecurePrefs.SetString(GuildAccount.KEY_ID, id);
+		Server.Player me = new Server.Player(id, name);
+		me.saveAsMe();
+		return me;
+	}
+
+	// Runs frames at the engine's pace in real time (the replies come on other threads) until done or the seconds are up.
+	protected static bool waitFor(Func<bool> done, float seconds = 5f)
+	{
+		Stopwatch watch = Stopwatch.StartNew();
+		while (watch.Elapsed.TotalSeconds < seconds) {
+			if (done()) return true;
+			Thread.Sleep(10);
+			Engine.Step();
+		}
+		return done();
+	}
+}
