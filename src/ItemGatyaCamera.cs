@@ -55,7 +55,7 @@ public class ItemGatyaCamera : MonoBehaviour {
 		},0f);
 	}
 
-	public void StopBloom(float interval) {
+	public void StopBloom(float interval = 1f) {
 
 		FastBloom fb = GetComponent<FastBloom> ();
 		CyclicTimer.setCyclicTimer (interval, (t)=> {
