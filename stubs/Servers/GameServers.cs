@@ -31,6 +31,7 @@ public class GameServers
 	public MapApi map = new MapApi();
 	public ItemsApi items = new ItemsApi();
 	public MmoServer mmo = new MmoServer();
+	public GatyaApi gatya;
 
 	Dictionary<string, Func<Call, string>> routes = new Dictionary<string, Func<Call, string>>();
 	WebApplication app;
@@ -49,6 +50,9 @@ public class GameServers
 		route("notify.example", "/register", notify.Handle);
 		route("world.dev.mapserver.example", "/", map.Handle);
 		route("items.game-server.example", "/", items.Handle);
+		gatya = new GatyaApi(game, guild);
+		route(GatyaApi.INFO_HOST, "/", gatya.HandleInfo);
+		route("api.guild.game.example", "/", gatya.HandleDraw);
 	}
 
 	public void route(string host, string path, Func<Call, string> handler)

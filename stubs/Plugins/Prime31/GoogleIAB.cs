@@ -1,6 +1,7 @@
 // Stand-in for Prime31's GoogleIAB (Google IAB plug-in). No Google Play account stands behind it, so it
-// answers unpaid: billing is supported, the inventory is empty and every purchase fails, unless a test
-// has set a purchase with setPurchaseForTest; then the next purchase of that product succeeds.
+// answers unpaid: billing is supported, the inventory lists the products asked for (with no price) and owns
+// none, and every purchase fails, unless a test has set a purchase with setPurchaseForTest; then the next
+// purchase of that product succeeds.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -52,8 +53,11 @@ public static class GoogleIAB
 			return;
 		}
 		Log("queryInventory " + (skus == null ? 0 : skus.Length));
+		List<GoogleSkuInfo> products = new List<GoogleSkuInfo>();
+		foreach (string sku in skus ?? new string[0])
+			products.Add(new GoogleSkuInfo { productId = sku, title = sku, price = string.Empty, priceCurrencyCode = string.Empty });
 		if (GoogleIABManager.queryInventorySucceededEvent != null)
-			GoogleIABManager.queryInventorySucceededEvent(new List<GooglePurchase>(owned), new List<GoogleSkuInfo>());
+			GoogleIABManager.queryInventorySucceededEvent(new List<GooglePurchase>(owned), products);
 	}
 
 	public static void purchaseProduct (string sku)
