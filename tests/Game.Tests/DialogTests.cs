@@ -1,11 +1,10 @@
 using UnityEngine;
 using Xunit;
 
-public class DialogTests {
+public class DialogTests : EngineTest {
 
 	[Fact]
 	public void QuestionDialogRunsThePressedButtonsCallbackAndCloses() {
-		Engine.Reset();
 		int ok = 0, cancel = 0;
 		GameObject dialog = SimpleDialog.showDialog(SimpleDialog.DialogType.Question, "Quit?", () => ok++, () => cancel++);
 		SimpleDialog d = dialog.GetComponent<SimpleDialog>();

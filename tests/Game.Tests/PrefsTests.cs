@@ -1,20 +1,19 @@
 using UnityEngine;
 using Xunit;
 
-public class PrefsTests {
+public class PrefsTests : EngineTest {
 
 	[Fact]
 	public void FlagsAndSavedValuesSurviveRestart() {
-		Engine.Reset();
 		FlagManager.setFlag(FlagManager.FLAG_LANGUAGE_SELECTED, true);
 		SecurePrefs.SetString(FlagManager.OBJECT_SERVER_PLAYER, "{\"playerid\":\"p1\"}");
-		SecurePrefs.SetInt("QualitySetting", 1);
-		SecurePrefs.DeleteKey("QualitySetting");
+		OISetting.Quality = OISetting.QualityMode.Low;
 		Engine.Reset();
 		Assert.True(FlagManager.getFlag(FlagManager.FLAG_LANGUAGE_SELECTED));
 		Assert.Equal("{\"playerid\":\"p1\"}", SecurePrefs.GetString(FlagManager.OBJECT_SERVER_PLAYER, string.Empty));
-		Assert.Equal(0, SecurePrefs.GetInt("QualitySetting", 0));
-		SecurePrefs.DeleteKey(FlagManager.FLAG_LANGUAGE_SELECTED);
-		SecurePrefs.DeleteKey(FlagManager.OBJECT_SERVER_PLAYER);
+		Assert.Equal(OISetting.QualityMode.Low, OISetting.Quality);
+		SecurePrefs.DeleteKey("QualitySetting");
+		Engine.Reset();
+		Assert.Equal(OISetting.QualityMode.High, OISetting.Quality);
 	}
 }

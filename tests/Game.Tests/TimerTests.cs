@@ -1,11 +1,10 @@
 using UnityEngine;
 using Xunit;
 
-public class TimerTests {
+public class TimerTests : EngineTest {
 
 	[Fact]
 	public void DismissedTimerNeverFiresWhileKeptOneFiresOnceEvenPaused() {
-		Engine.Reset();
 		int kept = 0, dismissed = 0;
 		SimpleTimer.OnTimeIsComing cancelled = () => dismissed++;
 		SimpleTimer.setTimer(0.5f, () => kept++);
@@ -20,7 +19,6 @@ public class TimerTests {
 
 	[Fact]
 	public void GameTimerWaitsWhileGameIsPaused() {
-		Engine.Reset();
 		int spawned = 0;
 		GameTimer.setTimer(0.5f, () => spawned++);
 		Time.timeScale = 0f;
