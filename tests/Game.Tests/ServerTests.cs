@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -40,6 +41,26 @@ public class ServerTests : ServersTest
 		Assert.False(spent.Value);
 		Assert.Equal(0, servers.game.players["p19"].gold);
 		Assert.Equal(0, Server.Player.myPlayer().json.gold);
+	}
+
+	[Fact]
+	public void Stamina_ComesBackAPointEveryTenMinutes_UpToTheMax()
+	{
+		player("p19", "hana");
+		Server.offset_time = -1;
+		PlayerRecord record = servers.game.players["p19"];
+		record.stamina_prev_num = 5;
+		record.stamina_prev_time = GameApi.timeText(DateTime.Now.AddMinutes(-35));
+		bool refleshed = false;
+		Server.Player.myPlayer().reflesh(() => refleshed = true);
+		Assert.True(waitFor(() => refleshed));
+		Assert.Equal(8, Server.Player.myPlayer().getNowStamina());
+
+		record.stamina_prev_time = GameApi.timeText(DateTime.Now.AddHours(-5));
+		refleshed = false;
+		Server.Player.myPlayer().reflesh(() => refleshed = true);
+		Assert.True(waitFor(() => refleshed));
+		Assert.Equal(Server.STAMINA_MAX_DEFAULT, Server.Player.myPlayer().getNowStamina());
 	}
 
 	[Fact]
