@@ -102,7 +102,7 @@ public static class AttackStateImplements
 
             // A state change from outside ends the loop, but only on the copy that has isThinking
             // set.
-            if (enemy.isThinking && enemy.nextState != StateIds.Attack)
+            if (enemy.isThinking && enemy.nextState != StateIds.Null)
                 break;
 
             yield return null;
@@ -140,7 +140,7 @@ public static class AttackStateImplements
             }
 
             condition(enemy.isThinking);
-            if (enemy.isThinking && enemy.nextState != StateIds.AttackFailed) break;
+            if (enemy.isThinking && enemy.nextState != StateIds.Null) break;
 
             yield return null;
         }
@@ -200,7 +200,7 @@ public static class AttackStateImplements
                 {
                     condition(true);
 
-                    if (enemy.nextState != StateIds.Attack) break;
+                    if (enemy.nextState != StateIds.Null) break;
                     float time = enemy.animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
                     if (time > 0.9f)
                     {
@@ -240,7 +240,7 @@ public static class AttackStateImplements
                     }
 
                     condition(true);
-                    if (enemy.nextState != StateIds.Attack) break;
+                    if (enemy.nextState != StateIds.Null) break;
 
                     float time = enemy.animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
                     // The ungrabbed flag drops the player only once, at 0.9. The state then ends
@@ -276,7 +276,7 @@ public static class AttackStateImplements
             {
                 condition(true);
 
-                if (enemy.nextState != StateIds.Attack) break;
+                if (enemy.nextState != StateIds.Null) break;
 
                 float time = enemy.animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
                 if (time > 0.9)
@@ -294,7 +294,7 @@ public static class AttackStateImplements
             while (true)
             {
                 condition(false);
-                if (enemy.nextState != StateIds.AttackSucceed) break;
+                if (enemy.nextState != StateIds.Null) break;
                 yield return null;
             }
         }
@@ -322,7 +322,7 @@ public static class AttackStateImplements
                     break;
                 }
 
-                if (enemy.nextState != StateIds.Eat) break;
+                if (enemy.nextState != StateIds.Null) break;
 
                 yield return null;
             }
@@ -332,7 +332,7 @@ public static class AttackStateImplements
             while (true)
             {
                 condition(false);
-                if (enemy.nextState != StateIds.Eat) break;
+                if (enemy.nextState != StateIds.Null) break;
                 yield return null;
             }
         }

@@ -36,7 +36,7 @@ public static class BasicStateImplements
                 }
                 condition(true);
 
-                if (enemy.nextState != StateIds.Idle) break;
+                if (enemy.nextState != StateIds.Null) break;
 
                 yield return null;
             }
@@ -46,7 +46,7 @@ public static class BasicStateImplements
             while (true)
             {
                 condition(false);
-                if (enemy.nextState != StateIds.Idle) break;
+                if (enemy.nextState != StateIds.Null) break;
                 yield return null;
             }
         }
@@ -73,7 +73,7 @@ public static class BasicStateImplements
                 }
                 condition(true);
 
-                if (enemy.nextState != StateIds.RandomWalk) break;
+                if (enemy.nextState != StateIds.Null) break;
 
                 yield return null;
             }
@@ -83,7 +83,7 @@ public static class BasicStateImplements
             while (true)
             {
                 condition(false);
-                if (enemy.nextState != StateIds.RandomWalk) break;
+                if (enemy.nextState != StateIds.Null) break;
                 yield return null;
             }
         }
@@ -104,7 +104,7 @@ public static class BasicStateImplements
             while (true)
             {
                 condition(true);
-                if (enemy.nextState != StateIds.WalkTo) break;
+                if (enemy.nextState != StateIds.Null) break;
 
                 yield return null;
             }
@@ -114,7 +114,7 @@ public static class BasicStateImplements
             while (true)
             {
                 condition(false);
-                if (enemy.nextState != StateIds.WalkTo) break;
+                if (enemy.nextState != StateIds.Null) break;
                 yield return null;
             }
         }
@@ -169,7 +169,7 @@ public static class BasicStateImplements
 
                 condition(true);
 
-                if (enemy.nextState != StateIds.Chase) break;
+                if (enemy.nextState != StateIds.Null) break;
 
                 yield return null;
             }
@@ -179,7 +179,7 @@ public static class BasicStateImplements
             while (true)
             {
                 condition(false);
-                if (enemy.nextState != StateIds.Chase) break;
+                if (enemy.nextState != StateIds.Null) break;
                 yield return null;
             }
         }
@@ -204,7 +204,7 @@ public static class BasicStateImplements
             while (true)
             {
                 condition(false);
-                if (enemy.nextState != StateIds.Dead) break;
+                if (enemy.nextState != StateIds.Null) break;
                 yield return null;
             }
         }

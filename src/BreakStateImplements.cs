@@ -43,7 +43,7 @@ public static class BreakStateImplements
                 }
                 condition(true);
 
-                if (enemy.nextState != StateIds.RightBreaking) break;
+                if (enemy.nextState != StateIds.Null) break;
 
                 yield return null;
             }
@@ -53,7 +53,7 @@ public static class BreakStateImplements
             while (true)
             {
                 condition(false);
-                if (enemy.nextState != StateIds.RightBreaking) break;
+                if (enemy.nextState != StateIds.Null) break;
                 yield return null;
             }
         }
@@ -96,7 +96,7 @@ public static class BreakStateImplements
                 }
                 condition(true);
 
-                if (enemy.nextState != StateIds.ExposeNeck)
+                if (enemy.nextState != StateIds.Null)
                 {
                     Debug.LogWarning("[EXPOSE INTERRUPTED!] state:" + enemy.nextState.ToString("F"));
                     break;
@@ -110,7 +110,7 @@ public static class BreakStateImplements
             while (true)
             {
                 condition(false);
-                if (enemy.nextState != StateIds.ExposeNeck) break;
+                if (enemy.nextState != StateIds.Null) break;
                 yield return null;
             }
         }
@@ -150,7 +150,7 @@ public static class BreakStateImplements
                 }
                 condition(true);
 
-                if (enemy.nextState != StateIds.Stagger) break;
+                if (enemy.nextState != StateIds.Null) break;
 
                 yield return null;
             }
@@ -160,7 +160,7 @@ public static class BreakStateImplements
             while (true)
             {
                 condition(false);
-                if (enemy.nextState != StateIds.Stagger) break;
+                if (enemy.nextState != StateIds.Null) break;
                 yield return null;
             }
         }

@@ -78,7 +78,7 @@ public static class ChawlStateImplements
                 }
                 condition(true);
 
-                if (enemy.nextState != StateIds.CrawlChase) break;
+                if (enemy.nextState != StateIds.Null) break;
 
                 yield return null;
             }
@@ -99,7 +99,7 @@ public static class ChawlStateImplements
                     broken(1);
                     break;
                 }
-                if (enemy.nextState != StateIds.CrawlChase) break;
+                if (enemy.nextState != StateIds.Null) break;
                 yield return null;
             }
         }
@@ -135,7 +135,7 @@ public static class ChawlStateImplements
 
                 condition(true);
 
-                if (enemy.nextState != StateIds.CrawlExposeNeck) break;
+                if (enemy.nextState != StateIds.Null) break;
 
                 yield return null;
             }
@@ -145,7 +145,7 @@ public static class ChawlStateImplements
             while (true)
             {
                 condition(false);
-                if (enemy.nextState != StateIds.CrawlExposeNeck) break;
+                if (enemy.nextState != StateIds.Null) break;
                 yield return null;
             }
         }
@@ -191,7 +191,7 @@ public static class ChawlStateImplements
 
                 condition(true);
 
-                if (enemy.nextState != StateIds.CrawlAttack) break;
+                if (enemy.nextState != StateIds.Null) break;
 
                 //アニメーションが終了したら普通の這いずりに戻る
                 float time = enemy.animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
@@ -222,7 +222,7 @@ public static class ChawlStateImplements
             while (true)
             {
                 condition(false);
-                if (enemy.nextState != StateIds.CrawlAttack) break;
+                if (enemy.nextState != StateIds.Null) break;
                 yield return null;
             }
         }
@@ -249,7 +249,7 @@ public static class ChawlStateImplements
                     break;
                 }
 
-                if (enemy.nextState != StateIds.CrawlEat) break;
+                if (enemy.nextState != StateIds.Null) break;
 
                 yield return null;
             }
@@ -259,7 +259,7 @@ public static class ChawlStateImplements
             while (true)
             {
                 condition(false);
-                if (enemy.nextState != StateIds.CrawlEat) break;
+                if (enemy.nextState != StateIds.Null) break;
                 yield return null;
             }
         }
