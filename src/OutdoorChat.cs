@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class OutdoorChat : MonoBehaviour {
 
-    public static Dictionary<string, GuildAccount.Account> accounts;
+    public static Dictionary<string, GuildAccount.Account> accounts = new Dictionary<string, GuildAccount.Account>();
     public static OutdoorChat instance;
     System.Action dismissed;
 	public static void Show(Action Dismissed, int depth = -1)

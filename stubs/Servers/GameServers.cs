@@ -30,6 +30,7 @@ public class GameServers
 	public NotifyApi notify;
 	public MapApi map = new MapApi();
 	public ItemsApi items = new ItemsApi();
+	public HorseApi horses = new HorseApi();
 	public MmoServer mmo = new MmoServer();
 	public GatyaApi gatya;
 
@@ -53,6 +54,7 @@ public class GameServers
 		gatya = new GatyaApi(game, guild);
 		route(GatyaApi.INFO_HOST, "/", gatya.HandleInfo);
 		route("api.guild.game.example", "/", gatya.HandleDraw);
+		route("api.guild.gameservice.example", "/horses/", horses.Handle);
 	}
 
 	public void route(string host, string path, Func<Call, string> handler)

@@ -27,8 +27,16 @@ public class MmoServer
 
 	public void Start()
 	{
-		listener = new TcpListener(IPAddress.Loopback, port);
-		listener.Start();
+		// Waits while another run holds the port, as the web servers do.
+		for (int tries = 1; ; tries++) {
+			listener = new TcpListener(IPAddress.Loopback, port);
+			try {
+				listener.Start();
+				break;
+			} catch (SocketException) when (tries < 300) {
+				Thread.Sleep(100);
+			}
+		}
 		new Thread(accept) { IsBackground = true }.Start();
 		clock = new Timer(_ => endRoomsOutOfTime(), null, 200, 200);
 	}

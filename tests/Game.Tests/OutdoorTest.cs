@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+// Base of the outdoor field's job tests: the servers stand-in (with the map, items, horses and MMO line servers), the
+// game's player known to the game API and the guild API and saved on this device, and a main camera.
+public abstract class OutdoorTest : ServersTest
+{
+	protected GameObject camera;
+
+	protected OutdoorTest()
+	{
+		camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.AddComponent<AudioSource>();
+		camera.AddComponent<AudioListener>();
+	}
+
+	// The game's player with its guild account fetched, as the field refreshes it before connecting.
+	protected void me(string id, string name)
+	{
+		player(id, name);
+		servers.guild.user(id);
+		bool done = false;
+		GuildAccount.Get(id, a => done = true);
+		waitFor(() => done);
+	}
+
+	protected void known(string id, string name)
+	{
+		servers.game.players[id] = new PlayerRecord { playerid = id, name = name, invite_code = "INVITE" + id, stamina_prev_time = GameApi.timeText(DateTime.Now) };
+		servers.guild.user(id);
+	}
+
+	// The radar that the field's objects put their dots on.
+	protected static RaderManager radar()
+	{
+		GameObject dot = new GameObject("dot");
+		dot.AddComponent<UISprite>();
+		new GameObject("arrow").transform.parent = dot.transform;
+		GameObject go = new GameObject("Radar");
+		go.SetActive(false);
+		RaderManager r = go.AddComponent<RaderManager>();
+		r.dotPrehab = dot;
+		r.mapContainer = new GameObject("mapContainer");
+		go.SetActive(true);
+		return r;
+	}
+
+	// The kinds of horse from the guild API, as the field loads them first.
+	protected static void horses()
+	{
+		bool loaded = false;
+		HorseData.Load(() => loaded = true, null);
+		waitFor(() => loaded);
+	}
+
+	protected static bool saw(List<string> lines, string start)
+	{
+		lock (lines) {
+			return lines.Any(l => l.StartsWith(start));
+		}
+	}
+}
