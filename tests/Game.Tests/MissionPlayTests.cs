@@ -9,6 +9,7 @@ public class MissionPlayTests : EngineTest
 	void loadMission(int missionNo)
 	{
 		GameManager.reset();
+		Random.seed = missionNo;
 		SecurePrefs.SetString(FlagManager.OBJECT_SERVER_PLAYER, Server.toJson(new Server.Player("p1", "me")));
 		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p1\",\"name\":\"me\",\"itemEquipped\":[],\"itemAll\":[]}");
 		Mission.selectedData = Mission.MissionData.getDataWithMissionCode(missionNo);
@@ -60,6 +61,56 @@ public class MissionPlayTests : EngineTest
 		Engine.Run(1f);
 		Assert.Empty(EnemyManager.enemies);
 		Assert.Equal(6, Result.lastResult.rank.killnum);
-		Assert.All(titans, e => Assert.Equal(StateIds.Dead, e.nowState));
+		Assert.All(titans, e => Assert.True(e.isDead));
+	}
+
+	// Job 30: the player's stats come from the equipment; the stick moves the player, an anchor on a titan's
+	// marker pulls it and burns gas, hits wear the blade, the charged skill doubles the attack, and damage
+	// lowers the HP bar until the player dies.
+	[Fact]
+	public void PlayerMovesAnchorsAttacksAndDiesAsTheHudShows()
+	{
+		loadMission(1);
+		Engine.Run(0.5f);
+		Player me = Player.myPlayer;
+		Assert.Equal(PlayerParameters.myParam().toArray(), me.param.toArray());
+		Assert.StartsWith("BLADE_" + BladeParams.myBlade().name, me.rightBlade.name);
+		UISlider gas = GameObject.Find("gas").GetComponent<UISlider>();
+		UISlider hp = GameObject.Find("hp").GetComponent<UISlider>();
+
+		// The left thumb on the pad, pushed up.
+		Input.SetTouches(new Touch(1, TouchPhase.Began, new Vector2(0, 32)));
+		Engine.Step();
+		Input.SetTouches(new Touch(1, TouchPhase.Moved, new Vector2(0, 64)));
+		Engine.Run(1f);
+		Assert.True(me.transform.position.magnitude > 1);
+		Assert.Equal(1f, gas.value);
+
+		// A tap on the titan's toe marker shoots the anchor; flying on it burns gas.
+		BasicEnemy titan = EnemyManager.enemies[0];
+		EnemyManager.manager.onMarkerClick(new GameObject(titan.photonView.viewID + "@marker_lefttoe"));
+		Engine.Run(1f);
+		Assert.True(me.isDragging);
+		Assert.True(gas.value < 1f);
+
+		titan.damageTo("marker_lefttoe", 1, false, "me");
+		titan.damageTo("marker_lefttoe", 1, false, "me");
+		Assert.True(me.param.bladeLife < 0.8f);
+		Assert.Equal(0f, GameObject.Find("4").GetComponent<UIWidget>().alpha);
+
+		Input.SetTouches(new Touch(1, TouchPhase.Ended, new Vector2(0, 64)));
+		Assert.True(Engine.RunUntil(() => SkillManager.isSkillable, 60f));
+		float attack = me.param.attackPoint;
+		GameObject.Find("r_btn_skill").GetComponent<UIButton>().OnClick();
+		Engine.Run(0.5f);
+		Assert.Equal(2 * attack, me.param.attackPoint);
+
+		Engine.RunUntil(() => !me.param.isNoDamage, 60f);
+		float before = me.param.hp;
+		me.onPlayerDamaged(10, titan);
+		Assert.Equal((before - 10) / me.param.life, hp.value);
+		me.onPlayerDamaged(me.param.hp + 1, titan);
+		Assert.Equal(0f, hp.value);
+		Assert.True(GameManager.manager.isGameOvered);
 	}
 }
