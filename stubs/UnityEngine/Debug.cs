@@ -23,8 +23,16 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogException(Exception exception) { Write("Exception: ", exception); }
-		public static void LogException(Exception exception, Object context) { Write("Exception: ", exception); }
+		public static void LogException(Exception exception) { Write("Exception: ", Trace(exception)); }
+		public static void LogException(Exception exception, Object context) { Write("Exception: ", Trace(exception)); }
+
+		// The exception with its stack, less the frames of the reflection that called the game's method.
+		static string Trace(Exception exception)
+		{
+			List<string> lines = new List<string>(exception.ToString().Split('\n'));
+			lines.RemoveAll(l => l.TrimStart().StartsWith("at System.Reflection."));
+			return string.Join("\n", lines);
+		}
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
