@@ -13,6 +13,7 @@ public class MissionPlayTests : EngineTest
 		SecurePrefs.SetString(FlagManager.OBJECT_SERVER_PLAYER, Server.toJson(new Server.Player("p1", "me")));
 		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p1\",\"name\":\"me\",\"itemEquipped\":[],\"itemAll\":[]}");
 		Mission.selectedData = Mission.MissionData.getDataWithMissionCode(missionNo);
+		Mission.isOnlineMode = false;
 		Engine.RegisterScene("Main_", name => {
 			Object.Instantiate(Resources.Load("Scenes/Main"));
 			GameObject.Find("Main Camera").tag = "MainCamera";
