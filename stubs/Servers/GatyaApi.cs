@@ -29,7 +29,7 @@ public class GatyaApi
 		{ "Medieval", new Gatya {
 			id = "Medieval",
 			names = new Dictionary<string, string> { { "ja", "中世" }, { "en", "Medieval" }, { "es", "Medieval" }, { "ko", "중세" }, { "zh", "中世纪" } },
-			coin = 3000, gold = 5, ticket = 1,
+			coin = 3000, gold = 0, ticket = 1,
 			logo = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"256\" height=\"64\"><text x=\"8\" y=\"44\">Medieval</text></svg>",
 			items = new Dictionary<string, int> { { "cap_red", 40 }, { "cape_green", 30 }, { "cap_blue", 20 }, { "axe_iron", 10 } }
 		} }

@@ -1,0 +1,46 @@
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+// Job 13: the ItemGatya scene (Scenes/ItemGatya) with the gacha API of the servers stand-in: the gacha's price and logo,
+// a draw refused for too few coins, and a draw that takes them and shows the item drawn.
+public class ItemGatyaTests : ServersTest
+{
+	[Fact]
+	public void ItemGatya()
+	{
+		player("p13", "hana");
+		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p13\",\"coins\":0,\"gatyaTicket\":0,\"itemEquipped\":[],\"itemAll\":[]}");
+		Object.Instantiate(Resources.Load("Scenes/ItemGatya"));
+		GameObject camera = GameObject.Find("Main Camera");
+		camera.tag = "MainCamera";
+		ItemGatyaManager gatya = GameObject.Find("ItemGatyaManager").GetComponent<ItemGatyaManager>();
+		gatya.gatyaCamera = camera.GetComponent<ShakeCamera>();
+		gatya.itemGatyaCamera = camera.GetComponent<ItemGatyaCamera>();
+		gatya.cameraAxisManager = camera.GetComponent<CameraAxisManager>();
+		gatya.itemGatyaCamera.origin = gatya.originObject.transform;
+		gatya.nowLoadingPrefab = (GameObject)Resources.Load("NowLoading");
+		GatyaUIManager ui = gatya.UIManager;
+		ui.itemParamsLabels = Enumerable.Range(0, 3).Select(i => GameObject.Find("param_" + i).GetComponent<UILabel>()).ToArray();
+		GatyaApi.Gatya medieval = servers.gatya.gatyas["Medieval"];
+
+		Assert.True(waitFor(() => !string.IsNullOrEmpty(ui.coinGoldLabel.text)));
+		Assert.Equal(LanguageManager.getString(341) + " " + LanguageManager.getString(202) + medieval.coin + "枚", ui.coinGoldLabel.text);
+		Texture2D logo = (Texture2D)GameObject.Find("logo").GetComponent<UITexture>().mainTexture;
+		Assert.Equal(medieval.logo, Encoding.UTF8.GetString(logo.EncodeToPNG()));
+
+		gatya.OnClickStartGatya();
+		Assert.True(waitFor(() => Object.FindObjectsOfType<SimpleDialog>().Length == 1));
+		Assert.Equal(LanguageManager.getString(339), Object.FindObjectOfType<SimpleDialog>().message.text);
+
+		GuildUser account = servers.guild.user("p13");
+		account.coins = medieval.coin + 500;
+		gatya.OnClickStartGatya();
+		Assert.True(waitFor(() => account.itemAll.Count == 1 && !string.IsNullOrEmpty(ui.itemNameLabel.text)));
+		Assert.Equal(500, account.coins);
+		string drawn = account.itemAll[0];
+		Assert.Equal(drawn, GameObject.Find("ItemContainer").transform.GetChild(0).name);
+		Assert.Equal(System.IO.File.ReadAllLines("Resources/asset_data.txt").First(l => l.StartsWith(drawn + ",")).Split(',')[4], ui.itemNameLabel.text);
+	}
+}
