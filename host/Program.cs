@@ -54,6 +54,7 @@ public static class Program
 			Debug.Log("[host] scene " + scene + ": " + manager + " isn't in the build yet");
 			return;
 		}
+		Debug.Log("[host] scene " + scene + ": " + manager);
 		new GameObject(manager).AddComponent(type);
 	}
 }
