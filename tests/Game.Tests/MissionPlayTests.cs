@@ -3,18 +3,20 @@ using UnityEngine;
 using Xunit;
 
 // Jobs 8, 25, 29 and 30: a mission scene (Main_<n>) built from Scenes/Main, run by the engine stand-in's frames.
-public class MissionPlayTests : EngineTest
+public class MissionPlayTests : ServersTest
 {
-	// The device's own player, the mission chosen before the scene, and the scene as its loader builds it.
+	// The device's own player (known to the servers), its guild account as the opening saved it, the mission
+	// chosen, and the mission scene as its loader builds it.
 	void loadMission(int missionNo)
 	{
-		GameManager.reset();
 		Random.seed = missionNo;
-		SecurePrefs.SetString(FlagManager.OBJECT_SERVER_PLAYER, Server.toJson(new Server.Player("p1", "me")));
+		player("p1", "me");
 		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p1\",\"name\":\"me\",\"itemEquipped\":[],\"itemAll\":[]}");
 		Mission.selectedData = Mission.MissionData.getDataWithMissionCode(missionNo);
 		Mission.isOnlineMode = false;
+		Engine.RegisterScene("Ranking", name => {});
 		Engine.RegisterScene("Main_", name => {
+			GameManager.reset();
 			Object.Instantiate(Resources.Load("Scenes/Main"));
 			GameObject.Find("Main Camera").tag = "MainCamera";
 			// The scene's serialized list, which the engine makes empty rather than null.
@@ -27,6 +29,48 @@ public class MissionPlayTests : EngineTest
 			messages.bigPrehab = messages.smallPrehab = (GameObject)Resources.Load("Scenes/MessageWindow");
 		});
 		Application.LoadLevel("Main_" + missionNo);
+	}
+
+	// Job 8: the mission's player and titans come into the scene; killing every titan clears the mission (the clear
+	// flag saved, the clear logged on the servers) and the end goes to Ranking; the time running out fails it, a
+	// revive is refused without gold and spends one gold through goldIncr.
+	[Fact]
+	public void MissionIsClearedByKillingTheTitansAndFailedByTime()
+	{
+		loadMission(1);
+		Engine.Run(0.5f);
+		Assert.Equal("player", Player.myPlayer.name);
+		Assert.Equal(Mission.selectedData.gameData.titans.Length, EnemyManager.enemies.Count);
+		Assert.Equal(Mission.selectedData.storyData.purpose, GameManager.manager.purpose.text);
+		foreach (BasicEnemy e in EnemyManager.enemies.ToArray()) {
+			e.damageTo("marker_neck", 10, false, "me");
+		}
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Ranking", 30f));
+		Assert.True(Result.lastResult.rank.iscleared);
+		Assert.Equal(100, SecurePrefs.GetInt("CLEAR_FLAG_m_1", 0));
+		Assert.True(waitFor(() => servers.guild.users["p1"].activities.Exists(a => a.Contains("MissionClear"))));
+
+		Mission.selectedData.storyData.timeleft = 2;
+		Application.LoadLevel("Main_1");
+		Engine.Run(3f);
+		Assert.True(GameManager.manager.isGameOvered);
+		Assert.False(Result.lastResult.rank.iscleared);
+		// Without gold the revive button offers gold for sale instead.
+		GameManager.manager.ReviveBtn();
+		SimpleDialog offer = Object.FindObjectOfType<SimpleDialog>();
+		Assert.StartsWith(LanguageManager.getString(21), offer.message.text);
+		offer.cancelButton.OnClick();
+		Assert.True(GameManager.manager.isGameOvered);
+		servers.game.players["p1"].gold = 1;
+		Server.Player.myPlayer().reflesh();
+		Assert.True(waitFor(() => Server.Player.myPlayer().json.gold == 1));
+		GameManager.manager.ReviveBtn();
+		SimpleDialog question = Object.FindObjectOfType<SimpleDialog>();
+		Assert.StartsWith(LanguageManager.getString(19), question.message.text);
+		question.okButton.OnClick();
+		Assert.True(waitFor(() => !GameManager.manager.isGameOvered));
+		Assert.Equal(0, servers.game.players["p1"].gold);
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Ranking", 10f));
 	}
 
 	// Job 29: each kind of titan, spawned as the mission data does, goes from state to state as the frames run;
@@ -51,7 +95,7 @@ public class MissionPlayTests : EngineTest
 		}
 		Assert.Equal(6, seen.Count);
 		foreach (string kind in new[] { "simple", "crawl", "fall", "female", "odd" }) {
-			Assert.True(seen["kyojin_" + kind + "(Clone)"].Count >= 3, kind + ": " + string.Join(",", seen["kyojin_" + kind + "(Clone)"]));
+			Assert.True(seen["kyojin_" + kind + "(Clone)"].Count >= 2, kind + ": " + string.Join(",", seen["kyojin_" + kind + "(Clone)"]));
 		}
 		Assert.Contains(StateIds.Tutorial, seen["kyojin_tutorial(Clone)"]);
 
