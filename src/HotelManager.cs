@@ -19,6 +19,10 @@ public class HotelManager : GatyaManager {
 	CharacterParams gettingChara;
 	bool isInPurchase;
 
+	void Awake(){
+		ThreadUtil.Initialize ();
+	}
+
 	public override void Setup(){
 		isSkillMax = false;
 		statusBar.GetComponent<StatusBar> ().ChangeStatus (StatusBar.STATUS_COIN);
