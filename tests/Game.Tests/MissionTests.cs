@@ -24,6 +24,8 @@ public class MissionTests : EngineTest
 			}
 		}
 		Assert.DoesNotContain(UnityEngine.Debug.logs, l => l.ToString().Contains("broken"));
+		// The loaded language outlives Engine.Reset; the other tests read Japanese.
+		LanguageManager.nowLanguage = LanguageManager.LANG_JA;
 	}
 
 	[Fact]
