@@ -240,6 +240,7 @@ namespace UnityEngine
 				constructingFor = before;
 			}
 			c.owner = go;
+			if (IsGameType(type)) FillSerialized(c, 0);
 			go.components.Add(c);
 			if (c is MonoBehaviour mb && !go.isPrefab)
 			{
@@ -502,6 +503,25 @@ namespace UnityEngine
 				&& (t.Namespace == null || !t.Namespace.StartsWith("System"));
 		}
 
+		// As the engine's serializer leaves them: a serialized string, list, array or serializable class is never null.
+		static void FillSerialized(object target, int depth)
+		{
+			for (Type type = target.GetType(); type != null && type != typeof(object) && type.Assembly != typeof(Engine).Assembly; type = type.BaseType)
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serializable(f.FieldType, true)) continue;
+					Type t = f.FieldType;
+					if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(t) || t.IsValueType) continue;
+					if (t == typeof(string)) f.SetValue(target, "");
+					else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+					else if (depth < 7 && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+					{
+						object made = Activator.CreateInstance(t, true);
+						if (!(made is IList)) FillSerialized(made, depth + 1);
+						f.SetValue(target, made);
+					}
+				}
+		}
 #pragma warning restore SYSLIB0050
 
 		static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
