@@ -45,6 +45,7 @@ public class GatyaCameraManager : MonoBehaviour, GatyaMovieManager {
 
 	public void setStar(int star) {
 		this.star = star;
+		Debug.Log("[GatyaCameraManager] " + star + " stars");
 	}
 
 	/// <summary>
@@ -54,7 +55,7 @@ public class GatyaCameraManager : MonoBehaviour, GatyaMovieManager {
 		GameObject prehab = CharaPrehab ?? VMGPrehab ?? bladePrehab;
 		CharaPrehab = VMGPrehab = bladePrehab = null;
 		content = (GameObject)Instantiate(prehab, stage.position, stage.rotation);
-		Debug.Log("[GatyaCameraManager] movie of " + prehab.name + " with " + star + " stars");
+		Debug.Log("[GatyaCameraManager] movie of " + prehab.name);
 		SimpleTimer.setTimer(movieTime, manager.takeDone);
 	}
 }
