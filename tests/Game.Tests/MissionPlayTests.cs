@@ -25,6 +25,7 @@ public class MissionPlayTests : ServersTest
 			// The prefabs the scene's managers name.
 			gm.QuestionPrehab = (GameObject)Resources.Load("SimpleDialog/Question");
 			gm.informPrehab = (GameObject)Resources.Load("SimpleDialog/Inform");
+			GameObject.Find("Tutorialv2Manager").GetComponent<Tutorialv2Manager>().mainCamera = GameObject.Find("Main Camera");
 			MessageManager messages = GameObject.Find("MessageManager").GetComponent<MessageManager>();
 			messages.bigPrehab = messages.smallPrehab = (GameObject)Resources.Load("Scenes/MessageWindow");
 		});
@@ -71,6 +72,30 @@ public class MissionPlayTests : ServersTest
 		Assert.True(waitFor(() => !GameManager.manager.isGameOvered));
 		Assert.Equal(0, servers.game.players["p1"].gold);
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Ranking", 10f));
+	}
+
+	// Job 25: in the tutorial (mission 0) the opening subtitle's tags start the steps in order: the pad step lets only
+	// the pad work until the player has walked, then the anchor step lets only anchors work until one holds.
+	[Fact]
+	public void TutorialRunsTheStepsItsSubtitleTagsStart()
+	{
+		loadMission(0);
+		Engine.Step();
+		Assert.True(GameManager.manager.isTutorial);
+		Assert.True(Engine.RunUntil(() => GameObject.Find("tutorial_joystick(Clone)") != null, 10f));
+		Assert.Equal(FingerManager.TapLevel.PAD, FingerManager.manager.GetTapLevel());
+		Assert.Null(GameObject.Find("tutorial_tap_wall(Clone)"));
+
+		Input.SetTouches(new Touch(1, TouchPhase.Began, new Vector2(0, 32)));
+		Engine.Step();
+		Input.SetTouches(new Touch(1, TouchPhase.Moved, new Vector2(0, 64)));
+		Assert.True(Engine.RunUntil(() => GameObject.Find("tutorial_tap_wall(Clone)") != null, 5f));
+		Assert.Equal(FingerManager.TapLevel.ANCHOR, FingerManager.manager.GetTapLevel());
+
+		Input.SetTouches(new Touch(1, TouchPhase.Ended, new Vector2(0, 64)));
+		BasicEnemy titan = EnemyManager.enemies[0];
+		EnemyManager.manager.onMarkerClick(new GameObject(titan.photonView.viewID + "@marker_neck"));
+		Assert.True(Engine.RunUntil(() => FingerManager.manager.GetTapLevel() == FingerManager.TapLevel.ALL, 5f));
 	}
 
 	// Job 29: each kind of titan, spawned as the mission data does, goes from state to state as the frames run;
