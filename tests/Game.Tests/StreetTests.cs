@@ -1,7 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-// Job 5: the street's doors and the board tapped at each lead to mission select, the equipment gacha, the shops and the Hotel.
+// Job 5: the street's doors and the board tapped at each lead to mission select, the equipment gacha (and its status bar to
+// Status), the shops and the Hotel.
 public class StreetTests : ServersTest
 {
 	// The guild account of the player who has just been saved (and backed up), as the title leaves it.
@@ -32,6 +33,19 @@ public class StreetTests : ServersTest
 		street.onEnter();
 	}
 
+	// The equipment gacha's prefab with the parts a gacha screen makes (Scenes/GatyaParts).
+	static void equipmentGatya()
+	{
+		WeaponGatyaManager g = ((GameObject)Resources.Load("Scenes/Street")).transform.Find("gatyaManagerPrehab").GetComponent<WeaponGatyaManager>();
+		Transform parts = ((GameObject)Resources.Load("Scenes/GatyaParts")).transform;
+		g.exitPrehab = parts.Find("exit").gameObject;
+		g.statusPrehab = parts.Find("status").gameObject;
+		g.wallPopupPrehab = parts.Find("wallPopup").gameObject;
+		g.statusAnalyzerPrehab = parts.Find("analyzer").gameObject;
+		g.upperPrehab = parts.Find("upper").gameObject;
+		g.trayPrehab = parts.Find("tray").gameObject;
+	}
+
 	[Fact]
 	public void Street()
 	{
@@ -39,6 +53,7 @@ public class StreetTests : ServersTest
 		guildAccount(servers);
 		Engine.RegisterScene("Shop", _ => { });
 		Engine.RegisterScene("Hotel", _ => { });
+		Engine.RegisterScene("Status", _ => { });
 		string[,] doors = { { "Door_VMGShop", "Shop" }, { "Door_BladeShop", "Shop" }, { "Door_Hotel", "Hotel" } };
 		for (int i = 0; i < doors.GetLength(0); i++) {
 			enter(street(), doors[i, 0]);
@@ -53,10 +68,15 @@ public class StreetTests : ServersTest
 		Assert.True(waitFor(() => Object.FindObjectOfType<ScrollManager>() != null));
 		Assert.False(s.staminaBar.gameObject.activeSelf);
 
+		equipmentGatya();
 		enter(street(), "Door_Equip");
 		Engine.Step();
 		Assert.NotNull(Object.FindObjectOfType<WeaponGatyaManager>());
 		Assert.True(Camera.main.GetComponent<GatyaCameraManager>().enabled);
 		Assert.False(Camera.main.GetComponent<CameraWork>().enabled);
+		Assert.True(waitFor(() => GameObject.Find("StatusPrehab") != null));
+		GameObject.Find("StatusPrehab").SendMessage("onClickStatus");
+		Assert.Equal("Status", Application.loadedLevelName);
+		Assert.Equal("Street", StatusManager.ReturnScene);
 	}
 }
