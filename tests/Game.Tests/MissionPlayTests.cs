@@ -134,6 +134,24 @@ public class MissionPlayTests : ServersTest
 		Assert.All(titans, e => Assert.True(e.isDead));
 	}
 
+	// A hit another client sends (the "damageToSync" message its BasicEnemy sends through the peer) damages the titan
+	// here as that client's: this player's blade does not wear and the kill is not counted as this player's.
+	[Fact]
+	public void HitFromAnotherClientDamagesTheTitanAsTheirs()
+	{
+		loadMission(1);
+		Engine.Run(0.5f);
+		BasicEnemy titan = EnemyManager.enemies[0];
+		float life = titan.lefttoe.life;
+		titan.gameObject.SendMessage("damageToSync", ScreenUtil.makeDictionary(new[] { "wn", "dm", "an" }, new[] { "marker_lefttoe", "1", "armin" }));
+		Assert.Equal(life - 1, titan.lefttoe.life);
+		Assert.Equal(1f, Player.myPlayer.param.bladeLife);
+		titan.gameObject.SendMessage("damageToSync", ScreenUtil.makeDictionary(new[] { "wn", "dm", "an" }, new[] { "marker_neck", "1", "armin" }));
+		Assert.True(titan.isDead);
+		Assert.Empty(EnemyManager.enemies);
+		Assert.Equal(0, Result.lastResult.rank.killnum);
+	}
+
 	// Job 30: the player's stats come from the equipment; the stick moves the player, an anchor on a titan's
 	// marker pulls it and burns gas, hits wear the blade, the charged skill doubles the attack, and damage
 	// lowers the HP bar until the player dies.
