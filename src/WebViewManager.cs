@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The in-game browser. The page's messages go to the caller's callback; the callers close it
-/// when the page says "return".
+/// The in-game browser. The page's messages go to the store bridge (Store.WebViewAPI, purchases
+/// asked by the page) and to the caller's callback; the callers close it when the page says "return".
 /// </summary>
 public class WebViewManager : MonoBehaviour {
 
@@ -36,11 +36,17 @@ public class WebViewManager : MonoBehaviour {
 		manager.callback = callback;
 		manager.closable = closable;
 		manager.webView = manager.gameObject.AddComponent<WebViewObject>();
-		manager.webView.Init(callback);
+		manager.webView.Init(manager.onMessage);
+		Store.WebViewAPI.Initialize(manager.webView);
 		manager.webView.LoadURL(url);
 		manager.webView.SetVisibility(true);
 		manager.isLoadingShow = loading;
 		return manager;
+	}
+
+	void onMessage(string message) {
+		Store.WebViewAPI.Execute(webView, message);
+		callback(message);
 	}
 
 	void Update() {
