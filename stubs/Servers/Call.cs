@@ -11,6 +11,8 @@ public class Call
 	public Dictionary<string, string> fields = new Dictionary<string, string>();
 	public Dictionary<string, string> headers = new Dictionary<string, string>();
 	public int status = 200;
+	// A binary answer (a picture), sent instead of the text one.
+	public byte[] file;
 
 	public string field(string key)
 	{

@@ -33,6 +33,7 @@ public class GameServers
 	public HorseApi horses = new HorseApi();
 	public MmoServer mmo = new MmoServer();
 	public GatyaApi gatya;
+	public ImagesApi images = new ImagesApi();
 
 	Dictionary<string, Func<Call, string>> routes = new Dictionary<string, Func<Call, string>>();
 	WebApplication app;
@@ -55,6 +56,7 @@ public class GameServers
 		route(GatyaApi.INFO_HOST, "/", gatya.HandleInfo);
 		route("api.guild.game.example", "/", gatya.HandleDraw);
 		route("api.guild.gameservice.example", "/horses/", horses.Handle);
+		route("images.example", "/", images.Handle);
 	}
 
 	public void route(string host, string path, Func<Call, string> handler)
@@ -123,6 +125,11 @@ public class GameServers
 		}
 		context.Response.StatusCode = call.status;
 		context.Response.Headers["Connection"] = "close";
+		if (call.file != null) {
+			context.Response.ContentType = "image/png";
+			await context.Response.Body.WriteAsync(call.file);
+			return;
+		}
 		context.Response.ContentType = "text/plain; charset=utf-8";
 		await context.Response.WriteAsync(reply ?? string.Empty);
 	}
