@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Job 10: the online co-op room over the Photon stand-in, from the lobby's choices to the mission scene.
+public class OnlineRoomTests : ServersTest
+{
+	GameObject scene;
+
+	static GameObject[] children(GameObject parent, string prefix)
+	{
+		return Enumerable.Range(0, 4).Select(i => parent.transform.Find(prefix + i)).Where(t => t != null).Select(t => t.gameObject).ToArray();
+	}
+
+	// The quest chosen in mission select, and the room scene as its loader builds it with the scene's array fields.
+	ORManager openRoom()
+	{
+		PhotonNetwork.ResetCloud();
+		player("p10", "Eren");
+		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p10\",\"name\":\"Eren\",\"itemEquipped\":[],\"itemAll\":[]}");
+		Mission.selectedData = Mission.MissionData.getDataWithMissionCode(2);
+		scene = (GameObject)Resources.Load("Scenes/OnlineRoom");
+		Engine.RegisterScene("Street", _ => { });
+		Engine.RegisterScene("OnlineRoom", _ => {
+			ORManager prefabs = scene.transform.Find("scene/ORManager").GetComponent<ORManager>();
+			RoomLower lower = scene.transform.Find("RoomLowerPrehab").GetComponent<RoomLower>();
+			lower.PhotonView = lower.GetComponent<PhotonView>();
+			lower.SpinCircles = new[] { "spin_0", "spin_1", "spin_2" }.Select(n => lower.transform.Find(n).gameObject).ToArray();
+			lower.DialogPrehab = (GameObject)Resources.Load("SimpleDialog/Inform");
+			lower.TwoDialogPrehab = (GameObject)Resources.Load("SimpleDialog/Question");
+			ShortStatus status = scene.transform.Find("ShortStatusPrehab").GetComponent<ShortStatus>();
+			status.Labels = children(status.gameObject, "label_");
+			status.Backgrounds = children(status.gameObject, "back_");
+			GameObject room = (GameObject)UnityEngine.Object.Instantiate(scene.transform.Find("scene").gameObject);
+			ORManager manager = room.transform.Find("ORManager").GetComponent<ORManager>();
+			manager.PhotonView = manager.GetComponent<PhotonView>();
+			manager.DialogPrehab = (GameObject)Resources.Load("SimpleDialog/Inform");
+			room.transform.Find("ORCharaManager").GetComponent<ORCharaManager>().PlayerPos = children(room.transform.Find("ORCharaManager").gameObject, "pos_");
+			room.transform.Find("OROnlineManager").GetComponent<OROnlineManager>().InformDialogPrehab = manager.DialogPrehab;
+		});
+		Application.LoadLevel("OnlineRoom");
+		Assert.True(Engine.RunUntil(() => PhotonNetwork.insideLobby && GameObject.Find("Choices2Prehab(Clone)") != null, 30f));
+		return ORManager.manager;
+	}
+
+	static Choices2 choices()
+	{
+		return UnityEngine.Object.FindObjectsOfType<Choices2>().Last();
+	}
+
+	static void submit(string text)
+	{
+		InputForm form = UnityEngine.Object.FindObjectsOfType<InputForm>().Last();
+		form.transform.Find("Input").GetComponent<UIInput>().value = text;
+		form.OnClickSubmit();
+	}
+
+	static SimpleDialog dialog(string name)
+	{
+		return GameObject.Find(name + "(Clone)")?.GetComponent<SimpleDialog>();
+	}
+
+	// The master's peer on the other client, as this client's copy receives it from the stream: its peer id and the message it sends.
+	static void fromMaster(string method)
+	{
+		GameObject remote = UnityEngine.Object.Instantiate(Resources.Load("PUNMessagePeer")) as GameObject;
+		remote.GetComponent<PhotonView>().ownerId = 1;
+		Engine.Step();
+		string message = MessageEncoder.Encode(new Dictionary<string, string> { { "peer_id", "MASTER" }, { "peer_method", method }, { "mes_id", "m0001" } });
+		remote.GetComponent<PUNMessagePeer>().OnPhotonSerializeView(new PhotonStream(false, new object[] { "MASTER", message, null }), null);
+	}
+
+	[Fact]
+	public void OnlineRoom()
+	{
+		servers.game.quests.Add(new QuestRecord { id = 110, stamina = 5, name = "Wall Rose", stageNo = 3, rewardItems = "1:2", titanNum = 2,
+			gameData = ((TextAsset)Resources.Load("mission_3_ja")).text.Split(',')[17], story = ((TextAsset)Resources.Load("mission_3_ja")).text.Split(',')[18],
+			start = DateTime.Now.AddDays(-1), end = DateTime.Now.AddDays(1) });
+		ORManager manager = openRoom();
+		choices().OnClickUp();
+		submit("Titans");
+		Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom && UnityEngine.Object.FindObjectOfType<ORPlayerInfo>() != null, 30f));
+		Assert.True(PhotonNetwork.isMasterClient);
+		Assert.Equal("Titans", PhotonNetwork.room.name);
+		Assert.True(PUNMessagePeer.peer.IsMasterPeer);
+		Assert.True(UnityEngine.Object.FindObjectOfType<ORPlayerInfo>().IsMine);
+
+		// The master's quest choice, as mission select sends it to the room.
+		manager.PhotonView.RPC("ChangeRoom", PhotonTargets.All, 110);
+		Assert.True(waitFor(() => Mission.selectedData.Id == 110, 30f));
+		Assert.Equal("Wall Rose", Mission.selectedData.MissionName);
+
+		// Quitting the room disconnects and goes back to the street.
+		GameObject.Find("RoomUpperPrehab(Clone)").GetComponent<RoomUpper>().OnClickQuit();
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Street", 30f));
+
+		// A member of a room someone else made, with no stamina left: getting ready is refused.
+		servers.game.players["p10"].stamina_prev_num = 0;
+		PhotonNetwork.ResetCloud();
+		PhotonNetwork.AddCloudRoom("Walls", 4, new RoomProperty(Mission.selectedData).CustomRoomProperties, 1);
+		Application.LoadLevel("OnlineRoom");
+		Assert.True(Engine.RunUntil(() => PhotonNetwork.insideLobby && GameObject.Find("Choices2Prehab(Clone)") != null, 30f));
+		choices().OnClickBottom();
+		choices().OnClickUp();
+		submit("Walls");
+		Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom && PUNMessagePeer.peer != null, 30f));
+		Assert.False(PhotonNetwork.isMasterClient);
+		RoomLower lower = UnityEngine.Object.FindObjectOfType<RoomLower>();
+		lower.SendMessage("OnClickStart");
+		dialog("Question").okButton.OnClick();
+		Assert.True(waitFor(() => dialog("Inform") != null, 30f));
+		Assert.Equal(LanguageManager.getString(37), dialog("Inform").message.text);
+		Assert.False(lower.IsReady);
+		dialog("Inform").okButton.OnClick();
+
+		servers.game.players["p10"].stamina_prev_num = 20;
+		lower.SendMessage("OnClickStart");
+		UnityEngine.Object.FindObjectsOfType<SimpleDialog>().Last().okButton.OnClick();
+		Assert.True(waitFor(() => lower.IsReady, 30f));
+
+		// The master starts: its peer asks each member to spend stamina, this member's peer answers once it is spent.
+		fromMaster("crStaminaDecr");
+		Assert.True(waitFor(() => servers.game.players["p10"].stamina_prev_num == 15, 30f));
+		Assert.True(Engine.RunUntil(() => PUNMessagePeer.peer.DEBUG_Sending != null && PUNMessagePeer.peer.DEBUG_Sending.Contains("mrStaminaOK"), 30f));
+
+		// The master's start reaches this member, which leaves and loads the mission, then joins the master's new room.
+		bool loaded = false;
+		Engine.RegisterScene("Main_", _ => {
+			UnityEngine.Object.Instantiate(scene.transform.Find("online").gameObject);
+			loaded = true;
+		});
+		PhotonNetwork.AddCloudRoom("abcde", 4, new RoomProperty(Mission.selectedData).CustomRoomProperties, 1);
+		lower.PhotonView.RPC("crStartGame", PhotonTargets.All, "abcde");
+		Assert.True(Engine.RunUntil(() => loaded, 30f));
+		Assert.Equal("Main_3", Application.loadedLevelName);
+		Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom, 30f));
+		Assert.Equal("abcde", PhotonNetwork.room.name);
+		Assert.Equal(2, PhotonNetwork.room.playerCount);
+	}
+}
