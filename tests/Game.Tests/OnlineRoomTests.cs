@@ -5,9 +5,19 @@ using UnityEngine;
 using Xunit;
 
 // Job 10: the online co-op room over the Photon stand-in, from the lobby's choices to the mission scene.
-public class OnlineRoomTests : ServersTest
+public class OnlineRoomTests : ServersTest, IDisposable
 {
 	GameObject scene;
+
+	// The Photon client and the game's online flags outlive the engine's reset: the next test starts offline.
+	void IDisposable.Dispose()
+	{
+		PhotonNetwork.ResetCloud();
+		Mission.isOnlineMode = false;
+		OnlineManager.isMMOMode = true;
+		servers.Stop();
+		Dispose();
+	}
 
 	static GameObject[] children(GameObject parent, string prefix)
 	{
