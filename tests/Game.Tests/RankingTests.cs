@@ -54,4 +54,27 @@ public class RankingTests : ServersTest
 		Engine.Step();
 		Assert.Equal("Street", Application.loadedLevelName);
 	}
+
+	// The character window's rule: each level costs the exp of the character's skill level, and the level stops at ten
+	// times the skill level, where the skill can be raised; a character already there gains nothing.
+	[Fact]
+	public void CharacterLevelStopsAtTenTimesItsSkillLevel()
+	{
+		player("p9", "mikasa");
+		CharacterParams chara = CharacterParams.myChara();
+		int cost = chara.skillexp_lv[chara.skilllevel - 1];
+		int cap = 10 * chara.skilllevel;
+		CharacterStateManager window = new GameObject("characterWindow").AddComponent<CharacterStateManager>();
+		window.set(cost + 1, cap - 2, 0, chara.skilllevel);
+		Assert.Equal(cap - 1, window.newLevel);
+		Assert.Equal(1, window.newPoint);
+		Assert.False(window.SkillFrag);
+		window.set(10 * cost, cap - 1, 0, chara.skilllevel);
+		Assert.Equal(cap, window.newLevel);
+		Assert.False(window.MaxFlag);
+		Assert.True(window.SkillFrag);
+		window.set(cost, cap, 0, chara.skilllevel);
+		Assert.Equal(cap, window.newLevel);
+		Assert.True(window.MaxFlag);
+	}
 }
