@@ -9,6 +9,11 @@ public class OnlineRoomTests : ServersTest, IDisposable
 {
 	GameObject scene;
 
+	public OnlineRoomTests()
+	{
+		PhotonNetwork.ResetCloud();
+	}
+
 	// The Photon client and the game's online flags outlive the engine's reset: the next test starts offline.
 	void IDisposable.Dispose()
 	{
@@ -27,7 +32,6 @@ public class OnlineRoomTests : ServersTest, IDisposable
 	// The quest chosen in mission select, and the room scene as its loader builds it with the scene's array fields.
 	ORManager openRoom()
 	{
-		PhotonNetwork.ResetCloud();
 		player("p10", "Eren");
 		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p10\",\"name\":\"Eren\",\"itemEquipped\":[],\"itemAll\":[]}");
 		Mission.selectedData = Mission.MissionData.getDataWithMissionCode(2);
@@ -148,5 +152,32 @@ public class OnlineRoomTests : ServersTest, IDisposable
 		Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom, 30f));
 		Assert.Equal("abcde", PhotonNetwork.room.name);
 		Assert.Equal(2, PhotonNetwork.room.playerCount);
+	}
+
+	// Joining by a name no room has shows the join failure.
+	[Fact]
+	public void JoiningAMissingRoomShowsTheFailure()
+	{
+		openRoom();
+		choices().OnClickBottom();
+		choices().OnClickUp();
+		submit("Nowhere");
+		Assert.True(Engine.RunUntil(() => dialog("Inform") != null, 30f));
+		Assert.Equal(LanguageManager.getString(61), dialog("Inform").message.text);
+		Assert.False(PhotonNetwork.inRoom);
+	}
+
+	// A random join finds no room of the chosen mission (only one of another mission) and makes a room of its own.
+	[Fact]
+	public void RandomJoinWithNoRoomOfTheMissionMakesOne()
+	{
+		PhotonNetwork.AddCloudRoom("Forest", 4, new RoomProperty(Mission.MissionData.getDataWithMissionCode(3)).CustomRoomProperties, 1);
+		openRoom();
+		choices().OnClickBottom();
+		choices().OnClickBottom();
+		Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom && PUNMessagePeer.peer != null, 30f));
+		Assert.True(PhotonNetwork.isMasterClient);
+		Assert.Equal(5, PhotonNetwork.room.name.Length);
+		Assert.Equal(2, PhotonNetwork.room.customProperties["missionId"]);
 	}
 }
