@@ -1,5 +1,5 @@
 // Stand-in for the guild API (GuildConnecter's GAuth.Client on api.guild.gameservice.example) and the horses' kill on
-// api.game.example: accounts of the game API's players with coins, cloud backup, achievements, horses and activity log;
+// api.game.example: accounts of the game API's players with coins, cloud backup, the items worn, achievements, horses and activity log;
 // guilds; loading tips. Signed requests (applicationId, userId, utcTime, signature headers) are checked as GAuth.Signature
 // makes them; a write to a player's account must come from that player. Refusals are HTTP errors with a text body.
 using System;
@@ -53,7 +53,7 @@ public class GuildApi
 			return achievement(call, user(caller), path[1]);
 		}
 		if (path[0] == "users" && path.Length >= 2) {
-			string id = path[1] == "backups" && path.Length == 3 ? path[2] : path[1];
+			string id = (path[1] == "backups" || path[1] == "items") && path.Length == 3 ? path[2] : path[1];
 			GuildUser u = user(id);
 			if (u == null) {
 				return call.refuse(404, "unknown player");
@@ -67,6 +67,9 @@ public class GuildApi
 			if (path[1] == "backups") {
 				u.backup = call.field("backup");
 				return "ok";
+			}
+			if (path[1] == "items") {
+				return equip(call, u);
 			}
 			if (path.Length == 4 && path[2] == "coins") {
 				return coins(call, u, path[3]);
@@ -134,6 +137,22 @@ public class GuildApi
 			sync = new { level = player.playerlevel, player.vmgs, player.characters },
 			horses = u.horses
 		});
+	}
+
+	// The items worn (users/items): a JSON list of the player's own items.
+	string equip(Call call, GuildUser u)
+	{
+		List<string> equipped;
+		try {
+			equipped = System.Text.Json.JsonSerializer.Deserialize<List<string>>(call.field("equipped") ?? "null");
+		} catch (System.Text.Json.JsonException) {
+			equipped = null;
+		}
+		if (equipped == null || equipped.Any(item => !u.itemAll.Contains(item))) {
+			return call.refuse(400, "not the player's items");
+		}
+		u.itemEquipped = equipped;
+		return "ok";
 	}
 
 	string guild(Call call, string id)

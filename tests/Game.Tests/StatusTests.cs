@@ -3,14 +3,16 @@ using UnityEngine;
 using Xunit;
 
 // Job 12: the Status scene (Scenes/Status): choosing a VMG saves the choice and shows its name and the changed
-// parameters; polishing a character with the materials it needs sends activateChara and spends them.
+// parameters; polishing a character with the materials it needs sends activateChara and spends them; an item chosen in
+// the item selecter is posted to the guild API as worn.
 public class StatusTests : ServersTest
 {
 	[Fact]
 	public void Status()
 	{
 		player("p12", "hana");
-		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p12\",\"itemEquipped\":[],\"itemAll\":[]}");
+		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p12\",\"itemEquipped\":[],\"itemAll\":[\"cap_red\"]}");
+		servers.guild.user("p12").itemAll.Add("cap_red");
 		servers.game.players["p12"].vmgs[1] = 1;
 		Object.Instantiate(Resources.Load("Scenes/Status"));
 		GameObject.Find("Main Camera").tag = "MainCamera";
@@ -50,6 +52,14 @@ public class StatusTests : ServersTest
 		Assert.True(waitFor(() => Server.Player.myPlayer().json.characters[0] == 2));
 		Assert.Equal(0, Server.Player.myPlayer().items[7]);
 		Assert.Equal(0, Server.Player.myPlayer().items[8]);
+
+		status.SendMessage("onClickAccessory");
+		Engine.Step();
+		GameObject.Find("item_0").SendMessage("OnClick");
+		Engine.Step();
+		Assert.Equal("Red Cap", Player.findObject(GameObject.Find("item_0").transform, "Label").GetComponent<UILabel>().text);
+		GameObject.Find("item_0").SendMessage("OnClick");
+		Assert.True(waitFor(() => servers.guild.user("p12").itemEquipped.SequenceEqual(new[] { "cap_red" })));
 	}
 
 	static GameObject scene(string name)
