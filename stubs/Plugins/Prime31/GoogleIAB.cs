@@ -20,12 +20,19 @@ public static class GoogleIAB
 		paidForTest.Add(productId);
 	}
 
-	// For tests: no purchase set, nothing owned, not initialized.
+	// For tests: no purchase set, nothing owned, not initialized, and no listener left from an earlier test's store.
 	public static void resetForTest ()
 	{
 		paidForTest.Clear();
 		owned.Clear();
 		initialized = false;
+		GoogleIABManager.billingSupportedEvent = null;
+		GoogleIABManager.billingNotSupportedEvent = null;
+		GoogleIABManager.queryInventorySucceededEvent = null;
+		GoogleIABManager.queryInventoryFailedEvent = null;
+		GoogleIABManager.purchaseSucceededEvent = null;
+		GoogleIABManager.purchaseFailedEvent = null;
+		GoogleIABManager.consumePurchaseSucceededEvent = null;
 	}
 
 	public static void enableLogging (bool shouldEnable)
