@@ -115,7 +115,7 @@ namespace UnityEngine
 					if (raw.Trim().Length == 0 || raw.TrimStart().StartsWith("#")) continue;
 					int depth = raw.Length - raw.TrimStart('\t').Length;
 					string line = raw.Trim();
-					int colon = line.IndexOf(':');
+					int colon = line.EndsWith(":") ? line.Length - 1 : line.IndexOf(": ");
 					string objectName = (colon < 0 ? line : line.Substring(0, colon)).Trim();
 					GameObject go = new GameObject(objectName);
 					while (stack.Count > 0 && stack[stack.Count - 1].Key >= depth) stack.RemoveAt(stack.Count - 1);
