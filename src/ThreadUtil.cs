@@ -40,7 +40,8 @@ public class ThreadUtil : MonoBehaviour
 	{
 		queue = list.Count;
 		while (list.Count != 0) {
-			var handler = list.Dequeue ();
+			Handler handler;
+			lock (list) handler = list.Dequeue ();
 			if (handler == null)
 				continue;
 
@@ -50,21 +51,24 @@ public class ThreadUtil : MonoBehaviour
 				Debug.LogError ("[Thread Util] method invoke failed. : " + e.ToString ());
 			}
 		}
-		keylist.Clear();
+		lock (list) keylist.Clear();
 	}
 
 	public static void Handle(Action handler, string uniqueKey = null)
 	{
-		if (uniqueKey != null) {
-			if (instance.keylist.Contains(uniqueKey)) {
-				return;
-			}
-			instance.keylist.Add (uniqueKey);
-		}
 		Handler h = new Handler ();
 		h.method = () => {
 			handler();
 		};
-		instance.list.Enqueue(h);
+		// Reader threads call this while Update dequeues on the main thread.
+		lock (instance.list) {
+			if (uniqueKey != null) {
+				if (instance.keylist.Contains(uniqueKey)) {
+					return;
+				}
+				instance.keylist.Add (uniqueKey);
+			}
+			instance.list.Enqueue(h);
+		}
 	}
 }
