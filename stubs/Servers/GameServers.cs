@@ -79,7 +79,7 @@ public class GameServers
 			try {
 				app.StartAsync().Wait();
 				break;
-			} catch (AggregateException e) when (e.InnerException is IOException && tries < 300) {
+			} catch (AggregateException e) when ((e.InnerException is IOException || e.InnerException is System.Net.Sockets.SocketException) && tries < 300) {
 				((IDisposable)app).Dispose();
 				Thread.Sleep(100);
 			}
