@@ -107,6 +107,9 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// The run ends as a quitting app's does: each live behaviour gets OnDestroy (and lets go of static events).
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (mb.awoken && !mb.destroyed) Call(mb, "OnDestroy");
 			foreach (GameObject go in objects)
 			{
 				go.destroyed = true;
