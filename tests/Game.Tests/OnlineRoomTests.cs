@@ -76,14 +76,22 @@ public class OnlineRoomTests : ServersTest, IDisposable
 		return GameObject.Find(name + "(Clone)")?.GetComponent<SimpleDialog>();
 	}
 
-	// The master's peer on the other client, as this client's copy receives it from the stream: its peer id and the message it sends.
-	static void fromMaster(string method)
+	// An object of another client, as this client's copy of it receives what that client writes.
+	static void fromOther(string prefab, int owner, params object[] written)
 	{
-		GameObject remote = UnityEngine.Object.Instantiate(Resources.Load("PUNMessagePeer")) as GameObject;
-		remote.GetComponent<PhotonView>().ownerId = 1;
+		GameObject remote = UnityEngine.Object.Instantiate(Resources.Load(prefab)) as GameObject;
+		remote.GetComponent<PhotonView>().ownerId = owner;
 		Engine.Step();
-		string message = MessageEncoder.Encode(new Dictionary<string, string> { { "peer_id", "MASTER" }, { "peer_method", method }, { "mes_id", "m0001" } });
-		remote.GetComponent<PUNMessagePeer>().OnPhotonSerializeView(new PhotonStream(false, new object[] { "MASTER", message, null }), null);
+		foreach (MonoBehaviour mb in remote.GetComponents<MonoBehaviour>()) {
+			mb.GetType().GetMethod("OnPhotonSerializeView")?.Invoke(mb, new object[] { new PhotonStream(false, written), null });
+		}
+	}
+
+	// The message peer of another client: its peer id, the message it sends and its replies.
+	static void fromPeer(int owner, string peerId, string method, string replies = null)
+	{
+		string message = MessageEncoder.Encode(new Dictionary<string, string> { { "peer_id", peerId }, { "peer_method", method }, { "mes_id", "m000" + owner } });
+		fromOther("PUNMessagePeer", owner, peerId, message, replies);
 	}
 
 	[Fact]
@@ -135,7 +143,7 @@ public class OnlineRoomTests : ServersTest, IDisposable
 		Assert.True(waitFor(() => lower.IsReady, 30f));
 
 		// The master starts: its peer asks each member to spend stamina, this member's peer answers once it is spent.
-		fromMaster("crStaminaDecr");
+		fromPeer(1, "MASTER", "crStaminaDecr");
 		Assert.True(waitFor(() => servers.game.players["p10"].stamina_prev_num == 15, 30f));
 		Assert.True(Engine.RunUntil(() => PUNMessagePeer.peer.DEBUG_Sending != null && PUNMessagePeer.peer.DEBUG_Sending.Contains("mrStaminaOK"), 30f));
 
@@ -179,5 +187,40 @@ public class OnlineRoomTests : ServersTest, IDisposable
 		Assert.True(PhotonNetwork.isMasterClient);
 		Assert.Equal(5, PhotonNetwork.room.name.Length);
 		Assert.Equal(2, PhotonNetwork.room.customProperties["missionId"]);
+	}
+
+	// The master starts when every member is ready: it spends its own stamina, asks each member's peer to spend theirs,
+	// and only on the member's answer leaves for the mission, where it makes the match's room.
+	[Fact]
+	public void MasterStartsOnceEveryMemberHasSpentStamina()
+	{
+		openRoom();
+		choices().OnClickUp();
+		submit("Titans");
+		Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom && PUNMessagePeer.peer != null, 30f));
+		PhotonNetwork.AddCloudPlayer("Titans");
+		fromOther("ORPlayerInfo", 2, 1, true, false);
+		RoomLower lower = UnityEngine.Object.FindObjectOfType<RoomLower>();
+		Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<OROnlineManager>().IsEveryoneReady(), 30f));
+
+		lower.SendMessage("OnClickStart");
+		int stamina = Mission.selectedData.Stamina;
+		Assert.True(waitFor(() => servers.game.players["p10"].stamina_prev_num == 20 - stamina, 30f));
+		Assert.True(Engine.RunUntil(() => PUNMessagePeer.peer.DEBUG_Sending != null && PUNMessagePeer.peer.DEBUG_Sending.Contains("crStaminaDecr"), 30f));
+		Assert.Equal("OnlineRoom", Application.loadedLevelName);
+
+		bool loaded = false;
+		Engine.RegisterScene("Main_", _ => {
+			UnityEngine.Object.Instantiate(scene.transform.Find("online").gameObject);
+			loaded = true;
+		});
+		string sent = MessageEncoder.Decode(PUNMessagePeer.peer.DEBUG_Sending)["mes_id"];
+		fromPeer(2, "MEMBER", "mrStaminaOK", MessageEncoder.Encode(new Dictionary<string, string> { { PUNMessagePeer.peer.PeerId, sent } }));
+		Assert.True(Engine.RunUntil(() => loaded, 30f));
+		Assert.Equal("Main_" + Mission.selectedData.stageNo, Application.loadedLevelName);
+		Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom, 30f));
+		Assert.True(PhotonNetwork.isMasterClient);
+		Assert.Equal(OnlineManager.roomName, PhotonNetwork.room.name);
+		Assert.Equal(2, OnlineManager.roomMemberNum);
 	}
 }

@@ -195,6 +195,12 @@ public static class PhotonNetwork
 		return r;
 	}
 
+	// For tests: another client joins the room of that name.
+	public static void AddCloudPlayer (string roomName)
+	{
+		cloud[roomName].playerCount++;
+	}
+
 	// For tests: an empty cloud and a disconnected client, as at the start of the program.
 	public static void ResetCloud ()
 	{
