@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,28 +6,10 @@ using Xunit;
 // MMOSocket that sends the line commands by hand.
 public class MMONetworkingTests : OutdoorTest
 {
-	List<string> bob = new List<string>();
-	MMOSocket other;
-
-	void connectBoth()
-	{
-		me("alice", "Alice");
-		known("bob", "Bob");
-		OnlineManager.isMMOMode = true;
-		radar();
-		horses();
-		bool ready = false;
-		MMONetwork.Connect("alice", () => ready = true);
-		Assert.True(waitFor(() => ready));
-		MMOConnecter.myId = "bob";
-		other = MMOSocket.ConnectToServer(line => { lock (bob) bob.Add(line); }, () => { }, v => { }, () => { });
-		Assert.True(waitFor(() => saw(bob, "REGISTER OK")));
-	}
-
 	[Fact]
 	public void TwoClientsSeeEachOthersMakePositionsRpcsChatRoomsAndScores()
 	{
-		connectBoth();
+		connectTwo();
 		other.Send("POS 5 6");
 
 		GameObject mine = null;
@@ -52,13 +33,7 @@ public class MMONetworkingTests : OutdoorTest
 		other.Send("SENDRPC HorseOfalice DeathMMO");
 		Assert.True(waitFor(() => !mine.activeSelf));
 
-		GameObject log = new GameObject("messages");
-		GameObject raw = new GameObject("raw");
-		raw.AddComponent<UIAnchor>();
-		raw.AddComponent<UILabel>();
-		raw.transform.parent = log.transform;
-		OutdoorMessageManager messages = log.AddComponent<OutdoorMessageManager>();
-		Engine.Step();
+		OutdoorMessageManager messages = messageLog();
 		other.Send("MESSEND alice [Message]:hello");
 		Assert.True(waitFor(() => messages.GetLatestMessages(OutdoorMessageManager.MessageTag.Battle).Count == 1));
 		Assert.Equal("Bob: hello", messages.GetLatestMessages(OutdoorMessageManager.MessageTag.Battle)[0].text);

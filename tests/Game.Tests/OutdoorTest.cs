@@ -2,12 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Xunit;
 
 // Base of the outdoor field's job tests: the servers stand-in (with the map, items, horses and MMO line servers), the
 // game's player known to the game API and the guild API and saved on this device, and a main camera.
 public abstract class OutdoorTest : ServersTest
 {
 	protected GameObject camera;
+	// What the second client on the MMO line server receives, and that client.
+	protected List<string> bob = new List<string>();
+	protected MMOSocket other;
 
 	protected OutdoorTest()
 	{
@@ -55,6 +59,36 @@ public abstract class OutdoorTest : ServersTest
 		bool loaded = false;
 		HorseData.Load(() => loaded = true, null);
 		waitFor(() => loaded);
+	}
+
+	// The game's own client ("alice", on the field with the radar and the horses loaded) and a second MMOSocket ("bob")
+	// that sends the line commands by hand, both registered on the MMO line server.
+	protected void connectTwo()
+	{
+		me("alice", "Alice");
+		known("bob", "Bob");
+		OnlineManager.isMMOMode = true;
+		radar();
+		horses();
+		bool ready = false;
+		MMONetwork.Connect("alice", () => ready = true);
+		Assert.True(waitFor(() => ready));
+		MMOConnecter.myId = "bob";
+		other = MMOSocket.ConnectToServer(line => { lock (bob) bob.Add(line); }, () => { }, v => { }, () => { });
+		Assert.True(waitFor(() => saw(bob, "REGISTER OK")));
+	}
+
+	// The field's message log (chat and notices).
+	protected static OutdoorMessageManager messageLog()
+	{
+		GameObject log = new GameObject("messages");
+		GameObject raw = new GameObject("raw");
+		raw.AddComponent<UIAnchor>();
+		raw.AddComponent<UILabel>();
+		raw.transform.parent = log.transform;
+		OutdoorMessageManager messages = log.AddComponent<OutdoorMessageManager>();
+		Engine.Step();
+		return messages;
 	}
 
 	protected static bool saw(List<string> lines, string start)
