@@ -145,7 +145,7 @@ public class OnlineRoomTests : ServersTest, IDisposable
 		// The master starts: its peer asks each member to spend stamina, this member's peer answers once it is spent.
 		fromPeer(1, "MASTER", "crStaminaDecr");
 		Assert.True(waitFor(() => servers.game.players["p10"].stamina_prev_num == 15, 30f));
-		Assert.True(Engine.RunUntil(() => PUNMessagePeer.peer.DEBUG_Sending != null && PUNMessagePeer.peer.DEBUG_Sending.Contains("mrStaminaOK"), 30f));
+		Assert.True(waitFor(() => PUNMessagePeer.peer.DEBUG_Sending != null && PUNMessagePeer.peer.DEBUG_Sending.Contains("mrStaminaOK"), 30f));
 
 		// The master's start reaches this member, which leaves and loads the mission, then joins the master's new room.
 		bool loaded = false;
@@ -216,7 +216,7 @@ public class OnlineRoomTests : ServersTest, IDisposable
 		});
 		string sent = MessageEncoder.Decode(PUNMessagePeer.peer.DEBUG_Sending)["mes_id"];
 		fromPeer(2, "MEMBER", "mrStaminaOK", MessageEncoder.Encode(new Dictionary<string, string> { { PUNMessagePeer.peer.PeerId, sent } }));
-		Assert.True(Engine.RunUntil(() => loaded, 30f));
+		Assert.True(waitFor(() => loaded, 30f));
 		Assert.Equal("Main_" + Mission.selectedData.stageNo, Application.loadedLevelName);
 		Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom, 30f));
 		Assert.True(PhotonNetwork.isMasterClient);
