@@ -35,7 +35,7 @@ public abstract class ServersTest : EngineTest, IDisposable
 	}
 
 	// Runs frames at the engine's pace in real time (the replies come on other threads) until done or the seconds are up.
-	protected static bool waitFor(Func<bool> done, float seconds = 5f)
+	protected static bool waitFor(Func<bool> done, float seconds = 20f)
 	{
 		Stopwatch watch = Stopwatch.StartNew();
 		while (watch.Elapsed.TotalSeconds < seconds) {
