@@ -17,13 +17,7 @@ public class HotelTests : ServersTest
 		GuildUser account = servers.guild.user("p14");
 		account.coins = FEE + 300;
 		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p14\",\"coins\":0,\"itemEquipped\":[],\"itemAll\":[]}");
-		Engine.RegisterScene("Hotel", _ => {
-			Object.Instantiate(Resources.Load("Scenes/Hotel"));
-			GameObject.Find("Main Camera").tag = "MainCamera";
-			setParts(GameObject.Find("HotelManager").GetComponent<HotelManager>());
-		});
-		Application.LoadLevel("Hotel");
-		Assert.True(waitFor(() => GuildAccount.Me.coins == FEE + 300));
+		loadHotel();
 		int[] before = (int[])servers.game.players["p14"].characters.Clone();
 
 		Object.FindObjectOfType<trayManager>().SendMessage("onClick");
@@ -35,6 +29,26 @@ public class HotelTests : ServersTest
 		Object.FindObjectOfType<WallPopupManager>().SendMessage("onClick");
 		Engine.Run(5f);
 		Assert.Equal(((CharacterParams)CharacterParams.allData()[drawn]).name, GameObject.Find("u_name").GetComponent<UILabel>().text);
+	}
+
+	// A character whose skill is at its highest is not activated and the draw keeps its coins; the result says so.
+	[Fact]
+	public void HotelDrawOfACharacterAtMaxSkill_KeepsTheCoins()
+	{
+		player("p14", "hana");
+		GuildUser account = servers.guild.user("p14");
+		account.coins = FEE + 300;
+		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p14\",\"coins\":0,\"itemEquipped\":[],\"itemAll\":[]}");
+		int[] characters = servers.game.players["p14"].characters;
+		characters[0] = characters[1] = characters[2] = 3;
+		loadHotel();
+
+		Object.FindObjectOfType<trayManager>().SendMessage("onClick");
+		Object.FindObjectOfType<WallPopupManager>().SendMessage("onClick");
+		Engine.Run(5f);
+		Assert.Equal(LanguageManager.getString(0), Object.FindObjectOfType<SimpleDialog>().message.text);
+		Assert.Equal(FEE + 300, account.coins);
+		Assert.Equal(new[] { 3, 3, 3 }, servers.game.players["p14"].characters.Take(3));
 	}
 
 	[Fact]
@@ -65,6 +79,18 @@ public class HotelTests : ServersTest
 			+ Enumerable.Range(0, vmgs.Length).Count(i => before.vmgs[i] != vmgs[i])
 			+ Enumerable.Range(0, me.blades.Length).Count(i => Server.Player.myPlayer().blades[i] != me.blades[i]);
 		Assert.Equal(1, changed);
+	}
+
+	// The Hotel scene, once its account and player have been refreshed.
+	void loadHotel()
+	{
+		Engine.RegisterScene("Hotel", _ => {
+			Object.Instantiate(Resources.Load("Scenes/Hotel"));
+			GameObject.Find("Main Camera").tag = "MainCamera";
+			setParts(GameObject.Find("HotelManager").GetComponent<HotelManager>());
+		});
+		Application.LoadLevel("Hotel");
+		Assert.True(waitFor(() => GuildAccount.Me.coins == FEE + 300 && Object.FindObjectsOfType<Loading>().Length == 0));
 	}
 
 	// The gacha's prefabs, each a part of Scenes/GatyaParts.
