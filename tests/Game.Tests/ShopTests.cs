@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // Job 11: the Shop scene (Scenes/Shop) in VMG mode: the list of VMGs, the materials an upgrade needs, a purchase refused
-// without them and one made with them (activateWeapon; the materials spent on the saved player).
+// without them and one made with them (activateWeapon; the materials spent on the saved player); in blade mode 20 blades.
 public class ShopTests : ServersTest
 {
 	[Fact]
@@ -12,16 +12,7 @@ public class ShopTests : ServersTest
 		player("p11", "hana");
 		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p11\",\"itemEquipped\":[],\"itemAll\":[]}");
 		ShopManager.shopMode = ShopManager.SHOP_MODE_VMG;
-		Object.Instantiate(Resources.Load("Scenes/Shop"));
-		ShopManager shop = GameObject.Find("ShopManager").GetComponent<ShopManager>();
-		shop.LeftMenuPrehab = scene("ShopMenu");
-		shop.paramPrehab = scene("ParamLabel");
-		shop.itemPrehab = scene("ItemDialogPrehab");
-		shop.dialogPrehabSimple = (GameObject)Resources.Load("SimpleDialog/Inform");
-		itemDialog items = shop.itemPrehab.GetComponent<itemDialog>();
-		items.itemPrehab = scene("ItemTile");
-		items.numberPrehab = scene("ItemNumber");
-		items.askDialogPrehab = (GameObject)Resources.Load("SimpleDialog/Question");
+		ShopManager shop = loadShop();
 		Engine.Run(3f);
 		Assert.Equal(VMGParams.allData().Count, shop.LeftMenuObjects.Count);
 		Assert.Equal("A-12", Player.findObject(GameObject.Find("0").transform, "MenuLabel").GetComponent<UILabel>().text);
@@ -46,6 +37,47 @@ public class ShopTests : ServersTest
 		Assert.Equal(2, servers.game.players["p11"].vmgs[0]);
 		Assert.Equal(4, Server.Player.myPlayer().items[7]);
 		Assert.Equal(0, Server.Player.myPlayer().items[8]);
+	}
+
+	// In blade mode a purchase adds 20 blades to the saved player and spends the materials, without the game API.
+	[Fact]
+	public void ShopBlade()
+	{
+		player("p11", "hana");
+		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p11\",\"itemEquipped\":[],\"itemAll\":[]}");
+		ShopManager.shopMode = ShopManager.SHOP_MODE_BLADE;
+		ShopManager shop = loadShop();
+		Engine.Run(3f);
+		Assert.Equal("x20", Player.findObject(GameObject.Find("0").transform, "BladeAmount").GetComponent<UILabel>().text);
+		Server.Player me = Server.Player.myPlayer();
+		me.items[7] = 1;
+		me.items[8] = 3;
+		me.saveAsMe();
+
+		upgrade(shop);
+		ok();
+		Object.FindObjectsOfType<SimpleDialog>().Single().okButton.OnClick();
+		Engine.Step();
+		Assert.Equal(40, Server.Player.myPlayer().blades[0]);
+		Assert.Equal(0, Server.Player.myPlayer().items[7]);
+		Assert.Equal(2, Server.Player.myPlayer().items[8]);
+		Assert.Equal("x40", Player.findObject(GameObject.Find("0").transform, "BladeAmount").GetComponent<UILabel>().text);
+	}
+
+	// The Shop scene with the prefabs its manager and item dialog use.
+	static ShopManager loadShop()
+	{
+		Object.Instantiate(Resources.Load("Scenes/Shop"));
+		ShopManager shop = GameObject.Find("ShopManager").GetComponent<ShopManager>();
+		shop.LeftMenuPrehab = scene("ShopMenu");
+		shop.paramPrehab = scene("ParamLabel");
+		shop.itemPrehab = scene("ItemDialogPrehab");
+		shop.dialogPrehabSimple = (GameObject)Resources.Load("SimpleDialog/Inform");
+		itemDialog items = shop.itemPrehab.GetComponent<itemDialog>();
+		items.itemPrehab = scene("ItemTile");
+		items.numberPrehab = scene("ItemNumber");
+		items.askDialogPrehab = (GameObject)Resources.Load("SimpleDialog/Question");
+		return shop;
 	}
 
 	static GameObject scene(string name)
