@@ -9,7 +9,9 @@ public class OutdoorFieldTests : OutdoorTest
 	public void OutdoorField()
 	{
 		me("alice", "Alice");
+		// As the gate choice leaves them.
 		OnlineManager.isMMOMode = true;
+		Mission.isOnlineMode = false;
 		Engine.RegisterScene("outdoor", _ => {
 			Object.Instantiate(((GameObject)Resources.Load("Scenes/Outdoor")).transform.Find("scene").gameObject);
 			GameObject.Find("Main Camera").tag = "MainCamera";
