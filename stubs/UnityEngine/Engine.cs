@@ -128,7 +128,7 @@ namespace UnityEngine
 			PlayerPrefs.Load();
 			Resources.ClearCache();
 			Application.Reset();
-			Debug.logs.Clear();
+			lock (Debug.logs) Debug.logs.Clear();
 		}
 
 		public static void RegisterScene(string name, Action<string> loader) { scenes[name] = loader; }

@@ -28,7 +28,7 @@ public class PureLogicTests : EngineTest
 		KSParser.PSValue v = KSParser.Parse("{\"a\":1]\"b\":2}");
 		Assert.Equal(1, v.Get("a").ToInt());
 		Assert.Null(v.Get("b"));
-		Assert.Contains(UnityEngine.Debug.logs, l => l.ToString().Contains("[Parse Error]"));
+		lock (UnityEngine.Debug.logs) Assert.Contains(UnityEngine.Debug.logs, l => l.ToString().Contains("[Parse Error]"));
 	}
 
 	[Fact]

@@ -23,7 +23,7 @@ public class MissionTests : EngineTest
 				Assert.Equal(n < 2, m.isOpened);
 			}
 		}
-		Assert.DoesNotContain(UnityEngine.Debug.logs, l => l.ToString().Contains("broken"));
+		lock (UnityEngine.Debug.logs) Assert.DoesNotContain(UnityEngine.Debug.logs, l => l.ToString().Contains("broken"));
 		// The loaded language outlives Engine.Reset; the other tests read Japanese.
 		LanguageManager.nowLanguage = LanguageManager.LANG_JA;
 	}
@@ -45,7 +45,7 @@ public class MissionTests : EngineTest
 	{
 		Mission.MissionData.getDataWithMissionCode(4).clear();
 		var m = new Mission.MissionData("5,false,true,true,8,Cut Short,summary,detail");
-		Assert.Contains(UnityEngine.Debug.logs, l => l.ToString().Contains("Mission data [Cut Short(5)] is broken."));
+		lock (UnityEngine.Debug.logs) Assert.Contains(UnityEngine.Debug.logs, l => l.ToString().Contains("Mission data [Cut Short(5)] is broken."));
 		Assert.False(m.isOpened);
 		Assert.Equal(5, m.Id);
 	}
