@@ -8,20 +8,11 @@ public class OutdoorFieldTests : OutdoorTest
 	[Fact]
 	public void OutdoorField()
 	{
-		me("alice", "Alice");
-		// As the gate choice leaves them.
-		OnlineManager.isMMOMode = true;
-		Mission.isOnlineMode = false;
-		Engine.RegisterScene("outdoor", _ => {
-			Object.Instantiate(((GameObject)Resources.Load("Scenes/Outdoor")).transform.Find("scene").gameObject);
-			GameObject.Find("Main Camera").tag = "MainCamera";
-		});
 		string next = null;
 		Engine.RegisterScene("Street", name => next = name);
-		Engine.RegisterScene("Result", name => next = name);
-		Application.LoadLevel("outdoor");
+		enterField();
 
-		Assert.True(waitFor(() => MMONetwork.findByObjId("PlayerOfalice") != null, 20f));
+		Assert.NotNull(MMONetwork.findByObjId("PlayerOfalice"));
 		Assert.True(servers.mmo.users.ContainsKey("alice"));
 		Assert.True(MapManager.alreadyRenderedMesh.Count == 9);
 		Assert.True(waitFor(() => HorseScript.myHorse != null && HorseScript.myHorse.rider == Player.myPlayer, 10f));

@@ -78,6 +78,20 @@ public abstract class OutdoorTest : ServersTest
 		Assert.True(waitFor(() => saw(bob, "REGISTER OK")));
 	}
 
+	// The game's player enters the outdoor field (Scenes/Outdoor) from the gate choice, until its player object is made.
+	protected void enterField()
+	{
+		me("alice", "Alice");
+		OnlineManager.isMMOMode = true;
+		Mission.isOnlineMode = false;
+		Engine.RegisterScene("outdoor", _ => {
+			UnityEngine.Object.Instantiate(((GameObject)Resources.Load("Scenes/Outdoor")).transform.Find("scene").gameObject);
+			GameObject.Find("Main Camera").tag = "MainCamera";
+		});
+		Application.LoadLevel("outdoor");
+		Assert.True(waitFor(() => MMONetwork.findByObjId("PlayerOfalice") != null, 20f));
+	}
+
 	// The field's message log (chat and notices).
 	protected static OutdoorMessageManager messageLog()
 	{
