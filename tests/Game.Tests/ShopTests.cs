@@ -9,11 +9,7 @@ public class ShopTests : ServersTest
 	[Fact]
 	public void Shop()
 	{
-		player("p11", "hana");
-		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p11\",\"itemEquipped\":[],\"itemAll\":[]}");
-		ShopManager.shopMode = ShopManager.SHOP_MODE_VMG;
-		ShopManager shop = loadShop();
-		Engine.Run(3f);
+		ShopManager shop = openShop(ShopManager.SHOP_MODE_VMG);
 		Assert.Equal(VMGParams.allData().Count, shop.LeftMenuObjects.Count);
 		Assert.Equal("A-12", Player.findObject(GameObject.Find("0").transform, "MenuLabel").GetComponent<UILabel>().text);
 
@@ -43,11 +39,7 @@ public class ShopTests : ServersTest
 	[Fact]
 	public void ShopBlade()
 	{
-		player("p11", "hana");
-		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p11\",\"itemEquipped\":[],\"itemAll\":[]}");
-		ShopManager.shopMode = ShopManager.SHOP_MODE_BLADE;
-		ShopManager shop = loadShop();
-		Engine.Run(3f);
+		ShopManager shop = openShop(ShopManager.SHOP_MODE_BLADE);
 		Assert.Equal("x20", Player.findObject(GameObject.Find("0").transform, "BladeAmount").GetComponent<UILabel>().text);
 		Server.Player me = Server.Player.myPlayer();
 		me.items[7] = 1;
@@ -64,9 +56,12 @@ public class ShopTests : ServersTest
 		Assert.Equal("x40", Player.findObject(GameObject.Find("0").transform, "BladeAmount").GetComponent<UILabel>().text);
 	}
 
-	// The Shop scene with the prefabs its manager and item dialog use.
-	static ShopManager loadShop()
+	// The player p11 in the Shop scene of that mode, with the prefabs its manager and item dialog use.
+	ShopManager openShop(int mode)
 	{
+		player("p11", "hana");
+		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p11\",\"itemEquipped\":[],\"itemAll\":[]}");
+		ShopManager.shopMode = mode;
 		Object.Instantiate(Resources.Load("Scenes/Shop"));
 		ShopManager shop = GameObject.Find("ShopManager").GetComponent<ShopManager>();
 		shop.LeftMenuPrehab = scene("ShopMenu");
@@ -77,6 +72,7 @@ public class ShopTests : ServersTest
 		items.itemPrehab = scene("ItemTile");
 		items.numberPrehab = scene("ItemNumber");
 		items.askDialogPrehab = (GameObject)Resources.Load("SimpleDialog/Question");
+		Engine.Run(3f);
 		return shop;
 	}
 
