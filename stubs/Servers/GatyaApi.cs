@@ -79,7 +79,7 @@ public class GatyaApi
 			return call.refuse(403, "not this player");
 		}
 		Gatya g = gatyas[path[1]];
-		PlayerRecord player = game.players[u.id];
+		PlayerRecord player = guild.playerOf(u);
 		if (path[0] == "ticketGatya") {
 			if (u.gatyaTicket < g.ticket) {
 				return call.refuse(400, "not enough tickets");

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 
 public class GuildApi
 {
@@ -24,16 +25,34 @@ public class GuildApi
 		this.game = game;
 	}
 
-	// The guild account of a game API player, made on first use; null for an unknown player.
-	public GuildUser user(string id)
+	// The guild account of that id: a game API player's, or one that the game made by use (its first request signed by that id);
+	// null for an id that is neither.
+	public GuildUser user(string id, string signer = null)
 	{
-		if (id == null || !game.players.ContainsKey(id)) {
+		if (id == null || !users.ContainsKey(id) && id != signer && !game.players.ContainsKey(id)) {
 			return null;
 		}
 		if (!users.ContainsKey(id)) {
 			users[id] = new GuildUser { id = id };
 		}
 		return users[id];
+	}
+
+	// The game API player of a guild account: the one of its id, or the one whose backup it keeps.
+	public PlayerRecord playerOf(GuildUser u)
+	{
+		PlayerRecord p;
+		if (game.players.TryGetValue(u.id, out p)) {
+			return p;
+		}
+		try {
+			JsonElement id;
+			if (u.backup != null && JsonDocument.Parse(u.backup).RootElement.TryGetProperty("playerid", out id) && game.players.TryGetValue(id.GetString() ?? "", out p)) {
+				return p;
+			}
+		} catch (JsonException) {
+		}
+		return new PlayerRecord { playerid = u.id };
 	}
 
 	public string Handle(Call call)
@@ -54,7 +73,7 @@ public class GuildApi
 		}
 		if (path[0] == "users" && path.Length >= 2) {
 			string id = (path[1] == "backups" || path[1] == "items") && path.Length == 3 ? path[2] : path[1];
-			GuildUser u = user(id);
+			GuildUser u = user(id, call.header("signature") == null ? null : caller);
 			if (u == null) {
 				return call.refuse(404, "unknown player");
 			}
@@ -130,7 +149,7 @@ public class GuildApi
 
 	string account(GuildUser u)
 	{
-		PlayerRecord player = game.players[u.id];
+		PlayerRecord player = playerOf(u);
 		return Json.Write(new {
 			u.registeredDate, u.email, u.guild, u.token, player.name, u.backup, u.profilePic, u.id, u.summery, u.coins,
 			u.gatyaTicket, u.rating, u.isHidingAds, u.itemAll, u.itemEquipped,
@@ -197,7 +216,7 @@ public class GuildApi
 			return Json.Write(new { unreadNum = unread.Count, isGoldNotify = u.goldNotice > 0, achievement = unread.LastOrDefault() });
 		}
 		if (operation == "getall") {
-			game.players[u.id].gold += u.goldNotice;
+			playerOf(u).gold += u.goldNotice;
 			u.goldNotice = 0;
 			return Json.Write(u.achievements);
 		}

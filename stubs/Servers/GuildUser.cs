@@ -1,4 +1,4 @@
-// What the guild API keeps for one player (the same id as in the game API).
+// What the guild API keeps for one player: a game API player's id, or one that the game made (GuildAccount.PlayerId).
 using System;
 using System.Collections.Generic;
 

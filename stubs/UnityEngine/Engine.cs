@@ -120,6 +120,7 @@ namespace UnityEngine
 			coroutines.Clear();
 			invokes.Clear();
 			pendingDestroys.Clear();
+			scenes.Clear();
 			pendingLevel = null;
 			fixedTimeLeft = 0f;
 			quit = false;
@@ -148,19 +149,21 @@ namespace UnityEngine
 				return;
 			}
 			Action<string> loader = FindLoader(name);
-			if (loader == null)
+			string layout = loader == null ? Resources.SceneLayout(name) : null;
+			if (loader == null && layout == null)
 			{
 				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
 				return;
 			}
 			foreach (GameObject go in objects.ToArray())
 				if (!go.destroyed && go.transform.parent == null && !go.keptOnLoad) go.DestroyNow(true);
-			Application.loadedLevelName = name;
+			Application.loadedLevelName = string.Equals(layout, name, StringComparison.OrdinalIgnoreCase) ? layout : name;
 			Time.LevelLoaded();
 			loading = true;
 			try
 			{
-				loader(name);
+				if (loader != null) loader(name);
+				else LoadScene(layout);
 			}
 			catch (Exception e)
 			{
@@ -170,6 +173,16 @@ namespace UnityEngine
 			{
 				loading = false;
 			}
+		}
+
+		// A scene's layout is the "scene" part of its prefab: its objects are made as the scene's own, at the root.
+		static void LoadScene(string layout)
+		{
+			GameObject scene = ((GameObject)Resources.Load("Scenes/" + layout)).transform.Find("scene").gameObject;
+			Transform made = ((GameObject)Clone(scene, null, null)).transform;
+			foreach (Transform t in made.children) t.parentTransform = null;
+			made.children.Clear();
+			DestroyGameObject(made.gameObject, false);
 		}
 
 		static Action<string> FindLoader(string name)

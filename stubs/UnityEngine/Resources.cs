@@ -1,8 +1,20 @@
 // Stand-in for UnityEngine.Resources (Unity 4.x engine): loads from the folder named by env GAME_RESOURCES (default: Resources/ beside
-// the program). A text file is a TextAsset, a .prefab file a prefab in the plain format (one object a line, children indented by a
-// tab, "name: ComponentType, ComponentType"), any other file a blank placeholder of the asked type; nothing there gives null.
+// the program). A text file is a TextAsset, a .prefab file a prefab in the plain format below, any other file a blank placeholder of
+// the asked type; nothing there gives null.
+//
+// The plain prefab format (the stand-in's own; a scene's layout, Scenes/<name>.prefab, is one too):
+//   name: ComponentType, ComponentType     an object with its components (the first line is the prefab's root; "name" alone: none);
+//                                          children are indented by one tab more than their parent; "#" starts a comment line.
+//   Type.member = value                    indented like a child of the object, sets a public field or property of its component
+//   member = value                         of that type (Transform too), or of the object itself (tag, layer, active).
+// A value is read by the member's type: text for a string ("" for an empty one), a number, true/false, an enum's name, numbers
+// apart for a vector, rotation or color ("0 1.5 0"); for an object or a component, the object of this prefab of that name or
+// path ("UI Root/title", the root's own name left out), or "@path" for the resource at that path ("@SimpleDialog/Inform");
+// "[a, b, c]" for an array or a list of those. A component's public GameObject or Component field left unset is bound to the
+// object of the same name in the prefab.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 
@@ -55,6 +67,19 @@ namespace UnityEngine
 
 		internal static void ClearCache() { loaded.Clear(); }
 
+		// The name of the scene layout (Scenes/<name>.prefab, its case aside) that LoadLevel(name) loads: the scene's own, or for
+		// "Main_3" the one that the missions share ("Main"); null when there is none.
+		internal static string SceneLayout(string name)
+		{
+			string dir = Path.Combine(Root(), "Scenes");
+			if (!Directory.Exists(dir)) return null;
+			string[] files = Directory.GetFiles(dir, "*.prefab");
+			foreach (string asked in new[] { name, name.Contains("_") ? name.Substring(0, name.LastIndexOf('_')) : null })
+				foreach (string f in files)
+					if (string.Equals(Path.GetFileNameWithoutExtension(f), asked, StringComparison.OrdinalIgnoreCase)) return Path.GetFileNameWithoutExtension(f);
+			return null;
+		}
+
 		static string FindFile(string path)
 		{
 			string full = Path.Combine(Root(), path);
@@ -106,6 +131,7 @@ namespace UnityEngine
 		static GameObject Prefab(string name, string[] lines)
 		{
 			List<GameObject> made = new List<GameObject>();
+			List<KeyValuePair<GameObject, string>> values = new List<KeyValuePair<GameObject, string>>();
 			List<KeyValuePair<int, GameObject>> stack = new List<KeyValuePair<int, GameObject>>();
 			Engine.buildingPrefab = true;
 			try
@@ -115,10 +141,15 @@ namespace UnityEngine
 					if (raw.Trim().Length == 0 || raw.TrimStart().StartsWith("#")) continue;
 					int depth = raw.Length - raw.TrimStart('\t').Length;
 					string line = raw.Trim();
+					while (stack.Count > 0 && stack[stack.Count - 1].Key >= depth) stack.RemoveAt(stack.Count - 1);
+					if (line.Contains(" = ") && stack.Count > 0)
+					{
+						values.Add(new KeyValuePair<GameObject, string>(stack[stack.Count - 1].Value, line));
+						continue;
+					}
 					int colon = line.EndsWith(":") ? line.Length - 1 : line.IndexOf(": ");
 					string objectName = (colon < 0 ? line : line.Substring(0, colon)).Trim();
 					GameObject go = new GameObject(objectName);
-					while (stack.Count > 0 && stack[stack.Count - 1].Key >= depth) stack.RemoveAt(stack.Count - 1);
 					if (stack.Count > 0)
 					{
 						go.transform.parentTransform = stack[stack.Count - 1].Value.transform;
@@ -142,12 +173,98 @@ namespace UnityEngine
 			{
 				Engine.buildingPrefab = false;
 			}
+			foreach (KeyValuePair<GameObject, string> v in values) Set(name, v.Key, v.Value, made);
 			foreach (GameObject go in made)
 				foreach (Component c in go.components)
 					if (!(c is Transform)) Bind(c, made);
 			GameObject root = made[0];
 			root.name = name;
 			return root;
+		}
+
+		// A "Type.member = value" or "member = value" line of the object go.
+		static void Set(string prefab, GameObject go, string line, List<GameObject> made)
+		{
+			int eq = line.IndexOf(" = ");
+			string member = line.Substring(0, eq).Trim(), text = line.Substring(eq + 3).Trim();
+			int dot = member.LastIndexOf('.');
+			object target = go;
+			if (dot >= 0)
+			{
+				Type type = Engine.FindType(member.Substring(0, dot));
+				target = type == null ? null : go.GetComponent(type);
+				member = member.Substring(dot + 1);
+			}
+			Type of = target?.GetType();
+			FieldInfo f = of?.GetField(member, BindingFlags.Instance | BindingFlags.Public);
+			PropertyInfo p = f == null ? of?.GetProperty(member, BindingFlags.Instance | BindingFlags.Public) : null;
+			try
+			{
+				if (f != null) f.SetValue(target, Value(f.FieldType, text, made));
+				else if (p != null && p.CanWrite) p.SetValue(target, Value(p.PropertyType, text, made));
+				else Debug.LogError("Prefab " + prefab + ": " + go.name + " has no " + line.Substring(0, eq).Trim());
+			}
+			catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException)
+			{
+				Debug.LogError("Prefab " + prefab + ": " + go.name + ": can't read " + line + " (" + e.Message + ")");
+			}
+		}
+
+		static object Value(Type type, string text, List<GameObject> made)
+		{
+			Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+			if (element != null)
+			{
+				List<string> parts = Split(text.Trim('[', ']'));
+				Array array = Array.CreateInstance(element, parts.Count);
+				for (int i = 0; i < parts.Count; i++) array.SetValue(Value(element, parts[i], made), i);
+				if (type.IsArray) return array;
+				System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);
+				foreach (object o in array) list.Add(o);
+				return list;
+			}
+			if (type == typeof(string)) return text == "\"\"" ? "" : text;
+			if (type.IsEnum) return Enum.Parse(type, text);
+			if (type.IsPrimitive) return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+			if (typeof(Object).IsAssignableFrom(type))
+			{
+				if (text.StartsWith("@")) return Load(text.Substring(1), type == typeof(Object) ? typeof(GameObject) : type);
+				GameObject go = made.Find(o => Named(o, text));
+				if (go == null) throw new ArgumentException("no object " + text);
+				return type.IsInstanceOfType(go) ? go : (object)go.GetComponent(type);
+			}
+			string[] numbers = text.Trim('(', ')').Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+			object[] args = Array.ConvertAll(numbers, n => (object)float.Parse(n, CultureInfo.InvariantCulture));
+			return Activator.CreateInstance(type, args);
+		}
+
+		// Splits a list at its commas, not at those inside parentheses.
+		static List<string> Split(string text)
+		{
+			List<string> parts = new List<string>();
+			int depth = 0, from = 0;
+			for (int i = 0; i <= text.Length; i++)
+			{
+				if (i < text.Length && text[i] == '(') depth++;
+				else if (i < text.Length && text[i] == ')') depth--;
+				else if (i == text.Length || text[i] == ',' && depth == 0)
+				{
+					string part = text.Substring(from, i - from).Trim();
+					if (part.Length > 0) parts.Add(part);
+					from = i + 1;
+				}
+			}
+			return parts;
+		}
+
+		// Whether go is at the path given: its name, its parents' names before it (the prefab's root left out).
+		static bool Named(GameObject go, string path)
+		{
+			Transform t = go.transform;
+			string[] names = path.Split('/');
+			for (int i = names.Length - 1; i >= 0; i--, t = t.parentTransform)
+				if (t == null || t.gameObject.name != names[i]) return false;
+			return true;
 		}
 
 		static void Bind(Component c, List<GameObject> made)

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using Xunit;
 
 // Base of the tests that use the engine stand-in: each starts from a fresh engine with its own data folder.
 public abstract class EngineTest : IDisposable
@@ -13,6 +14,12 @@ public abstract class EngineTest : IDisposable
 		Directory.CreateDirectory(dataDir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 		Engine.Reset();
+	}
+
+	// The user's input, as typed to the host ("click NAME", "type NAME TEXT", ...).
+	protected static void input(string line)
+	{
+		Assert.True(Host.Do(line), line);
 	}
 
 	public void Dispose()

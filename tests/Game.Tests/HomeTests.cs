@@ -2,29 +2,30 @@ using UnityEngine;
 using Xunit;
 
 // Job 3: Home leads on to the title; coming back from the item gacha, the title's opening movie is skipped.
-public class HomeTests : EngineTest
+public class HomeTests : ServersTest
 {
 	[Fact]
 	public void Home()
 	{
-		FlagManager.setFlag(FlagManager.FLAG_LANGUAGE_SELECTED, true);
-		Engine.RegisterScene("Home", _ => new GameObject("HomeManager").AddComponent<HomeManager>());
-		Engine.RegisterScene("Opening", _ => {
-			Object.Instantiate(((GameObject)Resources.Load("Scenes/Opening")).transform.Find("scene").gameObject);
-		});
-		Application.LoadLevel("Home");
+		Application.LoadLevel("Opening");
+		Engine.Step();
+		Engine.Step();
+		input("click done");
+		Assert.Equal("Home", Application.loadedLevelName);
 		Engine.Step();
 		Assert.Equal("Opening", Application.loadedLevelName);
 		Engine.Step();
 		Assert.True(GameObject.Find("movie").activeSelf);
 
-		HomeManager.skipMode = HomeManager.MovieSkipMode.SkipAndShowGatya;
-		Application.LoadLevel("Home");
+		player("p3", "Armin");
+		Application.LoadLevel("ItemGatya");
 		Engine.Step();
+		input("click exit");
+		Assert.True(waitFor(() => Application.loadedLevelName == "Opening"));
 		Engine.Step();
 		Assert.Null(GameObject.Find("movie"));
 		Assert.Equal(HomeManager.MovieSkipMode.None, HomeManager.skipMode);
-		OpeningManager.manager.SendMessage("OnClickStart");
-		Assert.NotNull(GameObject.Find("namePrehab(Clone)"));
+		input("click Start_main");
+		Assert.NotNull(GameObject.Find("newsPrehab(Clone)"));
 	}
 }

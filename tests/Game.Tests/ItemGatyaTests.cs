@@ -3,7 +3,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Job 13: the ItemGatya scene (Scenes/ItemGatya) with the gacha API of the servers stand-in: the gacha's price and logo,
+// Job 13: the ItemGatya scene  with the gacha API of the servers stand-in: the gacha's price and logo,
 // a draw refused for too few coins, and a draw that takes them and shows the item drawn.
 public class ItemGatyaTests : ServersTest
 {
@@ -11,18 +11,8 @@ public class ItemGatyaTests : ServersTest
 	public void ItemGatya()
 	{
 		player("p13", "hana");
-		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p13\",\"coins\":0,\"gatyaTicket\":0,\"itemEquipped\":[],\"itemAll\":[]}");
-		Object.Instantiate(Resources.Load("Scenes/ItemGatya"));
-		GameObject camera = GameObject.Find("Main Camera");
-		camera.tag = "MainCamera";
-		ItemGatyaManager gatya = GameObject.Find("ItemGatyaManager").GetComponent<ItemGatyaManager>();
-		gatya.gatyaCamera = camera.GetComponent<ShakeCamera>();
-		gatya.itemGatyaCamera = camera.GetComponent<ItemGatyaCamera>();
-		gatya.cameraAxisManager = camera.GetComponent<CameraAxisManager>();
-		gatya.itemGatyaCamera.origin = gatya.originObject.transform;
-		gatya.nowLoadingPrefab = (GameObject)Resources.Load("NowLoading");
-		GatyaUIManager ui = gatya.UIManager;
-		ui.itemParamsLabels = Enumerable.Range(0, 3).Select(i => GameObject.Find("param_" + i).GetComponent<UILabel>()).ToArray();
+		Application.LoadLevel("ItemGatya");
+		GatyaUIManager ui = GameObject.Find("UIManager").GetComponent<GatyaUIManager>();
 		GatyaApi.Gatya medieval = servers.gatya.gatyas["Medieval"];
 
 		Assert.True(waitFor(() => !string.IsNullOrEmpty(ui.coinGoldLabel.text)));
@@ -30,13 +20,13 @@ public class ItemGatyaTests : ServersTest
 		Texture2D logo = (Texture2D)GameObject.Find("logo").GetComponent<UITexture>().mainTexture;
 		Assert.Equal(medieval.logo, Encoding.UTF8.GetString(logo.EncodeToPNG()));
 
-		gatya.OnClickStartGatya();
+		input("click gatyaButton");
 		Assert.True(waitFor(() => Object.FindObjectsOfType<SimpleDialog>().Length == 1));
 		Assert.Equal(LanguageManager.getString(339), Object.FindObjectOfType<SimpleDialog>().message.text);
 
 		GuildUser account = servers.guild.user("p13");
 		account.coins = medieval.coin + 500;
-		gatya.OnClickStartGatya();
+		input("click gatyaButton");
 		Assert.True(waitFor(() => account.itemAll.Count == 1 && !string.IsNullOrEmpty(ui.itemNameLabel.text)));
 		Assert.Equal(500, account.coins);
 		string drawn = account.itemAll[0];

@@ -5,25 +5,22 @@ using Xunit;
 
 public class LanguageTests : EngineTest
 {
+	// A fresh device's title sends the user to choose a language.
 	[Fact]
 	public void Language()
 	{
-		Engine.RegisterScene("Language", _ => {
-			new GameObject("poplist").AddComponent<UIPopupList>();
-			new GameObject("choose").AddComponent<UILabel>();
-			new GameObject("LanguageSelect").AddComponent<LanguageSelect>();
-		});
-		Engine.RegisterScene("Home", _ => { });
-		Application.LoadLevel("Language");
+		Application.LoadLevel("Opening");
 		Engine.Step();
+		Engine.Step();
+		Assert.Equal("Language", Application.loadedLevelName);
 		UILabel choose = GameObject.Find("choose").GetComponent<UILabel>();
 		Assert.Equal("言語を選んでください", choose.text);
 
-		GameObject.Find("poplist").GetComponent<UIPopupList>().value = "English";
+		input("type poplist English");
 		Assert.Equal(LanguageManager.LANG_EN, LanguageManager.nowLanguage);
 		Assert.Equal("Choose a language", choose.text);
 
-		GameObject.Find("LanguageSelect").GetComponent<LanguageSelect>().done();
+		input("click done");
 		Assert.True(FlagManager.getFlag(FlagManager.FLAG_LANGUAGE_SELECTED));
 		Assert.Equal("Home", Application.loadedLevelName);
 		LanguageManager.nowLanguage = LanguageManager.LANG_JA;

@@ -1,28 +1,24 @@
 using UnityEngine;
 using Xunit;
 
-// Job 1: the title (Opening) asks a new player's name and registers it; a known player goes on to Street.
+// Job 1: the title (Opening) asks a new player's name and registers it; a later launch goes through the news to Street.
 public class OpeningTests : ServersTest
 {
-	OpeningManager manager;
-
-	void scene()
+	// A launch from the title: on a fresh device the title first sends the user to choose a language, and Home brings it back.
+	void launch()
 	{
-		FlagManager.setFlag(FlagManager.FLAG_LANGUAGE_SELECTED, true);
-		Engine.RegisterScene("Opening", _ => {
-			GameObject scene = (GameObject)Object.Instantiate(((GameObject)Resources.Load("Scenes/Opening")).transform.Find("scene").gameObject);
-			manager = scene.GetComponentInChildren<OpeningManager>();
-			manager.dialogPrehab = (GameObject)Resources.Load("SimpleDialog/Inform");
-			manager.dialogAskPrehab = (GameObject)Resources.Load("SimpleDialog/Question");
-		});
-		Engine.RegisterScene("Main_", _ => { });
-		Engine.RegisterScene("Street", _ => { });
 		Application.LoadLevel("Opening");
 		Engine.Step();
-		manager.SendMessage("OnClickStart");
+		if (Application.loadedLevelName == "Language") {
+			Engine.Step();
+			input("click done");
+			Engine.Step();
+		}
+		Assert.Equal("Opening", Application.loadedLevelName);
+		input("click Start_main");
 		Assert.False(GameObject.Find("namePrehab(Clone)") || GameObject.Find("newsPrehab(Clone)"));
 		Engine.Run(GameObject.Find("movie").GetComponent<opmovie>().length + 0.1f);
-		manager.SendMessage("OnClickStart");
+		input("click Start_main");
 	}
 
 	SimpleDialog dialog(string name)
@@ -31,24 +27,35 @@ public class OpeningTests : ServersTest
 		return GameObject.Find(name + "(Clone)").GetComponent<SimpleDialog>();
 	}
 
-	// Enters the name and presses the button (and OK when the name is asked about); gives the refusal shown.
+	// Types the name and taps the button (and OK when the name is asked about); gives the refusal shown.
 	string refused(string name, bool asked = false)
 	{
-		GameObject.Find("namefield").GetComponent<UIInput>().value = name;
-		GameObject.Find("button").GetComponent<UIButton>().OnClick();
-		if (asked) dialog("Question").okButton.OnClick();
-		SimpleDialog d = dialog("Inform");
-		string text = d.message.text;
-		d.okButton.OnClick();
+		input("type namefield " + name);
+		input("click button");
+		if (asked) {
+			dialog("Question");
+			input("click okButton");
+		}
+		string text = dialog("Inform").message.text;
+		input("click okButton");
 		Engine.Step();
 		return text;
+	}
+
+	void register(string name)
+	{
+		input("type namefield " + name);
+		input("click button");
+		dialog("Question");
+		input("click okButton");
+		Assert.True(waitFor(() => Application.loadedLevelName == "Main_0"));
 	}
 
 	[Fact]
 	public void Opening_FirstLaunch()
 	{
 		servers.game.players["p0"] = new PlayerRecord { playerid = "p0", name = "Taken" };
-		scene();
+		launch();
 		string invalid = LanguageManager.getString(LanguageManager.StringTableIndex.COLUMN_INVALID_USERNAME);
 		Assert.Equal(invalid, refused(""));
 		Assert.Equal(invalid, refused("Abcdefghijk"));
@@ -56,24 +63,24 @@ public class OpeningTests : ServersTest
 		Assert.Equal(LanguageManager.getString(LanguageManager.StringTableIndex.COLUMN_ALREADY_EXIST_USERNAME), refused("Taken", true));
 		Assert.Single(servers.game.players);
 
-		GameObject.Find("namefield").GetComponent<UIInput>().value = "Eren10";
-		GameObject.Find("button").GetComponent<UIButton>().OnClick();
-		dialog("Question").okButton.OnClick();
-		Assert.True(waitFor(() => Application.loadedLevelName == "Main_0"));
+		register("Eren10");
 		Assert.Contains(servers.game.players.Values, p => p.name == "Eren10");
 		Assert.Equal("Eren10", Server.Player.myPlayer().name);
 		Assert.True(FlagManager.getFlag(FlagManager.FLAG_DONE_FIRST_LAUNCH));
+		Assert.True(waitFor(() => servers.guild.users.ContainsKey(GuildAccount.PlayerId) && servers.guild.users[GuildAccount.PlayerId].backup != null));
 	}
 
 	[Fact]
 	public void Opening_LaterLaunch()
 	{
-		player("p1", "Mikasa");
-		FlagManager.setFlag(FlagManager.FLAG_DONE_FIRST_LAUNCH, true);
-		scene();
-		servers.guild.users["p1"].coins = 55;
+		launch();
+		register("Mikasa");
+		Engine.Reset();
+		servers.guild.users[GuildAccount.PlayerId].coins = 55;
+
+		launch();
 		Assert.True(waitFor(() => GameObject.Find("OnLineFile") != null));
-		GameObject.Find("newsPrehab(Clone)").transform.Find("button").GetComponent<UIButton>().OnClick();
+		input("click button");
 		Assert.True(waitFor(() => Application.loadedLevelName == "Street"));
 		Assert.InRange(SecurePrefs.GetInt("time_offset", 99), -2, 2);
 		Assert.Equal(55, GuildAccount.Me.coins);

@@ -24,11 +24,11 @@ public abstract class ServersTest : EngineTest, IDisposable
 		Dispose();
 	}
 
-	// A player the servers know, saved on this device as the game's own player.
+	// A player the servers know, saved on this device as the game's own player after its first launch.
 	protected Server.Player player(string id, string name)
 	{
 		servers.game.players[id] = new PlayerRecord { playerid = id, name = name, invite_code = "INVITE" + id, stamina_prev_time = GameApi.timeText(DateTime.Now) };
-		SecurePrefs.SetString(GuildAccount.KEY_ID, id);
+		FlagManager.setFlag(FlagManager.FLAG_DONE_FIRST_LAUNCH, true);
 		Server.Player me = new Server.Player(id, name);
 		me.saveAsMe();
 		return me;
