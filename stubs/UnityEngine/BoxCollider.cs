@@ -5,5 +5,7 @@ namespace UnityEngine
 	{
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
+
+		internal override Bounds LocalBox() { return new Bounds(center, size); }
 	}
 }

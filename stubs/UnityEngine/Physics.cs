@@ -1,4 +1,8 @@
-// Stand-in for UnityEngine.Physics (Unity 4.x engine): there is no physics scene, so a ray hits nothing.
+// Stand-in for UnityEngine.Physics (Unity 4.x engine): RaycastAll and OverlapSphere test the bounds of the live objects' enabled
+// colliders (triggers too, as Unity 4's queries hit them); no bodies move. Raycast still misses: the player's prefab here has Unity's default unit box at its feet (the plain prefab format
+// keeps no collider size), which Player's own ground ray, cast from 2 units above its feet, would hit, lifting it every frame.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public static class Physics
@@ -21,10 +25,69 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray.origin, ray.direction, out hitInfo, distance); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask); }
-		public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return new RaycastHit[0]; }
-		public static Collider[] OverlapSphere(Vector3 position, float radius) { return new Collider[0]; }
+		public static RaycastHit[] RaycastAll(Ray ray) { return Hits(ray.origin, ray.direction, Mathf.Infinity, DefaultRaycastLayers); }
+		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return Hits(ray.origin, ray.direction, distance, DefaultRaycastLayers); }
+
+		// As Unity 4's did, it tests the colliders' bounds, not their shapes.
+		public static Collider[] OverlapSphere(Vector3 position, float radius)
+		{
+			return Colliders().FindAll(c =>
+			{
+				Bounds b = c.bounds;
+				return (Vector3.Max(b.min, Vector3.Min(position, b.max)) - position).sqrMagnitude <= radius * radius;
+			}).ToArray();
+		}
 		public static void IgnoreCollision(Collider a, Collider b) { }
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { }
+
+		static List<Collider> Colliders()
+		{
+			List<Collider> all = new List<Collider>();
+			foreach (GameObject go in Engine.LiveObjects())
+				foreach (Component c in go.components)
+					if (c is Collider collider && collider.live) all.Add(collider);
+			return all;
+		}
+
+		// The hits of the colliders in layerMask, nearest first.
+		static RaycastHit[] Hits(Vector3 origin, Vector3 direction, float distance, int layerMask)
+		{
+			List<RaycastHit> hits = new List<RaycastHit>();
+			foreach (Collider c in Colliders())
+				if ((layerMask & (1 << c.gameObject.layer)) != 0 && Hit(c, origin, direction, distance, out RaycastHit hit)) hits.Add(hit);
+			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+			return hits.ToArray();
+		}
+
+		// The slab test of the ray against c's bounds; a ray that starts inside them misses, as in Unity.
+		internal static bool Hit(Collider c, Vector3 origin, Vector3 direction, float distance, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			Bounds b = c.bounds;
+			Vector3 d = direction.normalized, lo = b.min, hi = b.max;
+			float near = 0f, far = distance;
+			int face = -1;
+			for (int i = 0; i < 3; i++)
+			{
+				if (d[i] == 0f)
+				{
+					if (origin[i] < lo[i] || origin[i] > hi[i]) return false;
+					continue;
+				}
+				float t1 = (lo[i] - origin[i]) / d[i], t2 = (hi[i] - origin[i]) / d[i];
+				if (Mathf.Min(t1, t2) > near)
+				{
+					near = Mathf.Min(t1, t2);
+					face = i;
+				}
+				far = Mathf.Min(far, Mathf.Max(t1, t2));
+				if (near > far) return false;
+			}
+			if (face < 0) return false;
+			Vector3 normal = Vector3.zero;
+			normal[face] = -Mathf.Sign(d[face]);
+			hit = new RaycastHit { collider = c, point = origin + d * near, distance = near, normal = normal };
+			return true;
+		}
 	}
 }
