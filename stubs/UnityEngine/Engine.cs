@@ -61,6 +61,7 @@ namespace UnityEngine
 					CallAll("FixedUpdate");
 					RunCoroutines(Phase.Fixed);
 				}
+				Physics.Simulate();
 				Time.deltaTime = frameDelta;
 				CallAll("Update");
 				RunCoroutines(Phase.Update);

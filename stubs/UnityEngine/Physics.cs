@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Physics (Unity 4.x engine): RaycastAll and OverlapSphere test the bounds of the live objects' enabled
-// colliders (triggers too, as Unity 4's queries hit them); no bodies move. Raycast still misses: the player's prefab here has Unity's default unit box at its feet (the plain prefab format
+// colliders (triggers too, as Unity 4's queries hit them), and triggers get their messages as those bounds come to overlap or part;
+// no bodies move. Raycast still misses: the player's prefab here has Unity's default unit box at its feet (the plain prefab format
 // keeps no collider size), which Player's own ground ray, cast from 2 units above its feet, would hit, lifting it every frame.
 using System.Collections.Generic;
 
@@ -9,6 +10,8 @@ namespace UnityEngine
 	{
 		public const int DefaultRaycastLayers = -5;
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
+		static List<KeyValuePair<Collider, Collider>> touching = new List<KeyValuePair<Collider, Collider>>();
 
 		public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return false; }
@@ -88,6 +91,44 @@ namespace UnityEngine
 			normal[face] = -Mathf.Sign(d[face]);
 			hit = new RaycastHit { collider = c, point = origin + d * near, distance = near, normal = normal };
 			return true;
+		}
+
+		// Unity sends trigger messages only when one of the pair has a Rigidbody (or a CharacterController). The game moves its player
+		// itself, and its prefab here (CHARA_Aki, whose Player takes the doors' OnTriggerEnter/Exit) has no Rigidbody, so a trigger is
+		// all a pair needs here.
+		internal static void Simulate()
+		{
+			List<Collider> all = Colliders();
+			List<Bounds> boxes = all.ConvertAll(c => c.bounds);
+			List<KeyValuePair<Collider, Collider>> now = new List<KeyValuePair<Collider, Collider>>();
+			for (int i = 0; i < all.Count; i++)
+				if (all[i].isTrigger)
+					for (int j = 0; j < all.Count; j++)
+						if ((!all[j].isTrigger || j > i) && all[i].gameObject != all[j].gameObject && Overlap(boxes[i], boxes[j]))
+							now.Add(new KeyValuePair<Collider, Collider>(all[i], all[j]));
+			List<KeyValuePair<Collider, Collider>> before = touching;
+			touching = now;
+			foreach (KeyValuePair<Collider, Collider> pair in before)
+				if (!now.Exists(p => Same(p, pair))) Send(pair, "OnTriggerExit");
+			foreach (KeyValuePair<Collider, Collider> pair in now)
+				if (!before.Exists(p => Same(p, pair))) Send(pair, "OnTriggerEnter");
+		}
+
+		static bool Overlap(Bounds a, Bounds b)
+		{
+			Vector3 lo = Vector3.Max(a.min, b.min), hi = Vector3.Min(a.max, b.max);
+			return lo.x <= hi.x && lo.y <= hi.y && lo.z <= hi.z;
+		}
+
+		static bool Same(KeyValuePair<Collider, Collider> a, KeyValuePair<Collider, Collider> b)
+		{
+			return ReferenceEquals(a.Key, b.Key) && ReferenceEquals(a.Value, b.Value);
+		}
+
+		static void Send(KeyValuePair<Collider, Collider> pair, string message)
+		{
+			Engine.Message(pair.Key.gameObject, message, pair.Value);
+			Engine.Message(pair.Value.gameObject, message, pair.Key);
 		}
 	}
 }

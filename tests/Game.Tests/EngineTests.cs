@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -26,9 +27,16 @@ public class EngineRunsGameCodeTests : EngineTest
 	}
 }
 
-// The engine stand-in's physics: rays against the colliders' bounds.
+// The engine stand-in's physics: rays and triggers against the colliders' bounds.
 public class EnginePhysicsTests : EngineTest
 {
+	class TriggerLog : MonoBehaviour
+	{
+		public List<string> calls = new List<string>();
+		void OnTriggerEnter(Collider other) { calls.Add("enter " + other.name); }
+		void OnTriggerExit(Collider other) { calls.Add("exit " + other.name); }
+	}
+
 	static BoxCollider box(string name, Vector3 position)
 	{
 		BoxCollider c = new GameObject(name).AddComponent<BoxCollider>();
@@ -59,5 +67,30 @@ public class EnginePhysicsTests : EngineTest
 		far.enabled = false;
 		Assert.Empty(hit(Mathf.Infinity));
 		Assert.False(far.Raycast(ray, out h, 100f));
+	}
+
+	[Fact]
+	public void ABodyGetsOnTriggerEnterAndExitAsItMovesThroughATrigger()
+	{
+		SphereCollider door = new GameObject("door").AddComponent<SphereCollider>();
+		door.isTrigger = true;
+		door.transform.position = new Vector3(0f, 0f, 5f);
+		GameObject body = new GameObject("body", typeof(CapsuleCollider), typeof(TriggerLog));
+		List<string> calls = body.GetComponent<TriggerLog>().calls;
+		Engine.Step();
+		Assert.Empty(calls);
+
+		body.transform.position = new Vector3(0f, 0f, 4f);
+		Engine.Step();
+		Engine.Step();
+		Assert.Equal(new[] { "enter door" }, calls);
+		body.transform.position = new Vector3(0f, 0f, 7f);
+		Engine.Step();
+		Assert.Equal(new[] { "enter door", "exit door" }, calls);
+		body.transform.position = door.transform.position;
+		Engine.Step();
+		door.enabled = false;
+		Engine.Step();
+		Assert.Equal(new[] { "enter door", "exit door", "enter door", "exit door" }, calls);
 	}
 }
