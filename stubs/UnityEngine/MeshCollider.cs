@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.MeshCollider (Unity 4.x engine): the box around its mesh's vertices stands for it.
+// Stand-in for UnityEngine.MeshCollider (Unity 4.x engine): the box around its mesh's vertices stands for it, but a ray tests the
+// mesh's triangles (the ground of a map is a mesh whose box says little of its height).
 namespace UnityEngine
 {
 	public sealed class MeshCollider : Collider
@@ -16,6 +17,28 @@ namespace UnityEngine
 				hi = Vector3.Max(hi, v);
 			}
 			return new Bounds((lo + hi) / 2f, hi - lo);
+		}
+
+		// The nearest triangle that the ray (d normalized) crosses within distance, either side facing it.
+		internal bool Hit(Vector3 origin, Vector3 d, float distance, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			Vector3[] v = System.Array.ConvertAll(sharedMesh.vertices, p => transform.TransformPoint(p));
+			int[] tri = sharedMesh.triangles;
+			float best = distance;
+			for (int i = 0; i + 2 < tri.Length; i += 3)
+			{
+				Vector3 a = v[tri[i]], e1 = v[tri[i + 1]] - a, e2 = v[tri[i + 2]] - a, p = Vector3.Cross(d, e2);
+				float det = Vector3.Dot(e1, p);
+				if (Mathf.Abs(det) < 1e-7f) continue;
+				Vector3 s = origin - a, q = Vector3.Cross(s, e1);
+				float u = Vector3.Dot(s, p) / det, w = Vector3.Dot(d, q) / det, t = Vector3.Dot(e2, q) / det;
+				if (u < 0f || w < 0f || u + w > 1f || t < 0f || t > best) continue;
+				best = t;
+				Vector3 normal = Vector3.Cross(e1, e2).normalized;
+				hit = new RaycastHit { collider = this, point = origin + d * t, distance = t, normal = Vector3.Dot(normal, d) > 0f ? -normal : normal };
+			}
+			return hit.collider != null;
 		}
 	}
 }

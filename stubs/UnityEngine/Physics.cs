@@ -1,7 +1,6 @@
-// Stand-in for UnityEngine.Physics (Unity 4.x engine): RaycastAll and OverlapSphere test the bounds of the live objects' enabled
-// colliders (triggers too, as Unity 4's queries hit them), and triggers get their messages as those bounds come to overlap or part;
-// no bodies move. Raycast still misses: the player's prefab here has Unity's default unit box at its feet (the plain prefab format
-// keeps no collider size), which Player's own ground ray, cast from 2 units above its feet, would hit, lifting it every frame.
+// Stand-in for UnityEngine.Physics (Unity 4.x engine): Raycast, RaycastAll and OverlapSphere test the bounds of the live objects'
+// enabled colliders (triggers too, as Unity 4's queries hit them), and triggers get their messages as those bounds come to overlap
+// or part; no bodies move.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,18 +12,19 @@ namespace UnityEngine
 
 		static List<KeyValuePair<Collider, Collider>> touching = new List<KeyValuePair<Collider, Collider>>();
 
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return false; }
+		public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(origin, direction, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return Raycast(origin, direction, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return Raycast(origin, direction, out RaycastHit hit, distance, layerMask); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
-			hitInfo = new RaycastHit();
-			return false;
+			RaycastHit[] hits = Hits(origin, direction, distance, layerMask);
+			hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
+			return hits.Length > 0;
 		}
-		public static bool Raycast(Ray ray) { return false; }
-		public static bool Raycast(Ray ray, float distance) { return false; }
+		public static bool Raycast(Ray ray) { return Raycast(ray.origin, ray.direction); }
+		public static bool Raycast(Ray ray, float distance) { return Raycast(ray.origin, ray.direction, distance); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray.origin, ray.direction, out hitInfo, distance); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask); }
@@ -62,12 +62,14 @@ namespace UnityEngine
 			return hits.ToArray();
 		}
 
-		// The slab test of the ray against c's bounds; a ray that starts inside them misses, as in Unity.
+		// The slab test of the ray against c's bounds (a mesh's triangles); a ray that starts inside them misses, as in Unity.
 		internal static bool Hit(Collider c, Vector3 origin, Vector3 direction, float distance, out RaycastHit hit)
 		{
 			hit = new RaycastHit();
+			Vector3 d = direction.normalized;
+			if (c is MeshCollider mesh && mesh.sharedMesh != null && mesh.sharedMesh.triangles.Length > 0) return mesh.Hit(origin, d, distance, out hit);
 			Bounds b = c.bounds;
-			Vector3 d = direction.normalized, lo = b.min, hi = b.max;
+			Vector3 lo = b.min, hi = b.max;
 			float near = 0f, far = distance;
 			int face = -1;
 			for (int i = 0; i < 3; i++)
