@@ -16,7 +16,8 @@ using Object = UnityEngine.Object;
 //   page MESSAGE        the live web view's page sends MESSAGE
 //   push TEXT           the device receives a push notification of TEXT
 //   wait SECONDS        the next line waits that long
-//   show                the screen: each active label's path and text, each input's and slider's value
+//   show                the screen: each active label's path and text, each input's, slider's and toggle's value, each
+//                       tappable sprite's name, the web view's page
 // It ends when the game quits, or once its input has ended and the time given (default 10 s) has passed. On a fresh data folder
 // it writes the device's push token, as the device's push plug-in does.
 public static class Host
@@ -30,9 +31,8 @@ public static class Host
 		string scene = args.Length > 0 ? args[0] : "Opening";
 		float seconds = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 10f;
 		Engine.realTime = true;
-		if (PlayerPrefs.GetString("device-token", "") == "") PlayerPrefs.SetString("device-token", Guid.NewGuid().ToString("N"));
 		new Thread(read) { IsBackground = true }.Start();
-		Application.LoadLevel(scene);
+		Launch(scene);
 		float endAt = -1f;
 		while (!Engine.quit && (endAt < 0f || Time.realtimeSinceStartup < endAt)) {
 			List<string> keys = apply();
@@ -44,6 +44,13 @@ public static class Host
 		// The app's end ends its threads too (the game's socket readers among them), as on a device.
 		Environment.Exit(0);
 		return 0;
+	}
+
+	// The app starts on the device (the tests' launch too): the push plug-in writes the device's token on a fresh data folder.
+	public static void Launch(string scene)
+	{
+		if (PlayerPrefs.GetString("device-token", "") == "") PlayerPrefs.SetString("device-token", Guid.NewGuid().ToString("N"));
+		Application.LoadLevel(scene);
 	}
 
 	static void read()
@@ -188,5 +195,11 @@ public static class Host
 			Console.WriteLine("[host]   " + pathOf(popup.transform) + " (popup): " + popup.value);
 		foreach (UIProgressBar slider in Object.FindObjectsOfType<UIProgressBar>())
 			Console.WriteLine("[host]   " + pathOf(slider.transform) + " (slider): " + slider.value.ToString(CultureInfo.InvariantCulture));
+		foreach (WebViewObject view in Object.FindObjectsOfType<WebViewObject>())
+			Console.WriteLine("[host]   web view: " + view.url);
+		foreach (UIToggle toggle in Object.FindObjectsOfType<UIToggle>())
+			Console.WriteLine("[host]   " + pathOf(toggle.transform) + " (toggle): " + toggle.value);
+		foreach (UISprite sprite in Object.FindObjectsOfType<UISprite>())
+			if (sprite.GetComponent<Collider>() != null) Console.WriteLine("[host]   " + pathOf(sprite.transform) + " (button): " + sprite.spriteName);
 	}
 }
