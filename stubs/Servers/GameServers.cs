@@ -43,7 +43,7 @@ public class GameServers
 	{
 		portal = new PortalApi(game);
 		guild = new GuildApi(game);
-		notify = new NotifyApi(game);
+		notify = new NotifyApi(guild);
 		route("api.game-server.example", "/api", game.Handle);
 		route("api.game-server.example", "/user/appauth", portal.Handle);
 		route("api.guild.gameservice.example", "/", guild.Handle);

@@ -1,4 +1,5 @@
-// Stand-in for the push notification server's "/register": keeps each known player's device token, type and language.
+// Stand-in for the push notification server's "/register": keeps the device token, type and language of each player known to
+// the guild API by its guild account's id (GuildAccount.PlayerId), which the game sends.
 using System.Collections.Generic;
 
 public class NotifyApi
@@ -13,11 +14,11 @@ public class NotifyApi
 	// Player id -> the device registered last.
 	public Dictionary<string, Device> devices = new Dictionary<string, Device>();
 
-	GameApi game;
+	GuildApi guild;
 
-	public NotifyApi(GameApi game)
+	public NotifyApi(GuildApi guild)
 	{
-		this.game = game;
+		this.guild = guild;
 	}
 
 	public string Handle(Call call)
@@ -27,7 +28,7 @@ public class NotifyApi
 		if (call.method != "POST" || player == null || string.IsNullOrEmpty(token)) {
 			return call.refuse(400, "player_id and device_token are needed");
 		}
-		if (!game.players.ContainsKey(player)) {
+		if (!guild.users.ContainsKey(player)) {
 			return call.refuse(404, "unknown player");
 		}
 		devices[player] = new Device { token = token, type = call.field("device_type"), lang = call.field("lang") };
