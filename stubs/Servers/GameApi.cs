@@ -19,12 +19,6 @@ public class GameApi
 
 	Random random = new Random();
 
-	public GameApi()
-	{
-		mails.Add(new MailRecord { id = 1, mail_to = "all", timestamp = timeText(DateTime.Now), mail_from = "admin",
-			mail_subject = "Welcome", mail_body = "Welcome to the game." });
-	}
-
 	public static string timeText(DateTime time)
 	{
 		return time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);

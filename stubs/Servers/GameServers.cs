@@ -57,6 +57,21 @@ public class GameServers
 		route("api.guild.game.example", "/", gatya.HandleDraw);
 		route("api.guild.gameservice.example", "/horses/", horses.Handle);
 		route("images.example", "/", images.Handle);
+		start(Path.Combine(AppContext.BaseDirectory, "start.txt"));
+	}
+
+	// The servers' starting state, before any player comes: a record a line, its kind first, the fields split by tabs.
+	void start(string file)
+	{
+		foreach (string line in File.ReadAllLines(file)) {
+			string[] f = line.Split('\t');
+			if (f[0] == "mail") {
+				game.mails.Add(new MailRecord { id = int.Parse(f[1]), mail_to = f[2], timestamp = f[3], mail_from = f[4], mail_subject = f[5], mail_body = f[6] });
+			} else if (f[0] == "achievement") {
+				guild.achievements.Add(new GuildUser.Achievement { id = f[1], reward = f[2], rewardNum = int.Parse(f[3]), progressMax = int.Parse(f[4]),
+					progress = int.Parse(f[5]), titles = f.Skip(6).ToDictionary(t => t.Split('=')[0], t => t.Split('=')[1]) });
+			}
+		}
 	}
 
 	public void route(string host, string path, Func<Call, string> handler)

@@ -17,6 +17,8 @@ public class GuildApi
 	public Dictionary<string, GuildRecord> guilds = new Dictionary<string, GuildRecord>();
 	public List<string> tips = new List<string> { "Aim for the nape of the neck.", "Gas runs out: watch the gauge." };
 	public int horseReviveMinutes = 60;
+	// The achievements that each account starts with.
+	public List<GuildUser.Achievement> achievements = new List<GuildUser.Achievement>();
 
 	GameApi game;
 
@@ -33,7 +35,7 @@ public class GuildApi
 			return null;
 		}
 		if (!users.ContainsKey(id)) {
-			users[id] = new GuildUser { id = id };
+			users[id] = new GuildUser { id = id, achievements = achievements.Select(a => a.copy()).ToList() };
 		}
 		return users[id];
 	}
@@ -213,7 +215,10 @@ public class GuildApi
 		}
 		List<GuildUser.Achievement> unread = u.achievements.Where(a => a.progress >= a.progressMax && !a.isRead).ToList();
 		if (operation == "check") {
-			return Json.Write(new { unreadNum = unread.Count, isGoldNotify = u.goldNotice > 0, achievement = unread.LastOrDefault() });
+			string reply = Json.Write(new { unreadNum = unread.Count, isGoldNotify = u.goldNotice > 0, achievement = unread.LastOrDefault() });
+			// Once told to the game, they count as read.
+			unread.ForEach(a => a.isRead = true);
+			return reply;
 		}
 		if (operation == "getall") {
 			playerOf(u).gold += u.goldNotice;

@@ -21,6 +21,11 @@ public class GuildUser
 		public int progress;
 		public bool isPresentReceived;
 		public bool isRead;
+
+		public Achievement copy()
+		{
+			return (Achievement)MemberwiseClone();
+		}
 	}
 
 	public string id;

@@ -1,26 +1,11 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Job 21: the achievement button's unread badge and the gold notice, from the guild API stand-in.
+// Job 21: Street's achievement button shows the unread count from the guild API and the newest one; reading them on the
+// page clears the badge; a gold notice takes the gold and goes to the Hotel.
 public class AchievementTests : ServersTest
 {
-	GameObject badge;
-	UILabel count;
-
-	void button()
-	{
-		GameObject root = new GameObject("UI Root");
-		GameObject achievement = new GameObject("achievement");
-		achievement.transform.parent = root.transform;
-		badge = new GameObject("badge");
-		badge.transform.parent = achievement.transform;
-		badge.SetActive(false);
-		GameObject label = new GameObject("Label");
-		label.transform.parent = badge.transform;
-		count = label.AddComponent<UILabel>();
-		achievement.AddComponent<AchievementButton>();
-	}
-
 	GuildUser.Achievement done(string id)
 	{
 		GuildUser.Achievement a = new GuildUser.Achievement { id = id, progress = 1 };
@@ -31,14 +16,21 @@ public class AchievementTests : ServersTest
 	[Fact]
 	public void Achievements()
 	{
+		servers.guild.achievements = new List<GuildUser.Achievement> { done("a1"), done("a2"), new GuildUser.Achievement { id = "a3", progressMax = 5, progress = 2 } };
 		player("p21", "rin");
-		GuildUser user = servers.guild.user("p21");
-		user.achievements.Add(done("a1"));
-		user.achievements.Add(done("a2"));
-		user.achievements.Add(new GuildUser.Achievement { id = "a3", progressMax = 5, progress = 2 });
-		button();
-		Assert.True(waitFor(() => badge.activeSelf));
-		Assert.Equal("2", count.text);
+		toStreet();
+		Transform badge = GameObject.Find("UI Root/achievement").transform.Find("badge");
+		Assert.False(badge.gameObject.activeSelf);
+		Assert.True(waitFor(() => GameObject.Find("AchievementDialog(Clone)/sentence") != null));
+		Assert.True(badge.gameObject.activeSelf);
+		Assert.Equal("2", badge.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("a2", GameObject.Find("AchievementDialog(Clone)/sentence").GetComponent<UILabel>().text);
+
+		input("click okButton");
+		Assert.Equal("http://guild.example/achievement", Object.FindObjectOfType<WebViewObject>().url);
+		input("page return");
+		Assert.True(waitFor(() => !badge.gameObject.activeSelf));
+		Assert.Null(Object.FindObjectOfType<WebViewObject>());
 	}
 
 	[Fact]
@@ -46,10 +38,9 @@ public class AchievementTests : ServersTest
 	{
 		player("p21", "rin");
 		servers.guild.user("p21").goldNotice = 1000;
-		Engine.RegisterScene("Hotel", level => { });
-		button();
-		Assert.True(waitFor(() => GameObject.Find("AchievementDialog(Clone)") != null));
-		GameObject.Find("AchievementDialog(Clone)").GetComponent<AchievementDialog>().SendMessage("OnClickButton");
+		toStreet();
+		Assert.True(waitFor(() => GameObject.Find("longButton") != null));
+		input("click longButton");
 		Assert.True(waitFor(() => Application.loadedLevelName == "Hotel"));
 		Assert.Equal(1000, servers.game.players["p21"].gold);
 	}

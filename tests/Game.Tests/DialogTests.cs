@@ -1,18 +1,48 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class DialogTests : EngineTest {
+// Job 31: the dialogs: the title's question, whose cancel lets the name be sent again; the player dialog from a player's
+// marker on the field, which closes, and opens the player's profile page over a loading tip until the page returns.
+public class DialogTests : OutdoorTest
+{
+	[Fact]
+	public void QuestionDialog_CancelRegistersNobody()
+	{
+		title();
+		input("type namefield Eren");
+		input("click button");
+		Assert.True(waitFor(() => GameObject.Find("Question(Clone)") != null));
+		input("click cancelButton");
+		Engine.Step();
+		Assert.Null(GameObject.Find("Question(Clone)"));
+		Assert.Empty(servers.game.players);
+		input("click button");
+		Assert.NotNull(GameObject.Find("Question(Clone)"));
+	}
 
 	[Fact]
-	public void QuestionDialogRunsThePressedButtonsCallbackAndCloses() {
-		int ok = 0, cancel = 0;
-		GameObject dialog = SimpleDialog.showDialog(SimpleDialog.DialogType.Question, "Quit?", () => ok++, () => cancel++);
-		SimpleDialog d = dialog.GetComponent<SimpleDialog>();
-		Assert.Equal("Quit?", d.message.text);
-		d.cancelButton.OnClick();
+	public void SmallServices_PlayerDialog()
+	{
+		servers.guild.tips = new List<string> { "Cut the nape." };
+		typeof(LoadingManager).GetField("sentences", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		enterField();
+		Assert.True(waitFor(() => GameObject.Find("PlayerMarker") != null));
+		input("click PlayerMarker");
 		Engine.Step();
-		Assert.Equal(0, ok);
-		Assert.Equal(1, cancel);
-		Assert.True(dialog == null);
+		Assert.Equal("Alice", GameObject.Find("player_dialog(Clone)/name").GetComponent<UILabel>().text);
+		input("click close");
+		Assert.True(waitFor(() => GameObject.Find("player_dialog(Clone)") == null));
+
+		input("click PlayerMarker");
+		Engine.Step();
+		input("click site");
+		WebViewObject page = Object.FindObjectOfType<WebViewObject>();
+		Assert.Equal("http://profiles.example/users/alice/profile", page.url);
+		Assert.True(waitFor(() => GameObject.Find("prefab2D(Clone)/Label").GetComponent<UILabel>().text == "Cut the nape.", 30f));
+		input("page return");
+		Engine.Step();
+		Assert.True(GameObject.Find("player_dialog(Clone)") == null && page == null && GameObject.Find("prefab2D(Clone)") == null);
 	}
 }

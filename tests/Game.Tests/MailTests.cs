@@ -1,49 +1,43 @@
 using System;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 22: on the title, the mailbox lists the game API's mails for the player; a mail opened stays read.
+// Job 22: the title's news lists the game API's mails for the player in the mailbox; a mail opened stays read after a restart.
 public class MailTests : ServersTest
 {
-	UISprite mailButton;
-
-	void title()
+	static string sprite(string name)
 	{
-		FlagManager.setFlag(FlagManager.FLAG_LANGUAGE_SELECTED, true);
-		FlagManager.setFlag(FlagManager.FLAG_DONE_FIRST_LAUNCH, true);
-		Engine.RegisterScene("Opening", _ => UnityEngine.Object.Instantiate(((GameObject)Resources.Load("Scenes/Opening")).transform.Find("scene").gameObject));
-		mailBox.mails = null;
-		Application.LoadLevel("Opening");
-		Engine.Run(GameObject.Find("movie").GetComponent<opmovie>().length + 0.1f);
-		OpeningManager.manager.SendMessage("OnClickStart");
-		Assert.True(waitFor(() => mailBox.mails != null));
-		mailButton = GameObject.Find("menu_mailbox").GetComponent<UISprite>();
+		return GameObject.Find(name).GetComponent<UISprite>().spriteName;
 	}
 
 	[Fact]
 	public void Mail()
 	{
 		player("p22", "sora");
-		servers.game.mails.Add(new MailRecord { id = 7, mail_to = "p22", timestamp = GameApi.timeText(DateTime.Now), mail_from = "admin", mail_subject = "Gift", mail_body = "For you" });
-		servers.game.mails.Add(new MailRecord { id = 8, mail_to = "someone", mail_subject = "Not yours" });
-		title();
-		Assert.Equal(new[] { "Welcome", "Gift" }, mailBox.mails.Select(m => m.mail_subject).ToArray());
-		Assert.Equal("button_hight", mailButton.spriteName);
+		servers.game.mails.Clear();
+		servers.game.mails.Add(new MailRecord { id = 7, mail_to = "all", timestamp = GameApi.timeText(DateTime.Now), mail_from = "admin", mail_subject = "News", mail_body = "For all" });
+		servers.game.mails.Add(new MailRecord { id = 8, mail_to = "p22", timestamp = GameApi.timeText(DateTime.Now), mail_from = "admin", mail_subject = "Gift", mail_body = "For you" });
+		servers.game.mails.Add(new MailRecord { id = 9, mail_to = "someone", mail_subject = "Not yours" });
+		news();
+		Assert.Equal("button_hight", sprite("menu_mailbox"));
 
-		mailButton.GetComponent<UIButton>().OnClick();
+		input("click menu_mailbox");
 		Engine.Step();
-		foreach (menuComponent cell in GameObject.Find("grid").GetComponentsInChildren<menuComponent>()) {
-			cell.GetComponent<UIButtonMessage>().OnClick();
-		}
+		UISprite[] cells = GameObject.Find("grid").GetComponentsInChildren<UISprite>();
+		Assert.Equal(new[] { "News", "Gift" }, Array.ConvertAll(cells, c => c.transform.Find("ok").GetComponent<UILabel>().text));
+		input("click cell(Clone)#2");
 		Assert.Equal("Gift", GameObject.Find("mailtitle").GetComponent<UILabel>().text);
-		GameObject.Find("back_mail").GetComponent<UIButton>().OnClick();
-		Assert.Equal("button", mailButton.spriteName);
+		Assert.Equal(new[] { "button_hight", "button" }, Array.ConvertAll(cells, c => c.spriteName));
+		input("click back_mail");
+		Assert.Equal("button_hight", sprite("menu_mailbox"));
+		input("click menu_mailbox");
+		Engine.Step();
+		input("click cell(Clone)#1");
+		input("click back_mail");
+		Assert.Equal("button", sprite("menu_mailbox"));
 
-		mailBox.mails = null;
-		mailBox.mailbox.mailReflesh();
-		Assert.True(waitFor(() => mailBox.mails != null));
-		Assert.True(mailBox.mails.All(m => m.isAlreadyRead()));
-		Assert.Equal("button", mailButton.spriteName);
+		Engine.Reset();
+		news();
+		Assert.Equal("button", sprite("menu_mailbox"));
 	}
 }

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using Xunit;
 
 // Base of the tests whose job talks to the game's servers: the servers stand-in runs in-process on 127.0.0.1 (ports 80 and
 // 443; the host names point there by the hosts setting) with fresh state, and a player of the game API is ready.
@@ -32,6 +33,36 @@ public abstract class ServersTest : EngineTest, IDisposable
 		Server.Player me = new Server.Player(id, name);
 		me.saveAsMe();
 		return me;
+	}
+
+	// The app launched and its title tapped (the language chosen first on a fresh device).
+	protected static void title()
+	{
+		Host.Launch("Opening");
+		Engine.Step();
+		if (Application.loadedLevelName == "Language") {
+			Engine.Step();
+			input("click done");
+			Engine.Step();
+		}
+		Engine.Run(GameObject.Find("movie").GetComponent<opmovie>().length + 0.1f);
+		input("click Start_main");
+	}
+
+	// On to the news, its mails fetched.
+	protected static void news()
+	{
+		title();
+		Assert.True(waitFor(() => GameObject.Find("OnLineFile") != null));
+	}
+
+	// On from the news to Street, as the user goes.
+	protected static void toStreet()
+	{
+		news();
+		input("click button");
+		Assert.True(waitFor(() => Application.loadedLevelName == "Street"));
+		Engine.Step();
 	}
 
 	// Runs frames at the engine's pace in real time (the replies come on other threads) until done or the seconds are up.
