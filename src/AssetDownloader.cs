@@ -72,7 +72,7 @@ public class AssetDownloader
 	public void Instantiates (ListX<string> ids, int characterId, Transform parent, Action<ListX<Tuple<AssetData, GameObject>>> callback)
 	{
 		ListX<Tuple<AssetData, GameObject>> list = new ListX<Tuple<AssetData, GameObject>> ();
-		ids.ForEach (id => Instantiate (id, characterId, parent, (data, model) => list.Add (new Tuple<AssetData, GameObject> (data, model))));
+		ids.Filter (id => dataSets.ContainsKey (id)).ForEach (id => Instantiate (id, characterId, parent, (data, model) => list.Add (new Tuple<AssetData, GameObject> (data, model))));
 		callback (list);
 	}
 }

@@ -306,7 +306,8 @@ public class ORManager : MonoBehaviour {
 	[RPC]
 	public void ChangeRoom(int missionId){
 				new Server.Request<string> ().SendreqAsync ("getQuestById,id=" + missionId, (obj) => {
-			Mission.selectedData = new Mission.MissionData((string)obj);
+			// A mission of the game's own (no quest of that id on the server) comes from its data.
+			Mission.selectedData = obj == null ? Mission.MissionData.getDataWithMissionCode(missionId) : new Mission.MissionData((string)obj);
 			// A new mission clears the ready state.
 			roomLower.GetComponent<RoomLower>().IsReady = false;
 			NotificationDialog.show(notificationPrehab,LanguageManager.getString(52) + Mission.selectedData.MissionName + LanguageManager.getString(53),3,0);

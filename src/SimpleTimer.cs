@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// One-shot timers, each a root object named "timer" kept across scenes; destroying that object
-/// cancels it (ItemGatyaManager's skip does so). Delays are counted in real time, so a callback
+/// One-shot timers, each a root object named "timer" of the scene it was set in, so it ends with that
+/// scene; destroying that object cancels it (ItemGatyaManager's skip does so). Delays are counted in real time, so a callback
 /// still fires while Time.timeScale is 0 (the tutorial's halt and the pause dialogs wait on it).
 /// </summary>
 public class SimpleTimer : MonoBehaviour {
@@ -16,7 +16,7 @@ public class SimpleTimer : MonoBehaviour {
 	OnTimeIsComing callback;
 
 	public static void setTimer(float delay, OnTimeIsComing callback) {
-		DontDestroyOnLoad(add<SimpleTimer>(delay, callback).gameObject);
+		add<SimpleTimer>(delay, callback);
 	}
 
 	protected static T add<T>(float delay, OnTimeIsComing callback) where T : SimpleTimer {

@@ -225,6 +225,6 @@ public class GameApi
 	string getQuestById(Dictionary<string, string> args)
 	{
 		QuestRecord quest = openQuests().FirstOrDefault(q => q.id == number(args, "id"));
-		return quest == null ? "null" : quest.line();
+		return quest == null ? string.Empty : quest.line();
 	}
 }
