@@ -32,6 +32,7 @@ public class GameServers
 	public ItemsApi items = new ItemsApi();
 	public HorseApi horses = new HorseApi();
 	public MmoServer mmo = new MmoServer();
+	public PhotonCloud photon = new PhotonCloud();
 	public GatyaApi gatya;
 	public ImagesApi images = new ImagesApi();
 
@@ -85,6 +86,7 @@ public class GameServers
 			}
 		}
 		mmo.Start();
+		photon.Start();
 	}
 
 	// Until the process is told to stop (Ctrl+C, SIGTERM).
@@ -96,6 +98,7 @@ public class GameServers
 	public void Stop()
 	{
 		mmo.Stop();
+		photon.Stop();
 		if (app != null) {
 			app.StopAsync().Wait();
 			((IDisposable)app).Dispose();

@@ -27,17 +27,7 @@ public class MmoServer
 
 	public void Start()
 	{
-		// Waits while another run holds the port, as the web servers do.
-		for (int tries = 1; ; tries++) {
-			listener = new TcpListener(IPAddress.Loopback, port);
-			try {
-				listener.Start();
-				break;
-			} catch (SocketException) when (tries < 300) {
-				Thread.Sleep(100);
-			}
-		}
-		new Thread(accept) { IsBackground = true }.Start();
+		listener = MmoConnection.Listen(port, serve);
 		clock = new Timer(_ => endRoomsOutOfTime(), null, 200, 200);
 	}
 
@@ -57,19 +47,6 @@ public class MmoServer
 				}
 			}
 			users.Clear();
-		}
-	}
-
-	void accept()
-	{
-		while (true) {
-			TcpClient client;
-			try {
-				client = listener.AcceptTcpClient();
-			} catch (Exception) {
-				return;
-			}
-			new Thread(() => serve(new MmoConnection(client))) { IsBackground = true }.Start();
 		}
 	}
 
