@@ -1,74 +1,58 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 10: the online co-op room over the Photon stand-in, from the lobby's choices to the mission scene.
+// Job 10: the online co-op room over the Photon cloud of the servers stand-in, from the lobby's choices to the mission scene.
+// The other game in the room is a second connection to the cloud that sends the lines another game's client sends.
 public class OnlineRoomTests : ServersTest, IDisposable
 {
-	GameObject scene;
+	TcpClient other;
+	StreamWriter toCloud;
+	readonly List<string> got = new List<string>();
 
+	// A fresh launch: no mission chosen yet.
 	public OnlineRoomTests()
 	{
-		PhotonNetwork.ResetCloud();
+		Mission.selectedData = null;
 	}
 
 	// The Photon client and the game's online flags outlive the engine's reset: the next test starts offline.
 	void IDisposable.Dispose()
 	{
-		PhotonNetwork.ResetCloud();
+		PhotonNetwork.Disconnect();
+		other?.Close();
 		Mission.isOnlineMode = false;
 		OnlineManager.isMMOMode = true;
 		servers.Stop();
 		Dispose();
 	}
 
-	static GameObject[] children(GameObject parent, string prefix)
-	{
-		return Enumerable.Range(0, 4).Select(i => parent.transform.Find(prefix + i)).Where(t => t != null).Select(t => t.gameObject).ToArray();
-	}
-
-	// The quest chosen in mission select, and the room scene as its loader builds it with the scene's array fields.
-	ORManager openRoom()
+	// The room scene, entered with the player's guild account as the title leaves it; the mission is the room's own default.
+	void openRoom()
 	{
 		player("p10", "Eren");
-		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p10\",\"name\":\"Eren\",\"itemEquipped\":[],\"itemAll\":[]}");
-		Mission.selectedData = Mission.MissionData.getDataWithMissionCode(2);
-		scene = (GameObject)Resources.Load("Scenes/OnlineRoom");
-		Engine.RegisterScene("Street", _ => { });
-		Engine.RegisterScene("OnlineRoom", _ => {
-			ORManager prefabs = scene.transform.Find("scene/ORManager").GetComponent<ORManager>();
-			RoomLower lower = scene.transform.Find("RoomLowerPrehab").GetComponent<RoomLower>();
-			lower.PhotonView = lower.GetComponent<PhotonView>();
-			lower.SpinCircles = new[] { "spin_0", "spin_1", "spin_2" }.Select(n => lower.transform.Find(n).gameObject).ToArray();
-			lower.DialogPrehab = (GameObject)Resources.Load("SimpleDialog/Inform");
-			lower.TwoDialogPrehab = (GameObject)Resources.Load("SimpleDialog/Question");
-			ShortStatus status = scene.transform.Find("ShortStatusPrehab").GetComponent<ShortStatus>();
-			status.Labels = children(status.gameObject, "label_");
-			status.Backgrounds = children(status.gameObject, "back_");
-			GameObject room = (GameObject)UnityEngine.Object.Instantiate(scene.transform.Find("scene").gameObject);
-			ORManager manager = room.transform.Find("ORManager").GetComponent<ORManager>();
-			manager.PhotonView = manager.GetComponent<PhotonView>();
-			manager.DialogPrehab = (GameObject)Resources.Load("SimpleDialog/Inform");
-			room.transform.Find("ORCharaManager").GetComponent<ORCharaManager>().PlayerPos = children(room.transform.Find("ORCharaManager").gameObject, "pos_");
-			room.transform.Find("OROnlineManager").GetComponent<OROnlineManager>().InformDialogPrehab = manager.DialogPrehab;
-		});
+		StreetTests.guildAccount(servers);
 		Application.LoadLevel("OnlineRoom");
-		Assert.True(Engine.RunUntil(() => PhotonNetwork.insideLobby && GameObject.Find("Choices2Prehab(Clone)") != null, 30f));
-		return ORManager.manager;
+		Assert.True(waitFor(() => PhotonNetwork.insideLobby && GameObject.Find("Choices2Prehab(Clone)") != null));
 	}
 
-	static Choices2 choices()
+	// Taps one of the lobby's choices once the last one has gone.
+	static void choose(string label)
 	{
-		return UnityEngine.Object.FindObjectsOfType<Choices2>().Last();
+		Engine.Run(3f);
+		input("click " + label);
 	}
 
-	static void submit(string text)
+	static void submit(string roomName)
 	{
-		InputForm form = UnityEngine.Object.FindObjectsOfType<InputForm>().Last();
-		form.transform.Find("Input").GetComponent<UIInput>().value = text;
-		form.OnClickSubmit();
+		Engine.Run(3f);
+		input("type Input " + roomName);
+		input("click LabelSubmit");
 	}
 
 	static SimpleDialog dialog(string name)
@@ -76,90 +60,127 @@ public class OnlineRoomTests : ServersTest, IDisposable
 		return GameObject.Find(name + "(Clone)")?.GetComponent<SimpleDialog>();
 	}
 
-	// An object of another client, as this client's copy of it receives what that client writes.
-	static void fromOther(string prefab, int owner, params object[] written)
+	void connectOther()
 	{
-		GameObject remote = UnityEngine.Object.Instantiate(Resources.Load(prefab)) as GameObject;
-		remote.GetComponent<PhotonView>().ownerId = owner;
-		Engine.Step();
-		foreach (MonoBehaviour mb in remote.GetComponents<MonoBehaviour>()) {
-			mb.GetType().GetMethod("OnPhotonSerializeView")?.Invoke(mb, new object[] { new PhotonStream(false, written), null });
-		}
+		other = new TcpClient("127.0.0.1", servers.photon.port);
+		toCloud = new StreamWriter(other.GetStream()) { NewLine = "\n", AutoFlush = true };
+		StreamReader reader = new StreamReader(other.GetStream());
+		new Thread(() => {
+			string line;
+			try {
+				while ((line = reader.ReadLine()) != null) lock (got) got.Add(line);
+			} catch (Exception e) when (e is IOException || e is ObjectDisposedException) { }
+		}) { IsBackground = true }.Start();
+		send("CONNECT");
 	}
 
-	// The message peer of another client: its peer id, the message it sends and its replies.
-	static void fromPeer(int owner, string peerId, string method, string replies = null)
+	void send(string line)
 	{
-		string message = MessageEncoder.Encode(new Dictionary<string, string> { { "peer_id", peerId }, { "peer_method", method }, { "mes_id", "m000" + owner } });
-		fromOther("PUNMessagePeer", owner, peerId, message, replies);
+		toCloud.WriteLine(line);
+	}
+
+	// The last line from the cloud that starts so and holds the part given, once it has come.
+	string saw(string start, string part = "")
+	{
+		Func<string, bool> fits = l => l.StartsWith(start) && l.Contains(part);
+		Assert.True(waitFor(() => { lock (got) return got.Any(fits); }), start + " " + part);
+		lock (got) return got.Last(fits);
+	}
+
+	// The view id of the object of that prefab that the game made.
+	string view(string prefab)
+	{
+		return saw("INSTANTIATE 1 ", " " + prefab + " ").Split(' ')[2];
+	}
+
+	// The other game streams the line, as its client does each time, until the game has done what it should.
+	bool streaming(string line, Func<bool> done)
+	{
+		return waitFor(() => {
+			send(line);
+			return done();
+		});
 	}
 
 	[Fact]
 	public void OnlineRoom()
 	{
-		servers.game.quests.Add(new QuestRecord { id = 110, stamina = 5, name = "Wall Rose", stageNo = 3, rewardItems = "1:2", titanNum = 2,
-			gameData = ((TextAsset)Resources.Load("mission_3_ja")).text.Split(',')[17], story = ((TextAsset)Resources.Load("mission_3_ja")).text.Split(',')[18],
-			start = DateTime.Now.AddDays(-1), end = DateTime.Now.AddDays(1) });
-		ORManager manager = openRoom();
-		choices().OnClickUp();
+		openRoom();
+		input("click LabelUp");
 		submit("Titans");
-		Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom && UnityEngine.Object.FindObjectOfType<ORPlayerInfo>() != null, 30f));
+		Assert.True(waitFor(() => PhotonNetwork.inRoom && GameObject.Find("RoomLowerPrehab(Clone)") != null));
 		Assert.True(PhotonNetwork.isMasterClient);
 		Assert.Equal("Titans", PhotonNetwork.room.name);
-		Assert.True(PUNMessagePeer.peer.IsMasterPeer);
-		Assert.True(UnityEngine.Object.FindObjectOfType<ORPlayerInfo>().IsMine);
 
-		// The master's quest choice, as mission select sends it to the room.
-		manager.PhotonView.RPC("ChangeRoom", PhotonTargets.All, 110);
-		Assert.True(waitFor(() => Mission.selectedData.Id == 110, 30f));
-		Assert.Equal("Wall Rose", Mission.selectedData.MissionName);
+		// The other game joins by the name, makes its player info and message peer, and is ready.
+		connectOther();
+		send("JOIN Titans");
+		view("ORPlayerInfo");
+		send("INSTANTIATE 2001 ORPlayerInfo v:0,0,0 q:0,0,0,1");
+		send("INSTANTIATE 2002 PUNMessagePeer v:0,0,0 q:0,0,0,1");
+		Assert.True(streaming("SERIALIZE 2001 i:1 b:true b:false", () => UnityEngine.Object.FindObjectOfType<OROnlineManager>().IsEveryoneReady()));
 
-		// Quitting the room disconnects and goes back to the street.
-		GameObject.Find("RoomUpperPrehab(Clone)").GetComponent<RoomUpper>().OnClickQuit();
-		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Street", 30f));
+		// The master starts: its stamina is spent, its peer asks the other's to spend stamina, the answer starts the match.
+		input("click StartButton");
+		Assert.True(waitFor(() => servers.game.players["p10"].stamina_prev_num == 20 - Mission.selectedData.Stamina));
+		saw("SERIALIZE 1 " + view("PUNMessagePeer") + " ", "peer_method%3DcrStaminaDecr");
+		string message = MessageEncoder.Encode(new Dictionary<string, string> { { "peer_id", "OTHER" }, { "peer_method", "mrStaminaOK" }, { "mes_id", "m0001" } });
+		Assert.True(streaming("SERIALIZE 2002 s:OTHER s:" + Uri.EscapeDataString(message) + " ~", () => Application.loadedLevelName == "Main_1"));
+		string match = saw("RPC 1 354 crStartGame s:").Split(' ')[4].Substring(2);
+		Assert.True(waitFor(() => PhotonNetwork.inRoom));
+		Assert.Equal(match, PhotonNetwork.room.name);
+		Assert.True(PhotonNetwork.isMasterClient);
 
-		// A member of a room someone else made, with no stamina left: getting ready is refused.
-		servers.game.players["p10"].stamina_prev_num = 0;
-		PhotonNetwork.ResetCloud();
-		PhotonNetwork.AddCloudRoom("Walls", 4, new RoomProperty(Mission.selectedData).CustomRoomProperties, 1);
-		Application.LoadLevel("OnlineRoom");
-		Assert.True(Engine.RunUntil(() => PhotonNetwork.insideLobby && GameObject.Find("Choices2Prehab(Clone)") != null, 30f));
-		choices().OnClickBottom();
-		choices().OnClickUp();
-		submit("Walls");
-		Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom && PUNMessagePeer.peer != null, 30f));
-		Assert.False(PhotonNetwork.isMasterClient);
-		RoomLower lower = UnityEngine.Object.FindObjectOfType<RoomLower>();
-		lower.SendMessage("OnClickStart");
-		dialog("Question").okButton.OnClick();
-		Assert.True(waitFor(() => dialog("Inform") != null, 30f));
-		Assert.Equal(LanguageManager.getString(37), dialog("Inform").message.text);
-		Assert.False(lower.IsReady);
-		dialog("Inform").okButton.OnClick();
-
-		servers.game.players["p10"].stamina_prev_num = 20;
-		lower.SendMessage("OnClickStart");
-		UnityEngine.Object.FindObjectsOfType<SimpleDialog>().Last().okButton.OnClick();
-		Assert.True(waitFor(() => lower.IsReady, 30f));
-
-		// The master starts: its peer asks each member to spend stamina, this member's peer answers once it is spent.
-		fromPeer(1, "MASTER", "crStaminaDecr");
-		Assert.True(waitFor(() => servers.game.players["p10"].stamina_prev_num == 15, 30f));
-		Assert.True(waitFor(() => PUNMessagePeer.peer.DEBUG_Sending != null && PUNMessagePeer.peer.DEBUG_Sending.Contains("mrStaminaOK"), 30f));
-
-		// The master's start reaches this member, which leaves and loads the mission, then joins the master's new room.
-		bool loaded = false;
-		Engine.RegisterScene("Main_", _ => {
-			UnityEngine.Object.Instantiate(scene.transform.Find("online").gameObject);
-			loaded = true;
-		});
-		PhotonNetwork.AddCloudRoom("abcde", 4, new RoomProperty(Mission.selectedData).CustomRoomProperties, 1);
-		lower.PhotonView.RPC("crStartGame", PhotonTargets.All, "abcde");
-		Assert.True(Engine.RunUntil(() => loaded, 30f));
-		Assert.Equal("Main_3", Application.loadedLevelName);
-		Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom, 30f));
-		Assert.Equal("abcde", PhotonNetwork.room.name);
+		// The other game follows into the match room with its player; each sees the other's player move.
+		lock (got) got.Clear();
+		send("LEAVE");
+		send("JOIN " + match);
+		Assert.Equal(12, saw("SERIALIZE 1 " + view("CHARA_Aki") + " v:").Split(' ').Length);
+		send("INSTANTIATE 2003 CHARA_Aki v:0,0,0 q:0,0,0,1");
+		Assert.True(waitFor(() => UnityEngine.Object.FindObjectsOfType<PlayerSync>().Length == 2));
 		Assert.Equal(2, PhotonNetwork.room.playerCount);
+		Transform his = UnityEngine.Object.FindObjectsOfType<PhotonView>().First(v => v.viewID == 2003).transform;
+		int x = 0;
+		Assert.True(waitFor(() => {
+			send("SERIALIZE 2003 v:" + (++x) + ",0,5 q:0,0,0,1 b:false f:0 f:0 i:0 i:0 s:-1 i:0");
+			return his.position.x > 3f;
+		}));
+
+		// The room's start timers ended with the room: the master stays in the match room.
+		Engine.Run(12f);
+		Assert.True(waitFor(() => PhotonNetwork.inRoom));
+		Assert.Equal(match, PhotonNetwork.room.name);
+	}
+
+	// A member of a room someone else made takes the master's mission, one of the game's own; with no stamina left it is
+	// refused when it gets ready; quitting goes back to the street.
+	[Fact]
+	public void AMemberTakesTheMastersMissionAndIsRefusedWithoutStamina()
+	{
+		connectOther();
+		send("CREATE Walls true true 4 missionId=i:1");
+		saw("JOINED Walls 1");
+		openRoom();
+		servers.game.players["p10"].stamina_prev_num = 0;
+		input("click LabelBottom");
+		choose("LabelUp");
+		submit("Walls");
+		Assert.True(waitFor(() => PhotonNetwork.inRoom && GameObject.Find("RoomLowerPrehab(Clone)") != null));
+		Assert.False(PhotonNetwork.isMasterClient);
+
+		send("RPC others 3209 ChangeRoom i:2");
+		Assert.True(waitFor(() => Mission.selectedData.Id == 2));
+		Assert.Equal(Mission.MissionData.getDataWithMissionCode(2).MissionName, Mission.selectedData.MissionName);
+
+		input("click StartButton");
+		input("click okButton");
+		Assert.True(waitFor(() => dialog("Inform") != null));
+		Assert.Equal(LanguageManager.getString(37), dialog("Inform").message.text);
+		Assert.False(UnityEngine.Object.FindObjectOfType<RoomLower>().IsReady);
+
+		input("click quit");
+		Assert.True(waitFor(() => Application.loadedLevelName == "Street"));
+		Assert.True(waitFor(() => servers.photon.rooms["Walls"].players.Count == 1));
 	}
 
 	// Joining by a name no room has shows the join failure.
@@ -167,60 +188,27 @@ public class OnlineRoomTests : ServersTest, IDisposable
 	public void JoiningAMissingRoomShowsTheFailure()
 	{
 		openRoom();
-		choices().OnClickBottom();
-		choices().OnClickUp();
+		input("click LabelBottom");
+		choose("LabelUp");
 		submit("Nowhere");
-		Assert.True(Engine.RunUntil(() => dialog("Inform") != null, 30f));
+		Assert.True(waitFor(() => dialog("Inform") != null));
 		Assert.Equal(LanguageManager.getString(61), dialog("Inform").message.text);
 		Assert.False(PhotonNetwork.inRoom);
 	}
 
-	// A random join finds no room of the chosen mission (only one of another mission) and makes a room of its own.
+	// A random join finds no room of the room's mission (only one of another mission) and makes a room of its own.
 	[Fact]
 	public void RandomJoinWithNoRoomOfTheMissionMakesOne()
 	{
-		PhotonNetwork.AddCloudRoom("Forest", 4, new RoomProperty(Mission.MissionData.getDataWithMissionCode(3)).CustomRoomProperties, 1);
+		connectOther();
+		send("CREATE Forest true true 4 missionId=i:3");
+		saw("JOINED Forest 1");
 		openRoom();
-		choices().OnClickBottom();
-		choices().OnClickBottom();
-		Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom && PUNMessagePeer.peer != null, 30f));
+		input("click LabelBottom");
+		choose("LabelBottom");
+		Assert.True(waitFor(() => PhotonNetwork.inRoom && GameObject.Find("RoomLowerPrehab(Clone)") != null));
 		Assert.True(PhotonNetwork.isMasterClient);
 		Assert.Equal(5, PhotonNetwork.room.name.Length);
-		Assert.Equal(2, PhotonNetwork.room.customProperties["missionId"]);
-	}
-
-	// The master starts when every member is ready: it spends its own stamina, asks each member's peer to spend theirs,
-	// and only on the member's answer leaves for the mission, where it makes the match's room.
-	[Fact]
-	public void MasterStartsOnceEveryMemberHasSpentStamina()
-	{
-		openRoom();
-		choices().OnClickUp();
-		submit("Titans");
-		Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom && PUNMessagePeer.peer != null, 30f));
-		PhotonNetwork.AddCloudPlayer("Titans");
-		fromOther("ORPlayerInfo", 2, 1, true, false);
-		RoomLower lower = UnityEngine.Object.FindObjectOfType<RoomLower>();
-		Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<OROnlineManager>().IsEveryoneReady(), 30f));
-
-		lower.SendMessage("OnClickStart");
-		int stamina = Mission.selectedData.Stamina;
-		Assert.True(waitFor(() => servers.game.players["p10"].stamina_prev_num == 20 - stamina, 30f));
-		Assert.True(Engine.RunUntil(() => PUNMessagePeer.peer.DEBUG_Sending != null && PUNMessagePeer.peer.DEBUG_Sending.Contains("crStaminaDecr"), 30f));
-		Assert.Equal("OnlineRoom", Application.loadedLevelName);
-
-		bool loaded = false;
-		Engine.RegisterScene("Main_", _ => {
-			UnityEngine.Object.Instantiate(scene.transform.Find("online").gameObject);
-			loaded = true;
-		});
-		string sent = MessageEncoder.Decode(PUNMessagePeer.peer.DEBUG_Sending)["mes_id"];
-		fromPeer(2, "MEMBER", "mrStaminaOK", MessageEncoder.Encode(new Dictionary<string, string> { { PUNMessagePeer.peer.PeerId, sent } }));
-		Assert.True(waitFor(() => loaded, 30f));
-		Assert.Equal("Main_" + Mission.selectedData.stageNo, Application.loadedLevelName);
-		Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom, 30f));
-		Assert.True(PhotonNetwork.isMasterClient);
-		Assert.Equal(OnlineManager.roomName, PhotonNetwork.room.name);
-		Assert.Equal(2, OnlineManager.roomMemberNum);
+		Assert.Equal(1, PhotonNetwork.room.customProperties["missionId"]);
 	}
 }

@@ -1,5 +1,6 @@
-// Stand-in for Photon PUN's PhotonHandler: the hidden object that delivers the cloud's answers a frame later,
-// sends the callbacks by name to every live MonoBehaviour, and runs OnPhotonSerializeView on the views of this client.
+// Stand-in for Photon PUN's PhotonHandler: the hidden object that, once a frame after every object's Update, has this client's
+// views write their state for the others of the room (ten times a second, PUN's sendRateOnSerialize), then takes what came from
+// the cloud and sends the callbacks by name to every live MonoBehaviour.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,46 +9,39 @@ using UnityEngine;
 
 public class PhotonHandler : MonoBehaviour
 {
+	const float SEND_INTERVAL = 0.1f;
+
 	static PhotonHandler instance;
-	static readonly Queue<Action> pending = new Queue<Action>();
+	readonly Queue<Action> pending = new Queue<Action>();
+	float nextSend;
+
+	internal static void Ensure ()
+	{
+		if (instance != null) return;
+		GameObject go = new GameObject("PhotonMono");
+		DontDestroyOnLoad(go);
+		instance = go.AddComponent<PhotonHandler>();
+	}
 
 	internal static void Enqueue (Action action)
 	{
-		if (instance == null)
+		Ensure();
+		instance.pending.Enqueue(action);
+	}
+
+	// After every object's Update: this client's views write their state (at PUN's send rate), then what came is taken.
+	void LateUpdate ()
+	{
+		if (PhotonNetwork.inRoom && Time.realtimeSinceStartup >= nextSend)
 		{
-			GameObject go = new GameObject("PhotonMono");
-			DontDestroyOnLoad(go);
-			instance = go.AddComponent<PhotonHandler>();
+			nextSend = Time.realtimeSinceStartup + SEND_INTERVAL;
+			PhotonNetwork.SerializeViews();
 		}
-		pending.Enqueue(action);
-	}
-
-	internal static void Clear ()
-	{
-		pending.Clear();
-	}
-
-	void Update ()
-	{
-		for (int n = pending.Count; n > 0 && pending.Count > 0; n--)
+		for (int n = pending.Count; n > 0; n--)
 		{
 			pending.Dequeue()();
 		}
-		if (PhotonNetwork.inRoom) SerializeViews();
-	}
-
-	void SerializeViews ()
-	{
-		foreach (PhotonView view in FindObjectsOfType<PhotonView>())
-		{
-			if (!view.isMine) continue;
-			PhotonStream stream = new PhotonStream(true, null);
-			PhotonMessageInfo info = new PhotonMessageInfo(Time.time, view);
-			foreach (MonoBehaviour mb in view.gameObject.GetComponents<MonoBehaviour>())
-			{
-				Call(mb, "OnPhotonSerializeView", new object[] { stream, info }, null, false);
-			}
-		}
+		PhotonNetwork.Dispatch();
 	}
 
 	internal static void SendMonoMessage (string methodName, params object[] args)

@@ -1,5 +1,7 @@
-// Stand-in for Photon PUN's PhotonNetwork: one local client and an in-memory cloud of rooms.
-// Requests are answered a frame later through PhotonHandler, with PUN's callbacks sent by name to every live MonoBehaviour.
+// Stand-in for Photon PUN's PhotonNetwork: this game's client of the Photon cloud in the servers stand-in (NetworkingPeer).
+// Requests go to the cloud at once; its answers and what the other players of the room send are taken between frames by
+// PhotonHandler, with PUN's callbacks sent by name to every live MonoBehaviour. The cloud numbers the players of a room (actors)
+// from 1 and its first player is the master; a view made by Instantiate gets the id actor * 1000 + n.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -9,7 +11,8 @@ public static class PhotonNetwork
 {
 	const int MAX_VIEW_IDS = 1000;
 
-	static readonly Dictionary<string, Room> cloud = new Dictionary<string, Room>();
+	static readonly Dictionary<string, Room> rooms = new Dictionary<string, Room>();
+	static NetworkingPeer peer;
 	static Room mRoom;
 	static int lastViewId;
 
@@ -18,7 +21,7 @@ public static class PhotonNetwork
 
 	public static PeerState connectionStateDetailed { get; private set; }
 
-	// The player id of this client in its room: 1 for the room's creator, the next free number for a joiner.
+	// The actor number of this client in its room.
 	public static int localPlayerId { get; private set; }
 
 	public static bool connected
@@ -50,95 +53,44 @@ public static class PhotonNetwork
 		}
 		gameVersion = version;
 		connectionStateDetailed = PeerState.Connecting;
-		PhotonHandler.Enqueue(() => {
-			if (connectionStateDetailed != PeerState.Connecting) return;
-			connectionStateDetailed = PeerState.ConnectedToMaster;
-			PhotonHandler.SendMonoMessage("OnConnectedToPhoton");
-			connectionStateDetailed = PeerState.JoinedLobby;
-			PhotonHandler.SendMonoMessage("OnJoinedLobby");
-		});
+		PhotonHandler.Ensure();
+		peer = new NetworkingPeer();
 		return true;
 	}
 
 	public static void Disconnect ()
 	{
 		if (connectionStateDetailed == PeerState.Disconnected) return;
-		LeaveCloudRoom();
-		connectionStateDetailed = PeerState.Disconnected;
+		peer.Close();
+		Closed();
 		PhotonHandler.Enqueue(() => PhotonHandler.SendMonoMessage("OnDisconnectedFromPhoton"));
 	}
 
 	public static RoomInfo[] GetRoomList ()
 	{
 		if (!insideLobby) return new RoomInfo[0];
-		return cloud.Values.Where(r => r.visible).ToArray();
+		return rooms.Values.Where(r => r.visible).ToArray();
 	}
 
 	public static bool CreateRoom (string roomName, bool isVisible, bool isOpen, int maxPlayers, Hashtable customRoomProperties, string[] propsToListInLobby)
 	{
 		if (!ReadyForMatchmaking("CreateRoom")) return false;
 		if (string.IsNullOrEmpty(roomName)) roomName = System.Guid.NewGuid().ToString();
-		connectionStateDetailed = PeerState.Joining;
-		PhotonHandler.Enqueue(() => {
-			if (connectionStateDetailed != PeerState.Joining) return;
-			if (cloud.ContainsKey(roomName))
-			{
-				connectionStateDetailed = PeerState.JoinedLobby;
-				PhotonHandler.SendMonoMessage("OnPhotonCreateRoomFailed");
-				return;
-			}
-			Room r = new Room(roomName, isVisible, isOpen, maxPlayers, customRoomProperties, 0);
-			r.SetPropertiesListedInLobby(propsToListInLobby);
-			cloud[roomName] = r;
-			Enter(r);
-			PhotonHandler.SendMonoMessage("OnCreatedRoom");
-			PhotonHandler.SendMonoMessage("OnJoinedRoom");
-		});
+		Send("CREATE", System.Uri.EscapeDataString(roomName), Flag(isVisible), Flag(isOpen), maxPlayers.ToString(), Pairs(customRoomProperties));
 		return true;
 	}
 
 	public static bool JoinRoom (string roomName, bool createIfNotExists)
 	{
 		if (!ReadyForMatchmaking("JoinRoom")) return false;
-		connectionStateDetailed = PeerState.Joining;
-		PhotonHandler.Enqueue(() => {
-			if (connectionStateDetailed != PeerState.Joining) return;
-			Room r;
-			if (!cloud.TryGetValue(roomName, out r) && createIfNotExists)
-			{
-				connectionStateDetailed = PeerState.JoinedLobby;
-				CreateRoom(roomName, true, true, 0, null, null);
-				return;
-			}
-			if (r == null || !r.open || r.isFull)
-			{
-				connectionStateDetailed = PeerState.JoinedLobby;
-				PhotonHandler.SendMonoMessage("OnPhotonJoinRoomFailed");
-				return;
-			}
-			Enter(r);
-			PhotonHandler.SendMonoMessage("OnJoinedRoom");
-		});
+		Send("JOIN", System.Uri.EscapeDataString(roomName));
 		return true;
 	}
 
 	public static bool JoinRandomRoom (Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers)
 	{
 		if (!ReadyForMatchmaking("JoinRandomRoom")) return false;
-		connectionStateDetailed = PeerState.Joining;
-		PhotonHandler.Enqueue(() => {
-			if (connectionStateDetailed != PeerState.Joining) return;
-			Room r = cloud.Values.FirstOrDefault(c => c.open && c.visible && !c.isFull
-				&& (expectedMaxPlayers == 0 || c.maxPlayers == expectedMaxPlayers) && c.Matches(expectedCustomRoomProperties));
-			if (r == null)
-			{
-				connectionStateDetailed = PeerState.JoinedLobby;
-				PhotonHandler.SendMonoMessage("OnPhotonRandomJoinFailed");
-				return;
-			}
-			Enter(r);
-			PhotonHandler.SendMonoMessage("OnJoinedRoom");
-		});
+		Send("RANDOM", expectedMaxPlayers.ToString(), Pairs(expectedCustomRoomProperties));
 		return true;
 	}
 
@@ -149,14 +101,8 @@ public static class PhotonNetwork
 			Debug.LogWarning("PhotonNetwork: LeaveRoom() outside a room.");
 			return false;
 		}
-		LeaveCloudRoom();
 		connectionStateDetailed = PeerState.Leaving;
-		PhotonHandler.Enqueue(() => {
-			if (connectionStateDetailed != PeerState.Leaving) return;
-			connectionStateDetailed = PeerState.JoinedLobby;
-			PhotonHandler.SendMonoMessage("OnLeftRoom");
-			PhotonHandler.SendMonoMessage("OnJoinedLobby");
-		});
+		Send("LEAVE");
 		return true;
 	}
 
@@ -167,6 +113,124 @@ public static class PhotonNetwork
 			Debug.LogError("PhotonNetwork: Instantiate(" + prefabName + ") outside a room.");
 			return null;
 		}
+		int viewId = localPlayerId * MAX_VIEW_IDS + (++lastViewId);
+		Send("INSTANTIATE", viewId.ToString(), System.Uri.EscapeDataString(prefabName), NetworkingPeer.Encode(position), NetworkingPeer.Encode(rotation));
+		return Make(prefabName, position, rotation, localPlayerId, viewId);
+	}
+
+	public static void Destroy (GameObject go)
+	{
+		if (go == null) return;
+		if (inRoom && go.GetComponent<PhotonView>() != null) Send("DESTROY", go.GetComponent<PhotonView>().viewID.ToString());
+		Object.Destroy(go);
+	}
+
+	// All runs the RPC here at once and sends it to the others; MasterClient runs it here when this client is the master.
+	internal static void RPC (PhotonView view, string methodName, PhotonTargets target, object[] parameters)
+	{
+		if (target == PhotonTargets.All || (target == PhotonTargets.MasterClient && isMasterClient)) Execute(view.viewID, methodName, parameters);
+		if (target == PhotonTargets.MasterClient && isMasterClient) return;
+		Send("RPC", target == PhotonTargets.MasterClient ? "master" : "others", view.viewID.ToString(), methodName, string.Join(" ", parameters.Select(NetworkingPeer.Encode)));
+	}
+
+	internal static void SetProperties (Room r, Hashtable properties)
+	{
+		if (r == mRoom && inRoom && properties.Count > 0) Send("PROPS", Pairs(properties));
+	}
+
+	internal static void SetFlags (Room r)
+	{
+		if (r == mRoom && inRoom) Send("FLAGS", Flag(r.open), Flag(r.visible));
+	}
+
+	// This client's views (a scene view is the master's) write their state for the others.
+	internal static void SerializeViews ()
+	{
+		foreach (PhotonView view in Object.FindObjectsOfType<PhotonView>())
+		{
+			if (!view.isMine || !view.started || view.viewID == 0) continue;
+			PhotonStream stream = new PhotonStream(true, null);
+			view.Serialize(stream);
+			if (stream.Count > 0) Send("SERIALIZE", view.viewID.ToString(), string.Join(" ", stream.ToArray().Select(NetworkingPeer.Encode)));
+		}
+	}
+
+	// What has come from the cloud since the last frame.
+	internal static void Dispatch ()
+	{
+		string line;
+		while (peer != null && peer.incoming.TryDequeue(out line)) Receive(line.Split(' '));
+	}
+
+	static void Receive (string[] p)
+	{
+		switch (p[0])
+		{
+			case "CONNECTED":
+				Callback(PeerState.ConnectedToMaster, "OnConnectedToPhoton");
+				break;
+			case "LOBBY":
+				Callback(PeerState.JoinedLobby, "OnJoinedLobby");
+				break;
+			case "ROOM":
+				string name = System.Uri.UnescapeDataString(p[1]);
+				if (!rooms.ContainsKey(name)) rooms[name] = new Room(name);
+				rooms[name].Set(p[2] == "true", p[3] == "true", int.Parse(p[4]), int.Parse(p[5]), int.Parse(p[6]), p.Skip(7).Select(kv => kv.Split('=')));
+				break;
+			case "GONE":
+				rooms.Remove(System.Uri.UnescapeDataString(p[1]));
+				break;
+			case "JOINED":
+				mRoom = rooms[System.Uri.UnescapeDataString(p[1])];
+				localPlayerId = int.Parse(p[2]);
+				if (p[3] == "true") Callback(PeerState.Joined, "OnCreatedRoom");
+				Callback(PeerState.Joined, "OnJoinedRoom");
+				break;
+			case "FAILED":
+				Callback(PeerState.JoinedLobby, p[1] == "create" ? "OnPhotonCreateRoomFailed" : p[1] == "join" ? "OnPhotonJoinRoomFailed" : "OnPhotonRandomJoinFailed");
+				break;
+			case "LEFT":
+				mRoom = null;
+				rooms.Clear();
+				Callback(PeerState.ConnectedToMaster, "OnLeftRoom");
+				break;
+			case "INSTANTIATE":
+				Make(System.Uri.UnescapeDataString(p[3]), (Vector3)NetworkingPeer.Decode(p[4]), (Quaternion)NetworkingPeer.Decode(p[5]), int.Parse(p[1]), int.Parse(p[2]));
+				break;
+			case "DESTROY":
+				foreach (PhotonView view in Views(int.Parse(p[1]))) Object.Destroy(view.gameObject);
+				break;
+			case "RPC":
+				Execute(int.Parse(p[2]), p[3], p.Skip(4).Select(NetworkingPeer.Decode).ToArray());
+				break;
+			case "SERIALIZE":
+				object[] values = p.Skip(3).Select(NetworkingPeer.Decode).ToArray();
+				foreach (PhotonView view in Views(int.Parse(p[2]))) if (view.started) view.Serialize(new PhotonStream(false, values));
+				break;
+			case "CLOSED":
+				bool failed = connectionStateDetailed == PeerState.Connecting;
+				Closed();
+				PhotonHandler.SendMonoMessage(failed ? "OnFailedToConnectToPhoton" : "OnDisconnectedFromPhoton");
+				break;
+		}
+	}
+
+	static void Callback (PeerState state, string methodName)
+	{
+		connectionStateDetailed = state;
+		PhotonHandler.SendMonoMessage(methodName);
+	}
+
+	static void Closed ()
+	{
+		peer = null;
+		mRoom = null;
+		rooms.Clear();
+		connectionStateDetailed = PeerState.Disconnected;
+	}
+
+	static GameObject Make (string prefabName, Vector3 position, Quaternion rotation, int owner, int viewId)
+	{
 		GameObject prefab = Resources.Load(prefabName) as GameObject;
 		if (prefab == null)
 		{
@@ -176,64 +240,52 @@ public static class PhotonNetwork
 		GameObject go = (GameObject)Object.Instantiate(prefab, position, rotation);
 		PhotonView view = go.GetComponent<PhotonView>();
 		if (view == null) view = go.AddComponent<PhotonView>();
-		view.ownerId = localPlayerId;
-		view.viewID = localPlayerId * MAX_VIEW_IDS + (++lastViewId);
+		view.ownerId = owner;
+		view.viewID = viewId;
 		return go;
 	}
 
-	public static void Destroy (GameObject go)
+	static IEnumerable<PhotonView> Views (int viewId)
 	{
-		if (go != null) Object.Destroy(go);
+		return Object.FindObjectsOfType<PhotonView>().Where(v => v.viewID == viewId);
 	}
 
-	// For tests: a room that other clients made and are in.
-	public static Room AddCloudRoom (string roomName, int maxPlayers, Hashtable customRoomProperties, int playerCount)
+	// Runs the [RPC] method of that name on the objects here that hold the view.
+	static void Execute (int viewId, string methodName, object[] parameters)
 	{
-		Room r = new Room(roomName, true, true, maxPlayers, customRoomProperties, playerCount);
-		r.masterId = 1;
-		cloud[roomName] = r;
-		return r;
-	}
-
-	// For tests: another client joins the room of that name.
-	public static void AddCloudPlayer (string roomName)
-	{
-		cloud[roomName].playerCount++;
-	}
-
-	// For tests: an empty cloud and a disconnected client, as at the start of the program.
-	public static void ResetCloud ()
-	{
-		cloud.Clear();
-		mRoom = null;
-		lastViewId = 0;
-		localPlayerId = 0;
-		automaticallySyncScene = false;
-		connectionStateDetailed = PeerState.Disconnected;
-		PhotonHandler.Clear();
+		foreach (PhotonView view in Views(viewId))
+		{
+			PhotonMessageInfo info = new PhotonMessageInfo(Time.time, view);
+			foreach (MonoBehaviour mb in view.gameObject.GetComponents<MonoBehaviour>())
+			{
+				PhotonHandler.Call(mb, methodName, parameters, info, true);
+			}
+		}
 	}
 
 	static bool ReadyForMatchmaking (string what)
 	{
-		if (connectedAndReady && !inRoom) return true;
+		if (connectedAndReady && !inRoom)
+		{
+			connectionStateDetailed = PeerState.Joining;
+			return true;
+		}
 		Debug.LogError("PhotonNetwork: " + what + "() needs a connection outside a room, not " + connectionStateDetailed + ".");
 		return false;
 	}
 
-	static void Enter (Room r)
+	static void Send (string command, params string[] args)
 	{
-		r.playerCount++;
-		localPlayerId = r.playerCount;
-		if (r.playerCount == 1) r.masterId = localPlayerId;
-		mRoom = r;
-		connectionStateDetailed = PeerState.Joined;
+		peer.Send(string.Join(" ", new[] { command }.Concat(args.Where(a => a != string.Empty))));
 	}
 
-	static void LeaveCloudRoom ()
+	static string Flag (bool value)
 	{
-		if (mRoom == null) return;
-		mRoom.playerCount--;
-		if (mRoom.playerCount <= 0) cloud.Remove(mRoom.name);
-		mRoom = null;
+		return value ? "true" : "false";
+	}
+
+	static string Pairs (Hashtable properties)
+	{
+		return properties == null ? string.Empty : string.Join(" ", properties.Select(kv => System.Uri.EscapeDataString(kv.Key.ToString()) + "=" + NetworkingPeer.Encode(kv.Value)));
 	}
 }

@@ -1,11 +1,18 @@
-// Stand-in for Photon PUN's PhotonView: a networked object's view id, owner and RPCs.
-// Only this client exists, so an RPC reaches the local objects that hold the same view id.
+// Stand-in for Photon PUN's PhotonView: a networked object's view id, owner and RPCs. The same view id names the copies of one
+// object on every client of the room; the owner's copy writes its state (OnPhotonSerializeView) and the others read it.
 using UnityEngine;
 
 public class PhotonView : MonoBehaviour
 {
 	public int viewID;
 	public int ownerId;
+	// Its object's components have started: only then does it write or read a stream.
+	internal bool started;
+
+	void Start ()
+	{
+		started = true;
+	}
 
 	// A scene view (no owner) belongs to the master client.
 	public bool isMine
@@ -20,16 +27,16 @@ public class PhotonView : MonoBehaviour
 			Debug.LogWarning("PhotonView: RPC " + methodName + " dropped outside a room.");
 			return;
 		}
-		if (target == PhotonTargets.Others) return;
-		if (target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient) return;
+		PhotonNetwork.RPC(this, methodName, target, parameters ?? new object[0]);
+	}
+
+	// Each component of the object writes to, or reads from, the one stream in turn.
+	internal void Serialize (PhotonStream stream)
+	{
 		PhotonMessageInfo info = new PhotonMessageInfo(Time.time, this);
-		foreach (PhotonView view in Object.FindObjectsOfType<PhotonView>())
+		foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>())
 		{
-			if (view.viewID != viewID) continue;
-			foreach (MonoBehaviour mb in view.gameObject.GetComponents<MonoBehaviour>())
-			{
-				PhotonHandler.Call(mb, methodName, parameters ?? new object[0], info, true);
-			}
+			PhotonHandler.Call(mb, "OnPhotonSerializeView", new object[] { stream, info }, null, false);
 		}
 	}
 }

@@ -9,6 +9,6 @@ public class RoomInfo
 	public Hashtable customProperties { get { return mProperties; } }
 	public int maxPlayers { get; internal set; }
 	public int playerCount { get; internal set; }
-	public bool open { get; set; }
-	public bool visible { get; set; }
+	public bool open { get; internal set; }
+	public bool visible { get; internal set; }
 }
