@@ -561,7 +561,9 @@ public class GameManager:MonoBehaviour
 				Debug.Log ("[GameManager:Clear] All enemies dead.");
 				GameClear();
 			}
+		}
 			
+			// The master's own game-over doesn't end the match: it ends once every player is down.
 			if(PhotonNetwork.isMasterClient && PhotonNetwork.inRoom){
 				
 				int downnum = 0;
@@ -586,8 +588,6 @@ public class GameManager:MonoBehaviour
 				}
 				
 			}
-			
-		}
 		
 	}
 	
