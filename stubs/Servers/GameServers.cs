@@ -32,6 +32,7 @@ public class GameServers
 	public ItemsApi items = new ItemsApi();
 	public HorseApi horses = new HorseApi();
 	public MmoServer mmo = new MmoServer();
+	public PhotonCloud photon = new PhotonCloud();
 	public GatyaApi gatya;
 	public ImagesApi images = new ImagesApi();
 
@@ -100,6 +101,7 @@ public class GameServers
 			}
 		}
 		mmo.Start();
+		photon.Start();
 	}
 
 	// Until the process is told to stop (Ctrl+C, SIGTERM).
@@ -111,6 +113,7 @@ public class GameServers
 	public void Stop()
 	{
 		mmo.Stop();
+		photon.Stop();
 		if (app != null) {
 			app.StopAsync().Wait();
 			((IDisposable)app).Dispose();
