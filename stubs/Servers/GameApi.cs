@@ -30,7 +30,7 @@ public class GameApi
 		return time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 	}
 
-	static DateTime parseTime(string text)
+	internal static DateTime parseTime(string text)
 	{
 		return DateTime.ParseExact(text, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 	}
@@ -219,7 +219,7 @@ public class GameApi
 	string getQuest()
 	{
 		List<string> lines = openQuests().Select(q => q.line()).ToList();
-		return lines.Count == 0 ? "null" : string.Join("<BR>", lines);
+		return string.Join("<BR>", lines);
 	}
 
 	string getQuestById(Dictionary<string, string> args)

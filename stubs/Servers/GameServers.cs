@@ -57,6 +57,22 @@ public class GameServers
 		route("api.guild.game.example", "/", gatya.HandleDraw);
 		route("api.guild.gameservice.example", "/horses/", horses.Handle);
 		route("images.example", "/", images.Handle);
+		start(Path.Combine(AppContext.BaseDirectory, "servers-start.txt"));
+	}
+
+	// What the servers hold before any player comes: the records of the file, parted by blank lines (see servers-start.txt).
+	void start(string file)
+	{
+		string text = string.Join("\n", File.ReadAllLines(file).Where(l => !l.StartsWith("#")));
+		foreach (string record in text.Split("\n\n", StringSplitOptions.RemoveEmptyEntries)) {
+			string[] kind = record.Trim().Split(' ', 2);
+			if (kind[0] == "quest") {
+				game.quests.Add(QuestRecord.read(kind[1]));
+			} else if (kind[0] == "portal") {
+				string[] account = kind[1].Split(' ');
+				portal.accounts[account[0]] = account[1];
+			}
+		}
 	}
 
 	public void route(string host, string path, Func<Call, string> handler)
