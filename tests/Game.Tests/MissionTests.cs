@@ -1,7 +1,8 @@
 using Xunit;
 
-// The mission tables mission_<n>_<lang> as Mission.MissionData reads them, and the clear flags that open them.
-public class MissionTests : EngineTest
+// The mission tables mission_<n>_<lang> as Mission.MissionData reads them, and the clear flags that open them (a clear is also
+// logged to the guild API).
+public class MissionTests : ServersTest
 {
 	[Fact]
 	public void MissionTables_ParseInEveryLanguage()

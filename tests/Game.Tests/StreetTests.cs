@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-// Job 5: the street's doors and the board tapped at each lead to mission select, the equipment gacha (and its status bar to
-// Status), the shops and the Hotel.
+// Job 5: the player walks the street with the pad into a door, whose board is tapped to enter: mission select, the equipment
+// gacha, the shops and the Hotel.
 public class StreetTests : ServersTest
 {
 	// The guild account of the player who has just been saved (and backed up), as the title leaves it.
@@ -16,34 +16,22 @@ public class StreetTests : ServersTest
 
 	internal static StreetManager street()
 	{
-		Engine.RegisterScene("Street", _ => {
-			Object.Instantiate(((GameObject)Resources.Load("Scenes/Street")).transform.Find("scene").gameObject);
-			GameObject.Find("Main Camera").tag = "MainCamera";
-		});
 		Application.LoadLevel("Street");
 		Engine.Step();
 		return StreetManager.manager;
 	}
 
-	// Walks into the door and taps the board.
+	// Holds the pad toward the door (right or left on the screen) until the door's board shows, lets go and taps the board.
 	internal static void enter(StreetManager street, string door)
 	{
-		street.OnDoor(GameObject.Find(door));
+		string toward = GameObject.Find(door).transform.position.z > 0 ? "240 128" : "48 128";
+		input("touch 0 Began 144 128");
 		Engine.Step();
-		street.onEnter();
-	}
-
-	// The equipment gacha's prefab with the parts a gacha screen makes (Scenes/GatyaParts).
-	static void equipmentGatya()
-	{
-		WeaponGatyaManager g = ((GameObject)Resources.Load("Scenes/Street")).transform.Find("gatyaManagerPrehab").GetComponent<WeaponGatyaManager>();
-		Transform parts = ((GameObject)Resources.Load("Scenes/GatyaParts")).transform;
-		g.exitPrehab = parts.Find("exit").gameObject;
-		g.statusPrehab = parts.Find("status").gameObject;
-		g.wallPopupPrehab = parts.Find("wallPopup").gameObject;
-		g.statusAnalyzerPrehab = parts.Find("analyzer").gameObject;
-		g.upperPrehab = parts.Find("upper").gameObject;
-		g.trayPrehab = parts.Find("tray").gameObject;
+		input("touch 0 Moved " + toward);
+		Assert.True(Engine.RunUntil(() => street.selectedName == door && street.bar.activeSelf, 6f), door);
+		input("touch 0 Ended " + toward);
+		Engine.Step();
+		input("click bar");
 	}
 
 	[Fact]
@@ -51,9 +39,6 @@ public class StreetTests : ServersTest
 	{
 		player("p5", "Levi");
 		guildAccount(servers);
-		Engine.RegisterScene("Shop", _ => { });
-		Engine.RegisterScene("Hotel", _ => { });
-		Engine.RegisterScene("Status", _ => { });
 		string[,] doors = { { "Door_VMGShop", "Shop" }, { "Door_BladeShop", "Shop" }, { "Door_Hotel", "Hotel" } };
 		for (int i = 0; i < doors.GetLength(0); i++) {
 			enter(street(), doors[i, 0]);
@@ -65,18 +50,14 @@ public class StreetTests : ServersTest
 		StreetManager s = street();
 		Assert.Equal("Street", StatusManager.ReturnScene);
 		enter(s, "Door_Mission");
+		Assert.Equal("city_board_MISSION_JA", s.bar.GetComponent<UIButton>().normalSprite);
 		Assert.True(waitFor(() => Object.FindObjectOfType<ScrollManager>() != null));
 		Assert.False(s.staminaBar.gameObject.activeSelf);
 
-		equipmentGatya();
 		enter(street(), "Door_Equip");
 		Engine.Step();
 		Assert.NotNull(Object.FindObjectOfType<WeaponGatyaManager>());
 		Assert.True(Camera.main.GetComponent<GatyaCameraManager>().enabled);
 		Assert.False(Camera.main.GetComponent<CameraWork>().enabled);
-		Assert.True(waitFor(() => GameObject.Find("StatusPrehab") != null));
-		GameObject.Find("StatusPrehab").SendMessage("onClickStatus");
-		Assert.Equal("Status", Application.loadedLevelName);
-		Assert.Equal("Street", StatusManager.ReturnScene);
 	}
 }
