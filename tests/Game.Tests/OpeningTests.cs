@@ -5,7 +5,7 @@ using Xunit;
 public class OpeningTests : ServersTest
 {
 	// A launch from the title: on a fresh device the title first sends the user to choose a language, and Home brings it back.
-	void launch()
+	internal static void launch()
 	{
 		Application.LoadLevel("Opening");
 		Engine.Step();
