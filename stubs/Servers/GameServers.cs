@@ -61,16 +61,24 @@ public class GameServers
 		start(Path.Combine(AppContext.BaseDirectory, "start.txt"));
 	}
 
-	// The servers' starting state, before any player comes: a record a line, its kind first, the fields split by tabs.
+	// What the servers hold before any player comes: the records of start.txt, parted by blank lines, each its kind first (see the
+	// file's head); a line that starts with "#" is a comment.
 	void start(string file)
 	{
-		foreach (string line in File.ReadAllLines(file)) {
-			string[] f = line.Split('\t');
-			if (f[0] == "mail") {
-				game.mails.Add(new MailRecord { id = int.Parse(f[1]), mail_to = f[2], timestamp = f[3], mail_from = f[4], mail_subject = f[5], mail_body = f[6] });
-			} else if (f[0] == "achievement") {
-				guild.achievements.Add(new GuildUser.Achievement { id = f[1], reward = f[2], rewardNum = int.Parse(f[3]), progressMax = int.Parse(f[4]),
-					progress = int.Parse(f[5]), titles = f.Skip(6).ToDictionary(t => t.Split('=')[0], t => t.Split('=')[1]) });
+		string text = string.Join("\n", File.ReadAllLines(file).Where(l => !l.StartsWith("#")));
+		foreach (string record in text.Split("\n\n", StringSplitOptions.RemoveEmptyEntries)) {
+			string[] kind = record.Trim().Split(new[] { ' ', '\t' }, 2);
+			string[] f = kind[1].Split('\t');
+			if (kind[0] == "quest") {
+				game.quests.Add(QuestRecord.read(kind[1]));
+			} else if (kind[0] == "portal") {
+				string[] account = kind[1].Split(' ');
+				portal.accounts[account[0]] = account[1];
+			} else if (kind[0] == "mail") {
+				game.mails.Add(new MailRecord { id = int.Parse(f[0]), mail_to = f[1], timestamp = f[2], mail_from = f[3], mail_subject = f[4], mail_body = f[5] });
+			} else if (kind[0] == "achievement") {
+				guild.achievements.Add(new GuildUser.Achievement { id = f[0], reward = f[1], rewardNum = int.Parse(f[2]), progressMax = int.Parse(f[3]),
+					progress = int.Parse(f[4]), titles = f.Skip(5).ToDictionary(t => t.Split('=')[0], t => t.Split('=')[1]) });
 			}
 		}
 	}
