@@ -162,9 +162,12 @@ public static class Host
 	static bool page(string message)
 	{
 		WebViewObject view = Object.FindObjectOfType<WebViewObject>();
-		if (view == null) Console.WriteLine("[host] no web view is open");
-		else view.SendMessageFromPage(message);
-		return view != null;
+		if (view == null) {
+			Console.WriteLine("[host] no web view is open");
+			return false;
+		}
+		view.SendMessageFromPage(message);
+		return true;
 	}
 
 	static bool push(string text)
