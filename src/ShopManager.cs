@@ -51,7 +51,7 @@ public class ShopManager : MonoBehaviour
 		p1.reflesh(null);
 		print (p1.items);
 		
-		GameObject.Find("money").GetComponent<UILabel>().text=""+SecurePrefs.GetInt(FlagManager.VALUE_NORMAL_COINS,0);
+		GameObject.Find("money").GetComponent<UILabel>().text=""+GuildAccount.Me.coins;
 		
 		manager = this;
 		setParams();
