@@ -74,7 +74,7 @@ public class ItemGatyaManager : MonoBehaviour {
 	// 取得コイン
 	private int getCoinValue;
 
-	private string prevStatusReturnScene;
+	private static string prevStatusReturnScene;
 
 	// ガチャタイプ指定
 	public static string gatyaId = "Medieval";
@@ -96,9 +96,9 @@ public class ItemGatyaManager : MonoBehaviour {
 
 	private void Start() {
 		// The previous ReturnScene is kept so that OnClickExit can restore it on leaving this
-		// screen.
-		prevStatusReturnScene = StatusManager.ReturnScene;
-		StatusManager.ReturnScene = "ItemGatya";
+		// screen; coming back from the Status that this screen's status bar opened keeps it.
+		if (StatusManager.ReturnScene != "ItemGatya") prevStatusReturnScene = StatusManager.ReturnScene;
+		StatusManager.ReturnScene = StatusBar.reterunScene = "ItemGatya";
 
 		GuildAccount.RefleshMe ((GuildAccount.Account d) => {
 			statusBar.Refresh();
