@@ -32,6 +32,13 @@ public class GatyaApi
 			coin = 3000, gold = 0, ticket = 1,
 			logo = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"256\" height=\"64\"><text x=\"8\" y=\"44\">Medieval</text></svg>",
 			items = new Dictionary<string, int> { { "cap_red", 40 }, { "cape_green", 30 }, { "cap_blue", 20 }, { "axe_iron", 10 } }
+		} },
+		{ "Royal", new Gatya {
+			id = "Royal",
+			names = new Dictionary<string, string> { { "ja", "王家" }, { "en", "Royal" }, { "es", "Real" }, { "ko", "왕가" }, { "zh", "王室" } },
+			coin = 0, gold = 5, ticket = 1,
+			logo = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"256\" height=\"64\"><text x=\"8\" y=\"44\">Royal</text></svg>",
+			items = new Dictionary<string, int> { { "cape_green", 50 }, { "axe_iron", 50 } }
 		} }
 	};
 	public Random random = new Random();

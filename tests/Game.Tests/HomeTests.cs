@@ -18,6 +18,8 @@ public class HomeTests : ServersTest
 		Assert.True(GameObject.Find("movie").activeSelf);
 
 		player("p3", "Armin");
+		// The gacha's way back as a new launch has it (Status's gacha page, which other tests open, sets it to Status).
+		ItemGatyaManager.returnScene = "Home";
 		Application.LoadLevel("ItemGatya");
 		Engine.Step();
 		input("click exit");

@@ -2,8 +2,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 23: the purchase window over the billing stand-in, which answers unpaid; only a purchase this test marks as paid
-// reaches goldIncr.
+// Job 23: the purchase window (UIPrefabs/PurchaseWindow), opened from the gold popup of the status bar in the item gacha of a
+// gacha paid in gold, over the billing stand-in, which answers unpaid: the products listed, a purchase fails and adds no gold;
+// only a purchase this test marks as paid reaches goldIncr.
 public class PurchaseTests : ServersTest
 {
 	[Fact]
@@ -11,34 +12,33 @@ public class PurchaseTests : ServersTest
 	{
 		player("p23", "hana");
 		GoogleIAB.resetForTest();
-		GameObject prefab = (GameObject)Resources.Load("Scenes/PurchaseWindow");
-		PurchaseWindow window = prefab.GetComponent<PurchaseWindow>();
-		window.Labels = Enumerable.Range(0, 6).Select(i => prefab.transform.GetChild(i).gameObject).ToArray();
-		window.DialogTwinPrehab = (GameObject)Resources.Load("SimpleDialog/Question");
-		window.DialogSimplePrehab = (GameObject)Resources.Load("SimpleDialog/Inform");
-		window.notificationPrehab = (GameObject)Resources.Load("ScreenUtil/NotificationDialog");
-
-		PurchaseWindow shown = PurchaseWindow.Show(prefab).GetComponent<PurchaseWindow>();
+		StreetTests.guildAccount(servers);
+		StatusTests.fromShop();
+		input("click itemGatya");
+		input("page gatya?Royal");
+		Engine.Run(2f);
+		input("click gold_popup");
 		Engine.Step();
+		PurchaseWindow shown = Object.FindObjectOfType<PurchaseWindow>();
 		Assert.Equal("金貨7枚()", shown.Labels[1].GetComponent<UILabel>().text);
 
-		buy(shown, 2);
+		buy();
 		Engine.Run(1f);
 		Assert.Equal(0, servers.game.players["p23"].gold);
 
 		GoogleIAB.setPurchaseForTest("jp.melvolor.gold_2");
-		buy(shown, 2);
+		buy();
 		Assert.True(waitFor(() => Server.Player.myPlayer().json.gold == 7));
 		Assert.Equal(7, servers.game.players["p23"].gold);
-		buy(shown, 2);
+		buy();
 		Engine.Run(1f);
 		Assert.Equal(7, servers.game.players["p23"].gold);
 	}
 
-	static void buy(PurchaseWindow window, int pack)
+	static void buy()
 	{
-		window.SendMessage("OnClick" + pack);
-		Object.FindObjectsOfType<SimpleDialog>().Single().okButton.OnClick();
+		input("click gold_2");
+		input("click okButton");
 		Engine.Step();
 	}
 }

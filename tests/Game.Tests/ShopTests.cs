@@ -2,53 +2,51 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 11: the Shop scene (Scenes/Shop) in VMG mode: the list of VMGs, the materials an upgrade needs, a purchase refused
-// without them and one made with them (activateWeapon; the materials spent on the saved player); in blade mode 20 blades.
+// Job 11: the Shop (Scenes/Shop) by Street's VMG door: the list of VMGs, the coins, the materials an upgrade needs, a purchase
+// refused without them and one made with them (activateWeapon; the materials spent on the saved player); by the blade door,
+// 20 blades bought.
 public class ShopTests : ServersTest
 {
 	[Fact]
 	public void Shop()
 	{
-		ShopManager shop = openShop(ShopManager.SHOP_MODE_VMG);
-		Assert.Equal(VMGParams.allData().Count, shop.LeftMenuObjects.Count);
+		shop("Door_VMGShop", 1200);
+		Assert.Equal(VMGParams.allData().Count, ShopManager.manager.LeftMenuObjects.Count);
 		Assert.Equal("A-12", Player.findObject(GameObject.Find("0").transform, "MenuLabel").GetComponent<UILabel>().text);
+		Assert.Equal("1200", GameObject.Find("money").GetComponent<UILabel>().text);
 
-		upgrade(shop);
+		buy();
 		Assert.Equal("16", GameObject.Find("i_num_7").GetComponent<UILabel>().text);
 		Assert.Equal("14", GameObject.Find("i_num_8").GetComponent<UILabel>().text);
-		ok();
+		Assert.Equal(LanguageManager.getString(162), GameObject.Find("i_texts").GetComponent<UILabel>().text);
+		input("click ItemDialogPrehab(Clone)/button");
 		Engine.Run(1f);
 		Assert.Null(GameObject.Find("ItemDialogPrehab(Clone)"));
 		Assert.Empty(Object.FindObjectsOfType<SimpleDialog>());
 		Assert.Equal(1, servers.game.players["p11"].vmgs[0]);
 
-		Server.Player me = Server.Player.myPlayer();
-		me.items[7] = 20;
-		me.items[8] = 14;
-		me.saveAsMe();
-		upgrade(shop);
-		ok();
-		Object.FindObjectsOfType<SimpleDialog>().Single().okButton.OnClick();
-		Assert.True(waitFor(() => Server.Player.myPlayer().json.vmgs[0] == 2));
+		materials(20, 14);
+		buy();
+		input("click ItemDialogPrehab(Clone)/button");
+		input("click okButton");
+		Assert.True(waitFor(() => Server.Player.myPlayer().json.vmgs[0] == 2 && Object.FindObjectsOfType<SimpleDialog>().Length == 1));
 		Assert.Equal(2, servers.game.players["p11"].vmgs[0]);
 		Assert.Equal(4, Server.Player.myPlayer().items[7]);
 		Assert.Equal(0, Server.Player.myPlayer().items[8]);
+		Assert.Equal(LanguageManager.getString(176) + "(1>>2)", Object.FindObjectOfType<SimpleDialog>().message.text);
 	}
 
-	// In blade mode a purchase adds 20 blades to the saved player and spends the materials, without the game API.
+	// By the blade door a purchase adds 20 blades to the saved player and the list, and spends the materials, without the game API.
 	[Fact]
 	public void ShopBlade()
 	{
-		ShopManager shop = openShop(ShopManager.SHOP_MODE_BLADE);
+		shop("Door_BladeShop", 0);
 		Assert.Equal("x20", Player.findObject(GameObject.Find("0").transform, "BladeAmount").GetComponent<UILabel>().text);
-		Server.Player me = Server.Player.myPlayer();
-		me.items[7] = 1;
-		me.items[8] = 3;
-		me.saveAsMe();
+		materials(1, 3);
 
-		upgrade(shop);
-		ok();
-		Object.FindObjectsOfType<SimpleDialog>().Single().okButton.OnClick();
+		buy();
+		input("click ItemDialogPrehab(Clone)/button");
+		input("click okButton");
 		Engine.Step();
 		Assert.Equal(40, Server.Player.myPlayer().blades[0]);
 		Assert.Equal(0, Server.Player.myPlayer().items[7]);
@@ -56,42 +54,42 @@ public class ShopTests : ServersTest
 		Assert.Equal("x40", Player.findObject(GameObject.Find("0").transform, "BladeAmount").GetComponent<UILabel>().text);
 	}
 
-	// The player p11 in the Shop scene of that mode, with the prefabs its manager and item dialog use.
-	ShopManager openShop(int mode)
+	// The player p11, with coins on the guild account, in Street and through the door into the Shop once its list is shown.
+	void shop(string door, int coins)
 	{
 		player("p11", "hana");
-		SecurePrefs.SetString(GuildAccount.KEY_ACCOUNT_OBJ, "{\"id\":\"p11\",\"itemEquipped\":[],\"itemAll\":[]}");
-		ShopManager.shopMode = mode;
-		Object.Instantiate(Resources.Load("Scenes/Shop"));
-		ShopManager shop = GameObject.Find("ShopManager").GetComponent<ShopManager>();
-		shop.LeftMenuPrehab = scene("ShopMenu");
-		shop.paramPrehab = scene("ParamLabel");
-		shop.itemPrehab = scene("ItemDialogPrehab");
-		shop.dialogPrehabSimple = (GameObject)Resources.Load("SimpleDialog/Inform");
-		itemDialog items = shop.itemPrehab.GetComponent<itemDialog>();
-		items.itemPrehab = scene("ItemTile");
-		items.numberPrehab = scene("ItemNumber");
-		items.askDialogPrehab = (GameObject)Resources.Load("SimpleDialog/Question");
-		Engine.Run(3f);
-		return shop;
+		servers.guild.user("p11").coins = coins;
+		StreetTests.guildAccount(servers);
+		Application.LoadLevel("Street");
+		throughDoor(door, "Shop");
+		Engine.Run(2f);
 	}
 
-	static GameObject scene(string name)
+	// From Street through the door into the scene it leads to, once the scene's requests have been answered.
+	internal static void throughDoor(string door, string scene)
 	{
-		return (GameObject)Resources.Load("Scenes/" + name);
-	}
-
-	// The OK button of the item dialog shown.
-	static void ok()
-	{
-		Player.findObject(GameObject.Find("ItemDialogPrehab(Clone)").transform, "button").GetComponent<UIButton>().OnClick();
-	}
-
-	static void upgrade(ShopManager shop)
-	{
-		GameObject.Find("0").SendMessage("OnMenuLeft");
+		Assert.True(waitFor(() => Application.loadedLevelName == "Street"));
+		Engine.Step();
+		StreetTests.enter(StreetManager.manager, door);
+		Assert.True(waitFor(() => Application.loadedLevelName == scene && Object.FindObjectsOfType<Loading>().Length == 0));
 		Engine.Run(1f);
-		shop.SendMessage("onClickBuy");
+	}
+
+	// The materials 7 and 8 that the missions played have left on the saved player (RankingManager adds them).
+	internal static void materials(int seven, int eight)
+	{
+		Server.Player me = Server.Player.myPlayer();
+		me.items[7] = seven;
+		me.items[8] = eight;
+		me.saveAsMe();
+	}
+
+	// The first line of the list chosen and its purchase asked for: the item dialog of the materials it needs.
+	static void buy()
+	{
+		input("click 0");
+		Engine.Run(1f);
+		input("click Buy");
 		Engine.Step();
 	}
 }

@@ -33,19 +33,6 @@ public class StreetTests : ServersTest
 		street.onEnter();
 	}
 
-	// The equipment gacha's prefab with the parts a gacha screen makes (Scenes/GatyaParts).
-	static void equipmentGatya()
-	{
-		WeaponGatyaManager g = ((GameObject)Resources.Load("Scenes/Street")).transform.Find("gatyaManagerPrehab").GetComponent<WeaponGatyaManager>();
-		Transform parts = ((GameObject)Resources.Load("Scenes/GatyaParts")).transform;
-		g.exitPrehab = parts.Find("exit").gameObject;
-		g.statusPrehab = parts.Find("status").gameObject;
-		g.wallPopupPrehab = parts.Find("wallPopup").gameObject;
-		g.statusAnalyzerPrehab = parts.Find("analyzer").gameObject;
-		g.upperPrehab = parts.Find("upper").gameObject;
-		g.trayPrehab = parts.Find("tray").gameObject;
-	}
-
 	[Fact]
 	public void Street()
 	{
@@ -68,7 +55,6 @@ public class StreetTests : ServersTest
 		Assert.True(waitFor(() => Object.FindObjectOfType<ScrollManager>() != null));
 		Assert.False(s.staminaBar.gameObject.activeSelf);
 
-		equipmentGatya();
 		enter(street(), "Door_Equip");
 		Engine.Step();
 		Assert.NotNull(Object.FindObjectOfType<WeaponGatyaManager>());
