@@ -546,13 +546,13 @@ namespace UnityEngine
 			if (v == null) return null;
 			if (v is Object o) return map.TryGetValue(o, out Object n) ? n : o;
 			Type t = v.GetType();
-			if (t.IsPrimitive || t.IsEnum || v is string || t.Assembly == typeof(Engine).Assembly) return v;
 			if (v is Array array)
 			{
 				Array copy = (Array)array.Clone();
 				for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyValue(copy.GetValue(i), map, depth), i);
 				return copy;
 			}
+			if (t.IsPrimitive || t.IsEnum || v is string || t.Assembly == typeof(Engine).Assembly) return v;
 			if (v is IList list && t.IsGenericType)
 			{
 				IList copy = (IList)Activator.CreateInstance(t);

@@ -19,8 +19,7 @@ public class PurchaseTests : ServersTest
 		Engine.Run(2f);
 		input("click gold_popup");
 		Engine.Step();
-		PurchaseWindow shown = Object.FindObjectOfType<PurchaseWindow>();
-		Assert.Equal("金貨7枚()", shown.Labels[1].GetComponent<UILabel>().text);
+		Assert.Equal("金貨7枚()", GameObject.Find("PurchaseWindow(Clone)/gold_2").GetComponent<UILabel>().text);
 
 		buy();
 		Engine.Run(1f);
