@@ -4,23 +4,6 @@ using Xunit;
 // Job 1: the title (Opening) asks a new player's name and registers it; a later launch goes through the news to Street.
 public class OpeningTests : ServersTest
 {
-	// A launch from the title: on a fresh device the title first sends the user to choose a language, and Home brings it back.
-	internal static void launch()
-	{
-		Application.LoadLevel("Opening");
-		Engine.Step();
-		if (Application.loadedLevelName == "Language") {
-			Engine.Step();
-			input("click done");
-			Engine.Step();
-		}
-		Assert.Equal("Opening", Application.loadedLevelName);
-		input("click Start_main");
-		Assert.False(GameObject.Find("namePrehab(Clone)") || GameObject.Find("newsPrehab(Clone)"));
-		Engine.Run(GameObject.Find("movie").GetComponent<opmovie>().length + 0.1f);
-		input("click Start_main");
-	}
-
 	SimpleDialog dialog(string name)
 	{
 		Assert.True(waitFor(() => GameObject.Find(name + "(Clone)") != null));
@@ -55,7 +38,7 @@ public class OpeningTests : ServersTest
 	public void Opening_FirstLaunch()
 	{
 		servers.game.players["p0"] = new PlayerRecord { playerid = "p0", name = "Taken" };
-		launch();
+		title();
 		string invalid = LanguageManager.getString(LanguageManager.StringTableIndex.COLUMN_INVALID_USERNAME);
 		Assert.Equal(invalid, refused(""));
 		Assert.Equal(invalid, refused("Abcdefghijk"));
@@ -73,12 +56,12 @@ public class OpeningTests : ServersTest
 	[Fact]
 	public void Opening_LaterLaunch()
 	{
-		launch();
+		title();
 		register("Mikasa");
 		Engine.Reset();
 		servers.guild.users[GuildAccount.PlayerId].coins = 55;
 
-		launch();
+		title();
 		Assert.True(waitFor(() => GameObject.Find("OnLineFile") != null));
 		input("click button");
 		Assert.True(waitFor(() => Application.loadedLevelName == "Street"));

@@ -7,7 +7,7 @@ public class PasswordSettingTests : ServersTest
 {
 	static string ok(string id, string pass)
 	{
-		OpeningTests.launch();
+		ServersTest.title();
 		Assert.True(waitFor(() => GameObject.Find("newsPrehab(Clone)") != null));
 		input("click zenvetra");
 		Assert.Equal("PasswordSetting", Application.loadedLevelName);

@@ -35,8 +35,8 @@ public abstract class ServersTest : EngineTest, IDisposable
 		return me;
 	}
 
-	// The app launched and its title tapped (the language chosen first on a fresh device).
-	protected static void title()
+	// The app launched and its title tapped once the movie has ended, not before (the language chosen first on a fresh device).
+	internal static void title()
 	{
 		Host.Launch("Opening");
 		Engine.Step();
@@ -45,6 +45,9 @@ public abstract class ServersTest : EngineTest, IDisposable
 			input("click done");
 			Engine.Step();
 		}
+		Assert.Equal("Opening", Application.loadedLevelName);
+		input("click Start_main");
+		Assert.False(GameObject.Find("namePrehab(Clone)") || GameObject.Find("newsPrehab(Clone)"));
 		Engine.Run(GameObject.Find("movie").GetComponent<opmovie>().length + 0.1f);
 		input("click Start_main");
 	}
