@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 //   click NAME          a tap on that active object (NGUI's OnClick; it needs a collider, as NGUI's camera does); NAME may be a
 //                       path ("Two/Online"), and "NAME#K" picks the K-th object of that name on the screen
 //   type NAME TEXT      a UIInput's or UIPopupList's value, as the keyboard or the popup sets it
-//   touch ID PHASE X Y  a finger (PHASE: Began, Moved, Stationary, Ended, Canceled) at screen point X Y
+//   touch ID PHASE X Y  a finger (PHASE: Began, Moved, Stationary, Ended, Canceled) at screen point X Y for this frame
 //   key NAME            a key held for one frame
 //   page MESSAGE        the live web view's page sends MESSAGE
 //   push TEXT           the device receives a push notification of TEXT
@@ -60,7 +60,8 @@ public static class Host
 		inputEnded = true;
 	}
 
-	// Applies the lines typed so far, up to a wait; gives the keys pressed, to be let go after the frame.
+	// Applies the lines typed so far, up to a wait or a touch (a finger's state for one frame); gives the keys pressed, to be let
+	// go after the frame.
 	static List<string> apply()
 	{
 		List<string> keys = new List<string>();
@@ -72,6 +73,7 @@ public static class Host
 			if (line.StartsWith("wait ")) waitUntil = Time.realtimeSinceStartup + float.Parse(line.Substring(5), CultureInfo.InvariantCulture);
 			else if (line.StartsWith("key ")) keys.Add(line.Substring(4).Trim());
 			Do(line);
+			if (line.StartsWith("touch ")) break;
 		}
 		return keys;
 	}
