@@ -73,12 +73,14 @@ public class ItemParameter
 	}
 
 	/// <summary>
-	/// Rewards rolled on each GetReward: for every added item a count within its range, rounded
-	/// to the nearest whole number (a range 0 to 0.7 gives one item about a third of the time).
+	/// Rewards rolled on the first GetReward, the same ones after: for every added item a count within
+	/// its range, rounded to the nearest whole number (a range 0 to 0.7 gives one item about a third of
+	/// the time).
 	/// </summary>
 	public class RewardItems
 	{
 		List<KeyValuePair<int, Range>> items = new List<KeyValuePair<int, Range>> ();
+		ItemList reward;
 
 		public void AddItem (int itemId, Range count)
 		{
@@ -87,7 +89,10 @@ public class ItemParameter
 
 		public ItemList GetReward ()
 		{
-			ItemList reward = new ItemList (new int[0]);
+			if (reward != null) {
+				return reward;
+			}
+			reward = new ItemList (new int[0]);
 			foreach (KeyValuePair<int, Range> item in items) {
 				reward.list [item.Key] += UnityEngine.Mathf.RoundToInt (item.Value.RandomValue);
 			}

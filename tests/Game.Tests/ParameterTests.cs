@@ -43,14 +43,15 @@ public class ParameterTests : EngineTest
 	}
 
 	[Fact]
-	public void RewardItems_GetRewardStaysWithinItsRanges()
+	public void RewardItems_GetRewardStaysWithinItsRangesAndKeepsItsRoll()
 	{
 		UnityEngine.Random.InitState(7);
-		// Mission 9 gives item 7 from 3 to 12, item 8 from 2 to 6 and item 9 from 1 to 2.
-		MissionReward reward = OfflineReward.GetRewardWithMissionCode(9);
+		// Mission 9 gives item 7 from 3 to 12, item 8 from 2 to 6 and item 9 from 1 to 2; the items shown are the items given.
 		var seen = new System.Collections.Generic.HashSet<int>();
 		for (int n = 0; n < 300; n++) {
+			MissionReward reward = OfflineReward.GetRewardWithMissionCode(9);
 			int[] got = reward.rewards.list;
+			Assert.Equal(got, reward.rewards.list);
 			Assert.InRange(got[7], 3, 12);
 			Assert.InRange(got[8], 2, 6);
 			Assert.InRange(got[9], 1, 2);
