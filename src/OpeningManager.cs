@@ -249,7 +249,7 @@ public class OpeningManager : MonoBehaviour
 			    me2.saveAsMe();
 
 
-			    ScreenUtil.blackOut(blackPrehab, 1.0f, 0f, OnFinishBlackOut);
+			    GuildAccount.RefleshMe((GuildAccount.Account a) => ScreenUtil.blackOut(blackPrehab, 1.0f, 0f, OnFinishBlackOut));
             }
             else
 			{
