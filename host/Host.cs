@@ -16,7 +16,8 @@ using Object = UnityEngine.Object;
 //   page MESSAGE        the live web view's page sends MESSAGE
 //   push TEXT           the device receives a push notification of TEXT
 //   wait SECONDS        the next line waits that long
-//   show                the screen: each active label's path and text, each input's and slider's value
+//   show                the screen: each active label's path and text, each input's and slider's value, each tappable
+//                       button's path and sprite
 // It ends when the game quits, or once its input has ended and the time given (default 10 s) has passed. On a fresh data folder
 // it writes the device's push token, as the device's push plug-in does.
 public static class Host
@@ -188,5 +189,8 @@ public static class Host
 			Console.WriteLine("[host]   " + pathOf(popup.transform) + " (popup): " + popup.value);
 		foreach (UIProgressBar slider in Object.FindObjectsOfType<UIProgressBar>())
 			Console.WriteLine("[host]   " + pathOf(slider.transform) + " (slider): " + slider.value.ToString(CultureInfo.InvariantCulture));
+		foreach (Collider collider in Object.FindObjectsOfType<Collider>())
+			if (collider.enabled && (collider.GetComponent<UIButton>() != null || collider.GetComponent<UIButtonMessage>() != null))
+				Console.WriteLine("[host]   " + pathOf(collider.transform) + " (button): " + collider.GetComponent<UISprite>()?.spriteName);
 	}
 }
