@@ -9,16 +9,26 @@ public class MissionPlayTests : ServersTest
 	// The pad's centre (jog_shadow's anchor, 0.15 0.2 of the 960×640 screen) and the pad pushed up and to the right.
 	const string pad = "144 128", push = "212 173";
 
-	// The device's player with its guild account, as the title leaves them, and a mission started.
-	internal void startMission(int missionNo)
+	// A fresh app: no online mission chosen yet.
+	public MissionPlayTests()
 	{
-		Random.seed = missionNo;
-		player("p1", "me");
-		StreetTests.guildAccount(servers);
-		mission(missionNo);
+		Mission.isOnlineMode = false;
 	}
 
-	// The mission that mission select hands on, loaded as Story loads it.
+	// Mission 1 chosen offline in mission select from Street, its story skipped.
+	internal static void mission1()
+	{
+		Random.seed = 1;
+		MissionSelectTests.missionSelect();
+		MissionSelectTests.choose(2, "Offline");
+		Assert.True(waitFor(() => Application.loadedLevelName == "Story"));
+		Engine.Step();
+		input("click skip");
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Main_1", 1.5f));
+		Engine.Run(1f);
+	}
+
+	// A mission of the data loaded as Story loads it (the titans' test plays missions still locked in mission select).
 	static void mission(int missionNo)
 	{
 		Mission.selectedData = Mission.MissionData.getDataWithMissionCode(missionNo);
@@ -73,11 +83,13 @@ public class MissionPlayTests : ServersTest
 	}
 
 	// Job 8: mission 1's titan falls to the player's cuts, which clears the mission (the clear flag saved, the clear logged
-	// on the servers) and its end goes to Ranking; played again and left alone, the time runs out and it fails.
+	// on the servers) and its end goes to Ranking; chosen again and left alone, the time runs out and it fails.
 	[Fact]
 	public void MissionPlay()
 	{
-		startMission(1);
+		player("p1", "me");
+		StreetTests.guildAccount(servers);
+		mission1();
 		Assert.Equal("player", Player.myPlayer.name);
 		Assert.Equal(Mission.selectedData.storyData.purpose, GameObject.Find("purpose").GetComponent<UILabel>().text);
 		kill(EnemyManager.VIEW_ID_BASE_NUM);
@@ -88,7 +100,7 @@ public class MissionPlayTests : ServersTest
 		Assert.Equal(100, SecurePrefs.GetInt("CLEAR_FLAG_m_1", 0));
 		Assert.True(waitFor(() => servers.guild.users["p1"].activities.Exists(a => a.Contains("MissionClear"))));
 
-		mission(1);
+		mission1();
 		Assert.True(Engine.RunUntil(() => GameManager.manager.isGameOvered, Mission.selectedData.storyData.timeleft));
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Ranking", 10f));
 		Assert.False(Result.lastResult.rank.iscleared);
@@ -99,7 +111,9 @@ public class MissionPlayTests : ServersTest
 	[Fact]
 	public void Titans()
 	{
-		startMission(5);
+		player("p1", "me");
+		StreetTests.guildAccount(servers);
+		mission(5);
 		Dictionary<string, HashSet<StateIds>> seen = new Dictionary<string, HashSet<StateIds>>();
 		foreach (int missionNo in new[] { 5, 7, 8, 9 }) {
 			if (missionNo != 5) mission(missionNo);
@@ -121,20 +135,14 @@ public class MissionPlayTests : ServersTest
 	[Fact]
 	public void Tutorial()
 	{
-		Application.LoadLevel("Opening");
-		Engine.Run(0.1f);
-		input("click done");
-		Engine.Run(0.1f);
-		input("click Start_main");
-		Engine.Run(GameObject.Find("movie").GetComponent<opmovie>().length + 0.1f);
-		input("click Start_main");
+		title();
 		input("type namefield Eren10");
 		input("click button");
 		Assert.True(waitFor(() => GameObject.Find("Question(Clone)") != null));
 		input("click okButton");
 		Assert.True(waitFor(() => Application.loadedLevelName == "Main_0"));
 
-		Assert.True(Engine.RunUntil(() => GameObject.Find("tutorial_joystick(Clone)") != null, 10f));
+		Assert.True(waitFor(() => GameObject.Find("tutorial_joystick(Clone)") != null));
 		Assert.Equal(FingerManager.TapLevel.PAD, FingerManager.manager.GetTapLevel());
 		hold("144 192");
 		Assert.True(Engine.RunUntil(() => FingerManager.manager.GetTapLevel() != FingerManager.TapLevel.PAD, 5f));
