@@ -1,8 +1,11 @@
 // Stand-in for the map server (MapManager): GET /getAround?x=&y=&size= answers the JSON array of the stored panels with
 // indexX from x-1 to x-1+size and indexY from y-1 to y-1+size, (size+1)^2 panels, each as MapPanel.Text. The world is
 // MAP_SIZE panels square; a panel is made from the world's seed the first time it is asked for and then kept, so that
-// a test may change a stored panel. Regions are 8 panels square, each with its own ground; the level band grows with
-// the distance from the field's centre (3000, 3000); trees and rocks stand on every panel.
+// a test may change a stored panel. Regions are 8 panels square, each with its own ground (of those the player has
+// footsteps for); the level band grows with the distance from the field's centre (3000, 3000); trees and rocks stand on
+// every panel. The ground keeps within a few units of 0, as the game's gates take it (a new player and its horse start at
+// y 0 there, and the horse is ridden only when within 10 of the player on the ground) and its rivers (a river panel's
+// ground is laid at the river's depth).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +17,7 @@ public class MapApi
 	public int seed = 1;
 	public int treesPerPanel = 12;
 	public int rocksPerPanel = 4;
-	public string[] grounds = { "grass", "soil", "sand", "moss" };
+	public string[] grounds = { "grass", "stone", "sand", "forest" };
 	public Dictionary<string, MapPanel> panels = new Dictionary<string, MapPanel>();
 
 	public string Handle(Call call)
@@ -48,7 +51,7 @@ public class MapApi
 	{
 		Random random = new Random(seed * 100003 + ix * 1009 + iy);
 		MapPanel p = new MapPanel { indexX = ix, indexY = iy };
-		p.height = random.Next(0, 40);
+		p.height = random.Next(0, 5);
 		p.RegionId = (ix / REGION) * (MAP_SIZE / REGION) + iy / REGION;
 		p.SubRegionId = p.RegionId * 4 + (ix % REGION) / (REGION / 2) * 2 + (iy % REGION) / (REGION / 2);
 		p.RegionCenter = centre(ix / REGION * REGION, iy / REGION * REGION, REGION);
