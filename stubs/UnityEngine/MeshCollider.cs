@@ -19,26 +19,53 @@ namespace UnityEngine
 			return new Bounds((lo + hi) / 2f, hi - lo);
 		}
 
-		// The nearest triangle that the ray (d normalized) crosses within distance, either side facing it.
+		// The nearest triangle that the ray (d normalized) crosses within distance, either side facing it. The ray is taken into the
+		// mesh's own space, where its parameter is still the distance, and a mesh whose box it passes by is not searched.
 		internal bool Hit(Vector3 origin, Vector3 d, float distance, out RaycastHit hit)
 		{
 			hit = new RaycastHit();
-			Vector3[] v = System.Array.ConvertAll(sharedMesh.vertices, p => transform.TransformPoint(p));
+			Vector3 o = transform.InverseTransformPoint(origin), l = transform.InverseTransformPoint(origin + d) - o;
+			if (!Crosses(LocalBox(), o, l, distance)) return false;
+			Vector3[] v = sharedMesh.vertices;
 			int[] tri = sharedMesh.triangles;
 			float best = distance;
+			int found = -1;
 			for (int i = 0; i + 2 < tri.Length; i += 3)
 			{
-				Vector3 a = v[tri[i]], e1 = v[tri[i + 1]] - a, e2 = v[tri[i + 2]] - a, p = Vector3.Cross(d, e2);
+				Vector3 a = v[tri[i]], e1 = v[tri[i + 1]] - a, e2 = v[tri[i + 2]] - a, p = Vector3.Cross(l, e2);
 				float det = Vector3.Dot(e1, p);
 				if (Mathf.Abs(det) < 1e-7f) continue;
-				Vector3 s = origin - a, q = Vector3.Cross(s, e1);
-				float u = Vector3.Dot(s, p) / det, w = Vector3.Dot(d, q) / det, t = Vector3.Dot(e2, q) / det;
+				Vector3 s = o - a, q = Vector3.Cross(s, e1);
+				float u = Vector3.Dot(s, p) / det, w = Vector3.Dot(l, q) / det, t = Vector3.Dot(e2, q) / det;
 				if (u < 0f || w < 0f || u + w > 1f || t < 0f || t > best) continue;
 				best = t;
-				Vector3 normal = Vector3.Cross(e1, e2).normalized;
-				hit = new RaycastHit { collider = this, point = origin + d * t, distance = t, normal = Vector3.Dot(normal, d) > 0f ? -normal : normal };
+				found = i;
 			}
-			return hit.collider != null;
+			if (found < 0) return false;
+			Vector3 corner = transform.TransformPoint(v[tri[found]]);
+			Vector3 normal = Vector3.Cross(transform.TransformPoint(v[tri[found + 1]]) - corner, transform.TransformPoint(v[tri[found + 2]]) - corner).normalized;
+			hit = new RaycastHit { collider = this, point = origin + d * best, distance = best, normal = Vector3.Dot(normal, d) > 0f ? -normal : normal };
+			return true;
+		}
+
+		// Whether the ray o + l t, 0 <= t <= distance, meets the box b (a little grown, for flat meshes).
+		static bool Crosses(Bounds b, Vector3 o, Vector3 l, float distance)
+		{
+			float near = 0f, far = distance;
+			for (int i = 0; i < 3; i++)
+			{
+				float lo = b.min[i] - 0.01f, hi = b.max[i] + 0.01f;
+				if (l[i] == 0f)
+				{
+					if (o[i] < lo || o[i] > hi) return false;
+					continue;
+				}
+				float t1 = (lo - o[i]) / l[i], t2 = (hi - o[i]) / l[i];
+				near = Mathf.Max(near, Mathf.Min(t1, t2));
+				far = Mathf.Min(far, Mathf.Max(t1, t2));
+				if (near > far) return false;
+			}
+			return true;
 		}
 	}
 }

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Object (Unity 4.x engine): identity, destruction ("== null" once destroyed), Instantiate, Find.
+// Stand-in for UnityEngine.Object (Unity 4.x engine): identity, destruction ("== null" once destroyed), Instantiate, Find
+// (FindObjectsOfType(type) gives an array of that type, as the engine does: callers cast it).
 using System;
 using System.Collections.Generic;
 
@@ -97,7 +98,9 @@ namespace UnityEngine
 				foreach (Component c in go.components)
 					if (type.IsInstanceOfType(c)) found.Add(c);
 			}
-			return found.ToArray();
+			Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(typed);
+			return typed;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
