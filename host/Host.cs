@@ -41,6 +41,8 @@ public static class Host
 			foreach (string key in keys) Input.SetKey(key, false);
 		}
 		Console.WriteLine("[host] " + (Engine.quit ? "quit" : "time up") + " after " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s in scene " + Application.loadedLevelName);
+		// The app's end ends its threads too (the game's socket readers among them), as on a device.
+		Environment.Exit(0);
 		return 0;
 	}
 

@@ -173,7 +173,7 @@ public class OutDoorManager : MonoBehaviour
             {
                 debugLabel.text = "Connecting to the MMOServer..";
             }
-			MMONetwork.Connect(Server.Player.myPlayer().playerid, () => {
+			MMONetwork.Connect(GuildAccount.PlayerId, () => {
 				// A player object left over from an earlier session makes the connect fail, so one
 				// world never holds two local players.
 				if(Player.myPlayer == null)
@@ -327,6 +327,7 @@ public class OutDoorManager : MonoBehaviour
         {
             OnlineManager.isMMOMode = false;
             EnemyManager.enemies = null;
+            OutdoorGameManager.isRoomGameStarted = false;
             Application.LoadLevel(scene);
         });
     }

@@ -1,6 +1,6 @@
 // Stand-in for the guild API (GuildConnecter's GAuth.Client on api.guild.gameservice.example) and the horses' kill on
 // api.game.example: accounts of the game API's players with coins, cloud backup, the items worn, achievements, horses and activity log;
-// guilds; loading tips. Signed requests (applicationId, userId, utcTime, signature headers) are checked as GAuth.Signature
+// guilds; loading tips; the daily mission. Signed requests (applicationId, userId, utcTime, signature headers) are checked as GAuth.Signature
 // makes them; a write to a player's account must come from that player. Refusals are HTTP errors with a text body.
 using System;
 using System.Collections.Generic;
@@ -17,6 +17,7 @@ public class GuildApi
 	public Dictionary<string, GuildRecord> guilds = new Dictionary<string, GuildRecord>();
 	public List<string> tips = new List<string> { "Aim for the nape of the neck.", "Gas runs out: watch the gauge." };
 	public int horseReviveMinutes = 60;
+	public int dailyTitans = 5;
 
 	GameApi game;
 
@@ -26,7 +27,7 @@ public class GuildApi
 	}
 
 	// The guild account of that id: a game API player's, or one that the game made by use (its first request signed by that id);
-	// null for an id that is neither.
+	// null for an id that is neither. A dead horse whose revival time has come lives again.
 	public GuildUser user(string id, string signer = null)
 	{
 		if (id == null || !users.ContainsKey(id) && id != signer && !game.players.ContainsKey(id)) {
@@ -34,6 +35,9 @@ public class GuildApi
 		}
 		if (!users.ContainsKey(id)) {
 			users[id] = new GuildUser { id = id };
+		}
+		foreach (GuildUser.Horse horse in users[id].horses.Where(h => h.reviveTime != null && string.CompareOrdinal(h.reviveTime, GameApi.timeText(DateTime.Now)) <= 0)) {
+			horse.reviveTime = null;
 		}
 		return users[id];
 	}
@@ -67,6 +71,9 @@ public class GuildApi
 		}
 		if (path[0] == "guilds" && path.Length == 2) {
 			return guild(call, path[1]);
+		}
+		if (path[0] == "dailyMission" && path.Length == 2) {
+			return dailyMission(call, user(path[1]));
 		}
 		if (path[0] == "achievement" && path.Length == 2) {
 			return achievement(call, user(caller), path[1]);
@@ -204,6 +211,16 @@ public class GuildApi
 			return call.refuse(404, "not found");
 		}
 		return u.coins.ToString();
+	}
+
+	// The daily mission (the field's info): to take down dailyTitans titans, counted from the player's activity log.
+	string dailyMission(Call call, GuildUser u)
+	{
+		if (u == null) {
+			return call.refuse(404, "unknown player");
+		}
+		return Json.Write(new { currentNum = u.activities.Count(a => a.Contains("TitanKill")), mission = new { num = dailyTitans },
+			textJa = "巨人を" + dailyTitans + "体倒せ", textEn = "Take down " + dailyTitans + " titans", rewardTextJa = "コイン100枚", rewardTextEn = "100 coins" });
 	}
 
 	string achievement(Call call, GuildUser u, string operation)

@@ -3,6 +3,8 @@
 // TRANS (one MTPClient request); then "REGISTER <id> <address> <version>". A write connection of another version
 // than the server's is refused with "VERSION INVALID <server version>". Players, the objects made on the field and
 // the rooms are kept in memory; every reply and relay is computed from them. Lines are space-separated, command first.
+// Titans come by a plain rule of the server's own: each player whose place it knows keeps titansNear titans within
+// titanRange, each made 150 away on its side away from the field's centre, so that one comes anew when one falls.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,6 +17,8 @@ public class MmoServer
 {
 	public int port = 40201;
 	public string version = "2.0.0";
+	public int titansNear = 2;
+	public float titanRange = 400;
 
 	public Dictionary<string, MmoUser> users = new Dictionary<string, MmoUser>();
 	public Dictionary<string, MmoThing> things = new Dictionary<string, MmoThing>();
@@ -23,6 +27,8 @@ public class MmoServer
 	TcpListener listener;
 	Timer clock;
 	int lastRoomId;
+	int lastTitanId;
+	Random random = new Random();
 	object stateLock = new object();
 
 	public void Start()
@@ -38,7 +44,7 @@ public class MmoServer
 			}
 		}
 		new Thread(accept) { IsBackground = true }.Start();
-		clock = new Timer(_ => endRoomsOutOfTime(), null, 200, 200);
+		clock = new Timer(_ => { endRoomsOutOfTime(); spawnTitans(); }, null, 200, 200);
 	}
 
 	public void Stop()
@@ -266,6 +272,29 @@ public class MmoServer
 			make(thing);
 			return thing;
 		}
+	}
+
+	// A player at 0 0 has not said where it is yet (the game drops such players from its lists too).
+	void spawnTitans()
+	{
+		lock (stateLock) {
+			foreach (MmoUser user in users.Values.Where(u => u.x != 0 || u.z != 0).ToList()) {
+				if (things.Values.Count(t => t.titan != null && Math.Abs(t.x - user.x) < titanRange && Math.Abs(t.z - user.z) < titanRange) < titansNear) {
+					double angle = Math.Atan2(user.z - 3000, user.x - 3000) + (random.NextDouble() - 0.5) * Math.PI / 2;
+					float x = user.x + 150 * (float)Math.Cos(angle), z = user.z + 150 * (float)Math.Sin(angle);
+					MakeTitan(titanAt(x, z), x, z);
+				}
+			}
+		}
+	}
+
+	// A titan (the game's first kind, kyojin_richard) of the level band of the map at (x, z).
+	MmoTitanRecord titanAt(float x, float z)
+	{
+		int band = Math.Min(15, (int)(Math.Sqrt((x - 3000) * (x - 3000) + (z - 3000) * (z - 3000)) / MapPanel.PANEL_SIZE));
+		return new MmoTitanRecord { id = "titan" + (++lastTitanId), prefabPath = "kyojin_richard", level = band + 1, levelBand = band,
+			name = "巨人", englishName = "Titan", score = 100 * (band + 1),
+			initdata = "kyojin_richard+" + vector(x, 0, z) + "+0|0|0|1+" + (10 + band) + "+3+0.1+false+2+6+5+1+0+10" };
 	}
 
 	// Only the owner moves its object; the others receive where it is and who owns it.

@@ -1,49 +1,62 @@
 using UnityEngine;
 using Xunit;
 
-// Job 26: the player's horse on the field: ridden, left and called; struck by a titan it dies on every client, its death
-// goes to the horses API, and it is destroyed on the MMO network.
+// Job 26: the player's horse on the field: ridden off and on and called with the action button; struck by a titan it
+// dies on every client, its death goes to the horses API, and it is destroyed on the MMO network; a dead horse lives
+// again once its time has come.
 public class HorseTests : OutdoorTest
 {
-	[Fact]
-	public void Horse()
+	// The player's horse (alive) in its guild account, fetched anew.
+	static HorseData myHorse()
 	{
-		connectTwo();
-		OutdoorMessageManager messages = messageLog();
-		HorseScript horse = null;
-		MMONetwork.Instantiate("Outdoor/Horse_Prefab", new Vector3(1, 0, 2), Quaternion.identity, "HorseOfalice", g => horse = g.GetComponent<HorseScript>());
-		Assert.True(waitFor(() => horse != null && HorseScript.myHorse == horse));
-		Assert.Equal(servers.horses.horses[0].speed, horse.param.speed);
-		Assert.Null(servers.guild.users["alice"].horses[0].reviveTime);
+		bool refleshed = false;
+		GuildAccount.RefleshMe(a => refleshed = true);
+		Assert.True(waitFor(() => refleshed));
+		return GuildAccount.Me.myHorse;
+	}
 
-		horse.onHittenByTitan();
-		Assert.True(waitFor(() => saw(bob, "RECVRPC HorseOfalice DeathMMO")));
-		Assert.True(waitFor(() => saw(bob, "RECVDESTROY HorseOfalice")));
-		Assert.True(waitFor(() => MMONetwork.findByObjId("HorseOfalice") == null));
-		Assert.True(waitFor(() => servers.guild.users["alice"].horses[0].reviveTime != null));
-		Assert.Contains(LanguageManager.getString(337), messages.GetLatestMessages(OutdoorMessageManager.MessageTag.System)[0].text);
+	// What the action button offers now.
+	static string action()
+	{
+		return GameObject.Find("r_btn_attack").GetComponent<UISprite>().spriteName;
 	}
 
 	[Fact]
-	public void RidingOffAndCalling()
+	public void Horse()
 	{
-		enterField();
-		Assert.True(waitFor(() => HorseScript.myHorse != null && HorseScript.myHorse.rider == Player.myPlayer, 10f));
+		servers.mmo.titansNear = 0;
+		string guildId = enterField();
 		HorseScript horse = HorseScript.myHorse;
 		Assert.Same(horse, Player.myPlayer.myHorse);
-		Assert.Equal("HorseOfalice", Player.myPlayer.state.horse_id);
+		Assert.Equal("HorseOf" + guildId, Player.myPlayer.state.horse_id);
+		Assert.Equal(servers.horses.horses[0].speed, horse.param.speed);
+		Assert.False(Player.myPlayer.GetComponent<BoxCollider>().enabled);
 
-		horse.RideOff(Player.myPlayer);
+		Assert.True(waitFor(() => action() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF, 5f));
+		input("click r_btn_attack");
 		Assert.Null(horse.rider);
 		Assert.Null(Player.myPlayer.myHorse);
-		Assert.Equal(string.Empty, Player.myPlayer.state.horse_id);
 		Assert.True(Player.myPlayer.GetComponent<BoxCollider>().enabled);
-
 		Player.myPlayer.transform.position = horse.transform.position + new Vector3(100, 0, 0);
-		Assert.True(horse.canCallNow);
-		horse.Call();
+		Assert.True(waitFor(() => action() == Player.RIGHT_BOTTOM_BTN_HORSE_CALL, 5f));
+		input("click r_btn_attack");
 		Assert.False(horse.canCallNow);
 		Engine.Run(2f);
 		Assert.True(Vector3.Angle(horse.transform.forward, (Player.myPlayer.transform.position - horse.transform.position).ToFlatVector3()) < 1f);
+		horse.transform.position = Player.myPlayer.transform.position;
+		Assert.True(waitFor(() => action() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_ON, 5f));
+		input("click r_btn_attack");
+		Assert.Same(Player.myPlayer, horse.rider);
+
+		second();
+		horse.onHittenByTitan();
+		Assert.True(waitFor(() => saw(bob, "RECVRPC HorseOf" + guildId + " DeathMMO")));
+		Assert.True(waitFor(() => saw(bob, "RECVDESTROY HorseOf" + guildId)));
+		Assert.True(waitFor(() => MMONetwork.findByObjId("HorseOf" + guildId) == null));
+		Assert.True(waitFor(() => servers.guild.users[guildId].horses[0].reviveTime != null));
+		Assert.Contains(LanguageManager.getString(337), OutdoorMessageManager.manager.GetLatestMessages(OutdoorMessageManager.MessageTag.System)[0].text);
+		Assert.Null(myHorse());
+		servers.guild.users[guildId].horses[0].reviveTime = GameApi.timeText(System.DateTime.Now);
+		Assert.NotNull(myHorse());
 	}
 }

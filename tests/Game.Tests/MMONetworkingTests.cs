@@ -2,87 +2,85 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 28: two clients on the MMO line server: the game's own (MMONetwork over MMOConnecter and MMOSocket) and a second
-// MMOSocket that sends the line commands by hand.
+// Job 28: the game's own client on the field (MMONetwork over MMOConnecter and MMOSocket) and a second client on the
+// MMO line server that sends the line commands by hand: each sees what the other makes and moves, chat and a room reach
+// the other, a titan taken down in the room's game scores for the team, and leaving destroys the player's objects.
 public class MMONetworkingTests : OutdoorTest
 {
 	[Fact]
-	public void TwoClientsSeeEachOthersMakePositionsRpcsChatRoomsAndScores()
+	public void MMONetworking()
 	{
-		connectTwo();
-		other.Send("POS 5 6");
-
-		GameObject mine = null;
-		MMONetwork.Instantiate("Outdoor/Horse_Prefab", new Vector3(1, 0, 2), Quaternion.identity, "HorseOfalice", g => mine = g);
-		Assert.True(waitFor(() => mine != null && saw(bob, "RECVMAKE HorseOfalice Outdoor/Horse_Prefab alice 1|0|2,")));
-		Assert.True(mine.GetComponent<MMOObject>().isMine);
-		other.Send("SENDMAKE HorseOfbob Outdoor/Horse_Prefab 10 20 10|0|20,0|0|0|1");
+		string guildId = enterField();
+		second();
+		other.Send("POS 3050 13150");
+		Assert.True(waitFor(() => saw(bob, "RECVMAKE PlayerOf" + guildId + " CHARA_Aki " + guildId) && saw(bob, "RECVMAKE HorseOf" + guildId)));
+		Assert.True(waitFor(() => saw(bob, "RECVSERIALIZE PlayerOf" + guildId + " " + guildId + " ")));
+		other.Send("SENDMAKE HorseOfbob Outdoor/Horse_Prefab 3060 13160 3060|0|13160,0|0|0|1");
 		Assert.True(waitFor(() => MMONetwork.findByObjId("HorseOfbob") != null));
 		GameObject his = MMONetwork.findByObjId("HorseOfbob");
 		Assert.False(his.GetComponent<MMOObject>().isMine);
-		Assert.Equal(new Vector3(10, 0, 20), his.transform.position);
-
-		Assert.True(waitFor(() => saw(bob, "RECVSERIALIZE HorseOfalice alice 1|0|2<SEP>")));
-		other.Send("SENDSERIALIZE HorseOfbob 30 40 30|0|40<SEP>0|0|0|1<SEP>" + new HorseState(1));
+		other.Send("SENDSERIALIZE HorseOfbob 3070 13170 3070|0|13170<SEP>0|0|0|1<SEP>" + new HorseState(1));
 		Assert.True(waitFor(() => his.GetComponent<MMOObject>().RecvSerializeCount == 1));
-		ListX<MMONetwork.MMOUser> users = null;
-		MMONetwork.GetAllUsersList(list => users = list);
-		Assert.True(waitFor(() => users != null));
-		Assert.Equal(new Vector2(5, 6), users.Find(u => u.id == "bob").position);
+		input("click menu_info");
+		Engine.Run(1f);
+		input("click btn_map");
+		Assert.True(waitFor(() => GameObject.Find("bob/Label") != null));
+		Assert.Equal("Bob", label("bob/Label"));
+		input("click OutdoorInfo(Clone)/close");
 
-		other.Send("SENDRPC HorseOfalice DeathMMO");
-		Assert.True(waitFor(() => !mine.activeSelf));
+		input("click menu_chat");
+		Engine.Run(1f);
+		input("type input hello");
+		input("click send");
+		Assert.True(waitFor(() => saw(bob, "RECVRPC PlayerOf" + guildId + " ReceiveMessage<SEP>hello")));
+		input("click OutdoorChat(Clone)/close");
 
-		OutdoorMessageManager messages = messageLog();
-		other.Send("MESSEND alice [Message]:hello");
-		Assert.True(waitFor(() => messages.GetLatestMessages(OutdoorMessageManager.MessageTag.Battle).Count == 1));
-		Assert.Equal("Bob: hello", messages.GetLatestMessages(OutdoorMessageManager.MessageTag.Battle)[0].text);
-		MMONetwork.SendMessage("bob", MMONetwork.MESSAGE_TAG_MESSAGE + "hi");
-		Assert.True(waitFor(() => saw(bob, "MESRECV alice [Message]:hi")));
-
-		bool created = false;
-		MMONetwork.ReqCreateRoom(MMORoom.BATTLE_MODE_FREE, 4, 60, "field", () => created = true);
-		Assert.True(waitFor(() => created));
-		Assert.True(MMONetwork.Room.isMaster);
-		MMORoom before = null;
-		MMONetwork.RoomStatusChangedDelegate = old => before = old;
+		input("click menu_room");
+		Engine.Run(1f);
+		input("click add");
+		input("type create/name field");
+		input("click send");
+		Assert.True(waitFor(() => MMONetwork.Room != null && MMONetwork.Room.isMaster && MMONetwork.Room.mode == MMORoom.BATTLE_MODE_TAIMAN));
 		other.Send("REQJOINROOM " + MMONetwork.Room.id + " none 3 1400");
-		Assert.True(waitFor(() => before != null && saw(bob, "RESJOINROOM SUCCEEDED 1 ")));
-		Assert.Equal(new[] { "alice", "bob" }, MMONetwork.Room.AllMembers.ToArray());
-		bool started = false, told = false;
-		MMONetwork.RoomGameStartDelegate = () => told = true;
-		MMONetwork.SendStartGame(() => started = true);
-		Assert.True(waitFor(() => started && told && saw(bob, "RECVSTARTGAME ")));
-		int left = -1;
-		MMONetwork.ReqTimeLimit(MMONetwork.Room.id, (id, time) => left = time);
-		Assert.True(waitFor(() => left >= 0));
-		Assert.InRange(left, 55, 60);
+		Assert.True(waitFor(() => saw(bob, "RESJOINROOM SUCCEEDED") && GameObject.Find("upper_normal/start") != null));
+		Assert.Equal(new[] { guildId, "bob" }, MMONetwork.Room.AllMembers.OrderBy(m => m == "bob").ToArray());
+		input("click start");
+		input("click okButton");
+		Assert.True(waitFor(() => OutdoorGameManager.isRoomGameStarted && saw(bob, "RECVSTARTGAME ")));
+		Assert.True(waitFor(() => label("ic_timer/Label").StartsWith("00:04:")));
 
-		servers.mmo.MakeTitan(new MmoTitanRecord { id = "titan1", prefabPath = "kyojin_richard", level = 3, levelBand = 5, name = "巨人", englishName = "Titan", score = 120 }, 10, 20);
-		MMOScore down = null;
-		MMONetwork.RoomTitanDownDelegate = score => down = score;
-		other.Send("SENDADDSCORE " + MMONetwork.Room.id + " titan1 1");
-		Assert.True(waitFor(() => down != null));
-		Assert.Equal("bob", down.userId);
-		Assert.Equal(120, MMONetwork.Room.myTeam.score);
+		input("click menu_chat");
+		Engine.Run(1f);
+		input("type input go");
+		input("click send");
+		Assert.True(waitFor(() => saw(bob, "MESRECV " + guildId + " [Message]:go")));
+		input("click OutdoorChat(Clone)/close");
+		other.Send("MESSEND " + guildId + " [Message]:hi");
+		Assert.True(waitFor(() => OutdoorMessageManager.manager.GetLatestMessages(OutdoorMessageManager.MessageTag.Battle).Any(m => m.text == "Bob: hi")));
 
-		MMONetwork.SendDestroy(mine.GetComponent<MMOObject>());
-		Assert.True(waitFor(() => MMONetwork.findByObjId("HorseOfalice") == null && saw(bob, "RECVDESTROY HorseOfalice")));
+		BasicEnemy titan = EnemyManager.enemies[0];
+		titan.damageTo("marker_neck", 10, false, "Alice");
+		Assert.True(waitFor(() => MMONetwork.Room.myTeam.score == titan.titanData.score && saw(bob, "RECVADDSCORE " + titan.mmoObject.objId)));
+		Assert.True(waitFor(() => !servers.mmo.things.ContainsKey(titan.mmoObject.objId) && EnemyManager.enemies.Count == servers.mmo.titansNear, 10f));
+
+		input("click menu_info");
+		Engine.Run(1f);
+		input("click btn_quit");
+		input("click suspend");
+		input("click okButton");
+		Assert.True(waitFor(() => saw(bob, "RECVDESTROY PlayerOf" + guildId) && saw(bob, "RECVDESTROY HorseOf" + guildId)));
+		Assert.True(waitFor(() => Application.loadedLevelName == "Street"));
 	}
 
 	[Fact]
 	public void AWrongVersionIsRefusedWithTheServersVersion()
 	{
-		me("alice", "Alice");
 		servers.mmo.version = "2.1.0";
-		string refused = null;
-		MMONetwork.Connect("alice", null, null, version => refused = version);
-		Assert.True(waitFor(() => refused != null));
-		Assert.Equal("2.1.0", refused);
-		Assert.False(MMONetwork.isReady);
-		string count = null;
-		MTPClient.Request("USERCOUNT").then(c => { count = c; });
-		Assert.True(waitFor(() => count != null));
-		Assert.Equal("0", count);
+		goOut();
+		Assert.True(waitFor(() => GameObject.Find("Inform(Clone)") != null, 30f));
+		Assert.Equal(LanguageManager.getString(391).Replace("@@", "2.1.0"), label("Inform(Clone)/message"));
+		Assert.Empty(servers.mmo.users);
+		input("click okButton");
+		Assert.True(waitFor(() => Application.loadedLevelName == "Street"));
 	}
 }

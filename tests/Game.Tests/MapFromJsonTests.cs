@@ -2,39 +2,25 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 27: the map server's getAround panels around the camera become the field's meshes with their props and walls.
+// Job 27: the map server's getAround panels around the gate the player goes out of become the field's meshes, with their
+// props, the gates and the road along the wall.
 public class MapFromJsonTests : OutdoorTest
 {
 	[Fact]
-	public void GetAroundPanelsBecomeMeshesWithPropsAndTheWallRoad()
+	public void MapFromJson()
 	{
-		// On the ring wall east of the centre (3000, 3000): panel index 40 from world z, 43 from world x.
-		camera.transform.position = new Vector3(13100, 0, 3000);
-		bool loaded = false;
-		DroppedItemManager.Load(() => loaded = true, null);
-		Assert.True(waitFor(() => loaded));
-		GameObject mesh = new GameObject("meshPrehab");
-		mesh.AddComponent<MapMesh>();
-		mesh.AddComponent<MeshFilter>();
-		mesh.AddComponent<MeshRenderer>();
-		mesh.AddComponent<MeshCollider>();
-		mesh.SetActive(false);
-		new GameObject("Polygon").AddComponent<CreatePolygon>().meshPrehab = mesh;
-		new GameObject("Props").AddComponent<PropManager>();
-		MapManager map = new GameObject("Map").AddComponent<MapManager>();
-		Engine.Step();
+		goOut();
+		Assert.True(waitFor(() => Player.myPlayer != null, 30f));
+		Vector3 at = Player.myPlayer.transform.position;
+		int ix = Mathf.FloorToInt(at.z / MapPanel.PANEL_SIZE) + MapPanel.MAP_HALF, iy = Mathf.FloorToInt(at.x / MapPanel.PANEL_SIZE) + MapPanel.MAP_HALF;
+		var around = from x in Enumerable.Range(ix - 1, 3) from y in Enumerable.Range(iy - 1, 3) select servers.map.panel(x, y);
 
-		bool made = false;
-		map.Make(() => made = true);
-		Assert.True(waitFor(() => made, 30f));
-
-		string[] names = MapManager.alreadyRenderedMesh.Select(m => m.name).OrderBy(n => n).ToArray();
-		Assert.Equal(new[] { "39_42", "39_43", "39_44", "40_42", "40_43", "40_44", "41_42", "41_43", "41_44" }, names);
-		MapPanel stored = servers.map.panel(40, 43);
-		Panel panel = map.GetMeshFrom(camera.transform.position).panel;
+		Assert.Equal(around.Select(p => p.indexX + "_" + p.indexY).OrderBy(n => n), MapManager.alreadyRenderedMesh.Select(m => m.name).OrderBy(n => n));
+		MapPanel stored = servers.map.panel(ix, iy);
+		Panel panel = MapManager.manager.GetMeshFrom(at).panel;
 		Assert.Equal(new Vector3(stored.x, stored.height, stored.y), panel.ToVector3());
 		Assert.Equal(stored.props.Values.Sum(p => p.Count), panel.propModel.Count);
-		Assert.Equal(4 + 9 * panel.propModel.Count, PropManager.props.Count);
+		Assert.Equal(4 + around.Sum(p => p.props.Values.Sum(v => v.Count)), PropManager.props.Count);
 		Assert.Equal("Outdoor/Tree", panel.propModel[0].PrefabName);
 		Assert.True(waitFor(() => panel.meshPanel.transform.FindChild("road") != null, 2f));
 	}

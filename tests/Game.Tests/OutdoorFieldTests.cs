@@ -1,45 +1,41 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 17: the outdoor field loads the horses, the dropped items and the map, registers on the MMO line server and makes
-// the player and its horse, which it rides; the report saved while on the field is kept when the field is suspended,
-// and handed to the result when it is complete.
+// Job 17: the outdoor field loads the horses, the dropped items and the map, registers on the MMO line server with the
+// player's guild id and makes the player and its horse, which it rides; titans come; the report saved while on the field
+// is kept when the field's menu suspends it, and the next entry offers it.
 public class OutdoorFieldTests : OutdoorTest
 {
 	[Fact]
 	public void OutdoorField()
 	{
-		string next = null;
-		Engine.RegisterScene("Street", name => next = name);
-		enterField();
-
-		Assert.NotNull(MMONetwork.findByObjId("PlayerOfalice"));
-		Assert.True(servers.mmo.users.ContainsKey("alice"));
-		Assert.True(MapManager.alreadyRenderedMesh.Count == 9);
-		Assert.True(waitFor(() => HorseScript.myHorse != null && HorseScript.myHorse.rider == Player.myPlayer, 10f));
+		string guildId = enterField();
+		Assert.True(servers.mmo.users.ContainsKey(guildId));
+		Assert.NotNull(MMONetwork.findByObjId("PlayerOf" + guildId));
+		Assert.Equal(9, MapManager.alreadyRenderedMesh.Count);
 		Assert.True(waitFor(() => GameObject.Find("OutdoorStatusMessage") == null, 10f));
+		Assert.True(waitFor(() => EnemyManager.enemies != null && EnemyManager.enemies.Count == servers.mmo.titansNear));
+		Assert.True(waitFor(() => OutdoorReport.isReportDataExisting, 5f));
 
-		Assert.True(waitFor(() => OutdoorReport.isReportDataExisting, 3f));
-
-		OutDoorManager.manager.SuspendMission();
-		Assert.True(waitFor(() => next == "Street"));
+		input("click menu_info");
+		Engine.Run(1f);
+		input("click btn_quit");
+		input("click suspend");
+		Assert.Equal(LanguageManager.getString(309), label("Question(Clone)/message"));
+		input("click okButton");
+		Assert.True(waitFor(() => Application.loadedLevelName == "Street"));
 		Assert.True(OutdoorReport.isReportDataExisting);
 		Assert.False(OnlineManager.isMMOMode);
-	}
+		Assert.False(servers.mmo.users.ContainsKey(guildId));
+		Vector3 saved = OutdoorReport.Report.position;
 
-	[Fact]
-	public void CompletingTheFieldHandsTheReportToTheResult()
-	{
-		string next = null;
-		Engine.RegisterScene("Result", name => next = name);
-		enterField();
-		Assert.True(waitFor(() => OutdoorReport.isReportDataExisting, 10f));
-		OutdoorReport report = OutdoorReport.Report;
-
-		OutDoorManager.manager.CompleteMission();
-		Assert.True(waitFor(() => next == "Result"));
-		Assert.Same(report, OutdoorResultManager.report);
-		Assert.False(OutdoorReport.isReportDataExisting);
-		Assert.False(servers.mmo.users.ContainsKey("alice"));
+		Application.LoadLevel("OutdoorSelecter");
+		Engine.Step();
+		Assert.Equal(LanguageManager.getString(317), label("Inform(Clone)/message"));
+		input("click okButton");
+		Assert.True(waitFor(() => Application.loadedLevelName == "outdoor"));
+		Assert.True(waitFor(() => Player.myPlayer != null, 30f));
+		Assert.True(Vector2.Distance(Player.vecConvert(saved), Player.vecConvert(Player.myPlayer.transform.position)) < 0.01f);
 	}
 }

@@ -2,47 +2,44 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 18: the field's result groups the report's items, sends their coins to the guild API and goes back to the street.
+// Job 18: a titan taken down on the field counts in the report and drops an item, which the player picks up; riding back
+// inside the wall completes the field, and its result lists the items (their coins go to the guild API) and the titans;
+// Go goes back to the street.
 public class OutdoorResultTests : OutdoorTest
 {
-	static string text(Transform item, string label)
-	{
-		return item.FindChild(label).GetComponent<UILabel>().text;
-	}
-
 	[Fact]
 	public void OutdoorResult()
 	{
-		me("alice", "Alice");
-		Assert.Equal(LanguageManager.LANG_JA, LanguageManager.nowLanguage);
-		OutdoorReport report = new OutdoorReport();
-		foreach (int id in new[] { 1, 2, 1 }) {
-			ItemRecord item = servers.items.items.First(i => i.id == id);
-			report.droppedItem.Add(new DroppedItemData { id = item.id, name = item.name, englishName = item.englishName, coinValue = item.coinValue });
-		}
-		report.killedTitans.Add(new MMOTitan { name = "巨人", englishName = "Titan", level = 3 });
-		OutdoorResultManager.report = report;
-		Engine.RegisterScene("Result", _ =>
-			Object.Instantiate(((GameObject)Resources.Load("Scenes/Result")).transform.Find("scene").gameObject));
-		string street = null;
-		Engine.RegisterScene("Street", name => street = name);
-		Application.LoadLevel("Result");
-		Engine.Step();
+		string guildId = enterField();
+		Assert.True(waitFor(() => EnemyManager.enemies != null && EnemyManager.enemies.Count > 0));
+		BasicEnemy titan = EnemyManager.enemies[0];
+		Vector2 fell = Player.vecConvert(titan.transform.position);
+		titan.damageTo("marker_neck", 10, false, "Alice");
+		Assert.Equal(titan.titanData.displayedName, OutdoorReport.Report.killedTitans.Single().displayedName);
+		DroppedItem drop = null;
+		Assert.True(waitFor(() => (drop = Object.FindObjectsOfType<DroppedItem>().FirstOrDefault(d => Vector2.Distance(Player.vecConvert(d.transform.position), fell) < 1)) != null, 5f));
+		HorseScript.myHorse.transform.position = drop.transform.position;
+		Assert.True(waitFor(() => OutdoorReport.Report.droppedItem.Count == 1, 5f));
+		DroppedItemData item = OutdoorReport.Report.droppedItem[0];
 
-		Assert.Equal(LanguageManager.getString(335) + " 40枚", GameObject.Find("UI Root").transform.FindChild("coin").GetComponent<UILabel>().text);
-		Transform list = GameObject.Find("list").transform;
-		Assert.Equal(new[] { "薬草 x2 20枚", "木の実 x1 20枚" }, new[] { "item_0", "item_1" }.Select(n => list.FindChild(n))
-			.Select(i => text(i, "title") + " " + text(i, "num") + " " + text(i, "coin")).ToArray());
-		Assert.True(waitFor(() => servers.guild.users["alice"].coins == 40));
+		HorseScript.myHorse.transform.position = new Vector3(13000, 0, 3000);
+		Assert.True(waitFor(() => GameObject.Find("Question(Clone)") != null, 5f));
+		Assert.Equal(LanguageManager.getString(305), label("Question(Clone)/message"));
+		input("click okButton");
+		Assert.True(waitFor(() => Application.loadedLevelName == "Result"));
+		Assert.False(OutdoorReport.isReportDataExisting);
+		Assert.False(servers.mmo.users.ContainsKey(guildId));
 
-		OutdoorResultManager result = GameObject.Find("OutdoorResultManager").GetComponent<OutdoorResultManager>();
-		Engine.Run(1f);
-		result.OnTitan();
 		Engine.Step();
-		Assert.Equal("x1", text(list.FindChild("item_0"), "num"));
-		Assert.Null(list.FindChild("item_1"));
+		Assert.Equal(LanguageManager.getString(335) + " " + item.coinValue + "枚", label("UI Root/coin"));
+		Assert.Equal(item.name + " x1 " + item.coinValue + "枚", label("item_0/title") + " " + label("item_0/num") + " " + label("item_0/coin"));
+		Assert.True(waitFor(() => servers.guild.users[guildId].coins == item.coinValue));
 		Engine.Run(1f);
-		result.OnGo();
-		Assert.True(waitFor(() => street == "Street"));
+		input("click titan");
+		Engine.Step();
+		Assert.Equal(titan.titanData.displayedName + " x1", label("item_0/title") + " " + label("item_0/num"));
+		Engine.Run(1f);
+		input("click go");
+		Assert.True(waitFor(() => Application.loadedLevelName == "Street"));
 	}
 }

@@ -5,104 +5,58 @@ using UnityEngine;
 using Xunit;
 
 // Base of the outdoor field's job tests: the servers stand-in (with the map, items, horses and MMO line servers), the
-// game's player known to the game API and the guild API and saved on this device, and a main camera.
+// game's player saved on this device as a first launch leaves it (its guild account has an id of its own, made before the
+// player) and that account fetched, as the title does; and a second client on the MMO line server whose lines a test
+// types by hand.
 public abstract class OutdoorTest : ServersTest
 {
-	protected GameObject camera;
 	// What the second client on the MMO line server receives, and that client.
 	protected List<string> bob = new List<string>();
 	protected MMOSocket other;
 
-	protected OutdoorTest()
+	protected string me(string id, string name)
 	{
-		camera = new GameObject("Main Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		camera.AddComponent<AudioSource>();
-		camera.AddComponent<AudioListener>();
-	}
-
-	// The game's player with its guild account fetched, as the field refreshes it before connecting.
-	protected void me(string id, string name)
-	{
+		string guildId = GuildAccount.PlayerId;
 		player(id, name);
-		servers.guild.user(id);
+		Assert.True(waitFor(() => servers.guild.users.ContainsKey(guildId)));
 		bool done = false;
-		GuildAccount.Get(id, a => done = true);
-		waitFor(() => done);
+		GuildAccount.Get(guildId, a => done = true);
+		Assert.True(waitFor(() => done));
+		return guildId;
 	}
 
-	protected void known(string id, string name)
+	// The second client ("bob", a player of the game API) registered on the MMO line server.
+	protected void second()
 	{
-		servers.game.players[id] = new PlayerRecord { playerid = id, name = name, invite_code = "INVITE" + id, stamina_prev_time = GameApi.timeText(DateTime.Now) };
-		servers.guild.user(id);
-	}
-
-	// The radar that the field's objects put their dots on.
-	protected static RaderManager radar()
-	{
-		GameObject dot = new GameObject("dot");
-		dot.AddComponent<UISprite>();
-		new GameObject("arrow").transform.parent = dot.transform;
-		GameObject go = new GameObject("Radar");
-		go.SetActive(false);
-		RaderManager r = go.AddComponent<RaderManager>();
-		r.dotPrehab = dot;
-		r.mapContainer = new GameObject("mapContainer");
-		go.SetActive(true);
-		return r;
-	}
-
-	// The kinds of horse from the guild API, as the field loads them first.
-	protected static void horses()
-	{
-		bool loaded = false;
-		HorseData.Load(() => loaded = true, null);
-		waitFor(() => loaded);
-	}
-
-	// The game's own client ("alice", on the field with the radar and the horses loaded) and a second MMOSocket ("bob")
-	// that sends the line commands by hand, both registered on the MMO line server.
-	protected void connectTwo()
-	{
-		me("alice", "Alice");
-		known("bob", "Bob");
-		OnlineManager.isMMOMode = true;
-		radar();
-		horses();
-		bool ready = false;
-		MMONetwork.Connect("alice", () => ready = true);
-		Assert.True(waitFor(() => ready));
+		servers.game.players["bob"] = new PlayerRecord { playerid = "bob", name = "Bob", invite_code = "INVITEbob", stamina_prev_time = GameApi.timeText(DateTime.Now) };
+		servers.guild.user("bob");
 		MMOConnecter.myId = "bob";
 		other = MMOSocket.ConnectToServer(line => { lock (bob) bob.Add(line); }, () => { }, v => { }, () => { });
 		Assert.True(waitFor(() => saw(bob, "REGISTER OK")));
 	}
 
-	// The game's player enters the outdoor field (Scenes/Outdoor) from the gate choice, until its player object is made.
-	protected void enterField()
+	// The game's player goes out of the gate choice's Go (the north gate) to the field; gives its guild id.
+	protected string goOut()
 	{
-		me("alice", "Alice");
-		OnlineManager.isMMOMode = true;
-		Mission.isOnlineMode = false;
-		Engine.RegisterScene("outdoor", _ => {
-			UnityEngine.Object.Instantiate(((GameObject)Resources.Load("Scenes/Outdoor")).transform.Find("scene").gameObject);
-			GameObject.Find("Main Camera").tag = "MainCamera";
-		});
-		Application.LoadLevel("outdoor");
-		Assert.True(waitFor(() => MMONetwork.findByObjId("PlayerOfalice") != null, 20f));
+		string guildId = me("alice", "Alice");
+		Application.LoadLevel("OutdoorSelecter");
+		Engine.Run(1f);
+		input("click go");
+		Assert.True(waitFor(() => Application.loadedLevelName == "outdoor"));
+		return guildId;
 	}
 
-	// The field's message log (chat and notices).
-	protected static OutdoorMessageManager messageLog()
+	// ... and is on the field, riding its horse.
+	protected string enterField()
 	{
-		GameObject log = new GameObject("messages");
-		GameObject raw = new GameObject("raw");
-		raw.AddComponent<UIAnchor>();
-		raw.AddComponent<UILabel>();
-		raw.transform.parent = log.transform;
-		OutdoorMessageManager messages = log.AddComponent<OutdoorMessageManager>();
-		Engine.Step();
-		return messages;
+		string guildId = goOut();
+		Assert.True(waitFor(() => Player.myPlayer != null && HorseScript.myHorse != null && HorseScript.myHorse.rider == Player.myPlayer, 30f));
+		return guildId;
+	}
+
+	protected static string label(string path)
+	{
+		return GameObject.Find(path).GetComponent<UILabel>().text;
 	}
 
 	protected static bool saw(List<string> lines, string start)
