@@ -19,18 +19,12 @@ public class GameApi
 
 	Random random = new Random();
 
-	public GameApi()
-	{
-		mails.Add(new MailRecord { id = 1, mail_to = "all", timestamp = timeText(DateTime.Now), mail_from = "admin",
-			mail_subject = "Welcome", mail_body = "Welcome to the game." });
-	}
-
 	public static string timeText(DateTime time)
 	{
 		return time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 	}
 
-	static DateTime parseTime(string text)
+	internal static DateTime parseTime(string text)
 	{
 		return DateTime.ParseExact(text, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 	}
@@ -219,12 +213,12 @@ public class GameApi
 	string getQuest()
 	{
 		List<string> lines = openQuests().Select(q => q.line()).ToList();
-		return lines.Count == 0 ? "null" : string.Join("<BR>", lines);
+		return string.Join("<BR>", lines);
 	}
 
 	string getQuestById(Dictionary<string, string> args)
 	{
 		QuestRecord quest = openQuests().FirstOrDefault(q => q.id == number(args, "id"));
-		return quest == null ? "null" : quest.line();
+		return quest == null ? string.Empty : quest.line();
 	}
 }

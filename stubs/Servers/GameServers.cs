@@ -32,6 +32,7 @@ public class GameServers
 	public ItemsApi items = new ItemsApi();
 	public HorseApi horses = new HorseApi();
 	public MmoServer mmo = new MmoServer();
+	public PhotonCloud photon = new PhotonCloud();
 	public GatyaApi gatya;
 	public ImagesApi images = new ImagesApi();
 
@@ -43,7 +44,7 @@ public class GameServers
 	{
 		portal = new PortalApi(game);
 		guild = new GuildApi(game);
-		notify = new NotifyApi(game);
+		notify = new NotifyApi(guild);
 		route("api.game-server.example", "/api", game.Handle);
 		route("api.game-server.example", "/user/appauth", portal.Handle);
 		route("api.guild.gameservice.example", "/", guild.Handle);
@@ -57,6 +58,29 @@ public class GameServers
 		route("api.guild.game.example", "/", gatya.HandleDraw);
 		route("api.guild.gameservice.example", "/horses/", horses.Handle);
 		route("images.example", "/", images.Handle);
+		start(Path.Combine(AppContext.BaseDirectory, "start.txt"));
+	}
+
+	// What the servers hold before any player comes: the records of start.txt, parted by blank lines, each its kind first (see the
+	// file's head); a line that starts with "#" is a comment.
+	void start(string file)
+	{
+		string text = string.Join("\n", File.ReadAllLines(file).Where(l => !l.StartsWith("#")));
+		foreach (string record in text.Split("\n\n", StringSplitOptions.RemoveEmptyEntries)) {
+			string[] kind = record.Trim().Split(new[] { ' ', '\t' }, 2);
+			string[] f = kind[1].Split('\t');
+			if (kind[0] == "quest") {
+				game.quests.Add(QuestRecord.read(kind[1]));
+			} else if (kind[0] == "portal") {
+				string[] account = kind[1].Split(' ');
+				portal.accounts[account[0]] = account[1];
+			} else if (kind[0] == "mail") {
+				game.mails.Add(new MailRecord { id = int.Parse(f[0]), mail_to = f[1], timestamp = f[2], mail_from = f[3], mail_subject = f[4], mail_body = f[5] });
+			} else if (kind[0] == "achievement") {
+				guild.achievements.Add(new GuildUser.Achievement { id = f[0], reward = f[1], rewardNum = int.Parse(f[2]), progressMax = int.Parse(f[3]),
+					progress = int.Parse(f[4]), titles = f.Skip(5).ToDictionary(t => t.Split('=')[0], t => t.Split('=')[1]) });
+			}
+		}
 	}
 
 	public void route(string host, string path, Func<Call, string> handler)
@@ -85,6 +109,7 @@ public class GameServers
 			}
 		}
 		mmo.Start();
+		photon.Start();
 	}
 
 	// Until the process is told to stop (Ctrl+C, SIGTERM).
@@ -96,6 +121,7 @@ public class GameServers
 	public void Stop()
 	{
 		mmo.Stop();
+		photon.Stop();
 		if (app != null) {
 			app.StopAsync().Wait();
 			((IDisposable)app).Dispose();
