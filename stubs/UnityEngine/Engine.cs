@@ -1,5 +1,5 @@
-// The stand-in engine's own frame loop and bookkeeping (no Unity counterpart): the host and the tests call Step, Run, RunUntil,
-// Reset and RegisterScene; the stand-in's classes keep their objects, behaviours, coroutines and timers here.
+// The stand-in engine's own frame loop and bookkeeping (no Unity counterpart): the host and the tests call Step, Run, RunUntil
+// and Reset; the stand-in's classes keep their objects, behaviours, coroutines and timers here.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,7 +30,6 @@ namespace UnityEngine
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<InvokeTimer> invokes = new List<InvokeTimer>();
 		static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
-		static readonly Dictionary<string, Action<string>> scenes = new Dictionary<string, Action<string>>();
 		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 		static string pendingLevel;
@@ -121,7 +120,6 @@ namespace UnityEngine
 			coroutines.Clear();
 			invokes.Clear();
 			pendingDestroys.Clear();
-			scenes.Clear();
 			pendingLevel = null;
 			fixedTimeLeft = 0f;
 			quit = false;
@@ -132,8 +130,6 @@ namespace UnityEngine
 			Application.Reset();
 			lock (Debug.logs) Debug.logs.Clear();
 		}
-
-		public static void RegisterScene(string name, Action<string> loader) { scenes[name] = loader; }
 
 		// Sends OnApplicationPause(paused) to every live behaviour, as the engine does when the app goes to or comes from the background.
 		public static void ApplicationPause(bool paused)
@@ -149,9 +145,8 @@ namespace UnityEngine
 				pendingLevel = name;
 				return;
 			}
-			Action<string> loader = FindLoader(name);
-			string layout = loader == null ? Resources.SceneLayout(name) : null;
-			if (loader == null && layout == null)
+			string layout = Resources.SceneLayout(name);
+			if (layout == null)
 			{
 				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
 				return;
@@ -163,8 +158,7 @@ namespace UnityEngine
 			loading = true;
 			try
 			{
-				if (loader != null) loader(name);
-				else LoadScene(layout);
+				LoadScene(layout);
 			}
 			catch (Exception e)
 			{
@@ -184,15 +178,6 @@ namespace UnityEngine
 			foreach (Transform t in made.children) t.parentTransform = null;
 			made.children.Clear();
 			DestroyGameObject(made.gameObject, false);
-		}
-
-		static Action<string> FindLoader(string name)
-		{
-			if (scenes.TryGetValue(name, out Action<string> loader)) return loader;
-			string best = null;
-			foreach (string key in scenes.Keys)
-				if (key.EndsWith("_") && name.StartsWith(key) && (best == null || key.Length > best.Length)) best = key;
-			return best == null ? null : scenes[best];
 		}
 
 		// ---- objects ----

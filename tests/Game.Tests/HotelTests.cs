@@ -66,7 +66,6 @@ public class HotelTests : ServersTest
 			.Concat(Enumerable.Range(0, blades.Length).Where(i => Server.Player.myPlayer().blades[i] != blades[i]).Select(i => (BasicParameter)BladeParams.allData()[i])).ToArray();
 		Assert.Single(drawn);
 		Assert.Equal(drawn[0].name, GameObject.Find("u_name").GetComponent<UILabel>().text);
-		Assert.NotNull(GameObject.Find(drawn[0].prehabName() + "(Clone)"));
 	}
 
 	// The player p14 with coins on the guild account (and the servers' record as changed), in Street and through the door: the

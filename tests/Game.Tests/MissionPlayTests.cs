@@ -9,12 +9,6 @@ public class MissionPlayTests : ServersTest
 	// The pad's centre (jog_shadow's anchor, 0.15 0.2 of the 960×640 screen) and the pad pushed up and to the right.
 	const string pad = "144 128", push = "212 173";
 
-	// A fresh app: no online mission chosen yet.
-	public MissionPlayTests()
-	{
-		Mission.isOnlineMode = false;
-	}
-
 	// Mission 1 chosen offline in mission select from Street, its story skipped.
 	internal static void mission1()
 	{

@@ -21,13 +21,9 @@ public class OnlineRoomTests : ServersTest, IDisposable
 		Mission.selectedData = null;
 	}
 
-	// The Photon client and the game's online flags outlive the engine's reset: the next test starts offline.
 	void IDisposable.Dispose()
 	{
-		PhotonNetwork.Disconnect();
 		other?.Close();
-		Mission.isOnlineMode = false;
-		OnlineManager.isMMOMode = true;
 		servers.Stop();
 		Dispose();
 	}
