@@ -25,7 +25,9 @@ namespace UnityEngine
 		{
 			hit = new RaycastHit();
 			Vector3 o = transform.InverseTransformPoint(origin), l = transform.InverseTransformPoint(origin + d) - o;
-			if (!Crosses(LocalBox(), o, l, distance)) return false;
+			Bounds box = LocalBox();
+			Vector3 grown = new Vector3(0.01f, 0.01f, 0.01f); // a flat mesh's box has no depth
+			if (!Physics.Crosses(box.min - grown, box.max + grown, o, l, distance, out _, out _)) return false;
 			Vector3[] v = sharedMesh.vertices;
 			int[] tri = sharedMesh.triangles;
 			float best = distance;
@@ -45,26 +47,6 @@ namespace UnityEngine
 			Vector3 corner = transform.TransformPoint(v[tri[found]]);
 			Vector3 normal = Vector3.Cross(transform.TransformPoint(v[tri[found + 1]]) - corner, transform.TransformPoint(v[tri[found + 2]]) - corner).normalized;
 			hit = new RaycastHit { collider = this, point = origin + d * best, distance = best, normal = Vector3.Dot(normal, d) > 0f ? -normal : normal };
-			return true;
-		}
-
-		// Whether the ray o + l t, 0 <= t <= distance, meets the box b (a little grown, for flat meshes).
-		static bool Crosses(Bounds b, Vector3 o, Vector3 l, float distance)
-		{
-			float near = 0f, far = distance;
-			for (int i = 0; i < 3; i++)
-			{
-				float lo = b.min[i] - 0.01f, hi = b.max[i] + 0.01f;
-				if (l[i] == 0f)
-				{
-					if (o[i] < lo || o[i] > hi) return false;
-					continue;
-				}
-				float t1 = (lo - o[i]) / l[i], t2 = (hi - o[i]) / l[i];
-				near = Mathf.Max(near, Mathf.Min(t1, t2));
-				far = Mathf.Min(far, Mathf.Max(t1, t2));
-				if (near > far) return false;
-			}
 			return true;
 		}
 	}

@@ -69,17 +69,28 @@ namespace UnityEngine
 			Vector3 d = direction.normalized;
 			if (c is MeshCollider mesh && mesh.sharedMesh != null && mesh.sharedMesh.triangles.Length > 0) return mesh.Hit(origin, d, distance, out hit);
 			Bounds b = c.bounds;
-			Vector3 lo = b.min, hi = b.max;
-			float near = 0f, far = distance;
-			int face = -1;
+			if (!Crosses(b.min, b.max, origin, d, distance, out float near, out int face) || face < 0) return false;
+			Vector3 normal = Vector3.zero;
+			normal[face] = -Mathf.Sign(d[face]);
+			hit = new RaycastHit { collider = c, point = origin + d * near, distance = near, normal = normal };
+			return true;
+		}
+
+		// Whether the ray o + d t, 0 <= t <= distance, meets the box from lo to hi (the slab test); near is where it enters, face the
+		// axis of the face it enters by (-1 when it starts inside).
+		internal static bool Crosses(Vector3 lo, Vector3 hi, Vector3 o, Vector3 d, float distance, out float near, out int face)
+		{
+			float far = distance;
+			near = 0f;
+			face = -1;
 			for (int i = 0; i < 3; i++)
 			{
 				if (d[i] == 0f)
 				{
-					if (origin[i] < lo[i] || origin[i] > hi[i]) return false;
+					if (o[i] < lo[i] || o[i] > hi[i]) return false;
 					continue;
 				}
-				float t1 = (lo[i] - origin[i]) / d[i], t2 = (hi[i] - origin[i]) / d[i];
+				float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
 				if (Mathf.Min(t1, t2) > near)
 				{
 					near = Mathf.Min(t1, t2);
@@ -88,10 +99,6 @@ namespace UnityEngine
 				far = Mathf.Min(far, Mathf.Max(t1, t2));
 				if (near > far) return false;
 			}
-			if (face < 0) return false;
-			Vector3 normal = Vector3.zero;
-			normal[face] = -Mathf.Sign(d[face]);
-			hit = new RaycastHit { collider = c, point = origin + d * near, distance = near, normal = normal };
 			return true;
 		}
 
