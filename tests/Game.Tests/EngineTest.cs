@@ -22,14 +22,15 @@ public abstract class EngineTest : IDisposable
 		Assert.True(Host.Do(line), line);
 	}
 
-	// The Photon client and the game's online flags are the process's and outlive the engine's reset: the next test starts as a
-	// fresh launch does.
+	// The Photon client, the game's online flags and its mission's statics (the titans' list) are the process's and outlive the
+	// engine's reset: the next test starts as a fresh launch does.
 	public void Dispose()
 	{
 		PhotonNetwork.Disconnect();
 		Mission.isOnlineMode = false;
 		OnlineManager.isMMOMode = true;
 		MMONetwork.isReady = false;
+		GameManager.reset();
 		Engine.Reset();
 		try { Directory.Delete(dataDir, true); } catch (IOException) { }
 	}
