@@ -13,21 +13,19 @@ public class MissionPlayTests : ServersTest
 	internal static void mission1()
 	{
 		Random.seed = 1;
+		mission(1);
+	}
+
+	// A mission chosen offline in mission select, on a device that has cleared the one before it, its story skipped.
+	static void mission(int missionNo)
+	{
+		SecurePrefs.SetInt("CLEAR_FLAG_m_" + (missionNo - 1), 100);
 		MissionSelectTests.missionSelect();
-		MissionSelectTests.choose(2, "Offline");
+		MissionSelectTests.choose(missionNo + 1, "Offline");
 		Assert.True(waitFor(() => Application.loadedLevelName == "Story"));
 		Engine.Step();
 		input("click skip");
-		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Main_1", 1.5f));
-		Engine.Run(1f);
-	}
-
-	// A mission of the data loaded as Story loads it (the titans' test plays missions still locked in mission select).
-	static void mission(int missionNo)
-	{
-		Mission.selectedData = Mission.MissionData.getDataWithMissionCode(missionNo);
-		GameManager.reset();
-		Application.LoadLevel("Main_" + missionNo);
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Main_" + missionNo, 1.5f));
 		Engine.Run(1f);
 	}
 
