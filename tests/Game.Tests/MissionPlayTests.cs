@@ -67,11 +67,16 @@ public class MissionPlayTests : ServersTest
 		input("touch 1 Ended " + push);
 	}
 
-	// The left toe's cut brings the titan to its knees; its nape's cut kills it.
-	internal static void kill(int viewId)
+	// The left toe's cuts bring the titan to its knees (cut again while its gauge still shows, where a cut left it some
+	// life), and its nape's cut kills it. The id is the titan's photon view id, or its MMO object id on the field.
+	internal static void kill(object id)
 	{
-		cut(viewId + "@marker_lefttoe");
-		cut(viewId + "@marker_neck");
+		string toe = id + "@marker_lefttoe", neck = id + "@marker_neck";
+		for (int i = 0; i < 3 && (i == 0 || GameObject.Find(toe) != null) && GameObject.Find(neck) == null; i++) {
+			cut(toe);
+			Engine.Run(0.5f);
+		}
+		cut(neck);
 	}
 
 	// Job 8: mission 1's titan falls to the player's cuts, which clears the mission (the clear flag saved, the clear logged

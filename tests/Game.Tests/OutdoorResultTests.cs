@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,23 +8,52 @@ using Xunit;
 // Go goes back to the street.
 public class OutdoorResultTests : OutdoorTest
 {
+	static string button()
+	{
+		return GameObject.Find("r_btn_attack").GetComponent<UISprite>().spriteName;
+	}
+
+	// The pad held toward a place on the field as the screen shows it (the camera's way is the pad's up) until done.
+	static bool rideTo(Func<Vector3> to, Func<bool> done, float seconds)
+	{
+		input("touch 1 Began 144 128");
+		Engine.Step();
+		bool reached = Engine.RunUntil(() => {
+			if (done()) return true;
+			Vector3 way = Camera.main.transform.forward.ToFlatVector3(), d = (to() - Player.myPlayer.transform.position).ToFlatVector3();
+			float a = Vector3.Angle(way, d) * Mathf.Sign(Vector3.Cross(way, d).y) * Mathf.Deg2Rad;
+			input("touch 1 Moved " + (int)(144 + 60 * Mathf.Sin(a)) + " " + (int)(128 + 60 * Mathf.Cos(a)));
+			return false;
+		}, seconds);
+		input("touch 1 Ended 144 128");
+		return reached;
+	}
+
 	[Fact]
 	public void OutdoorResult()
 	{
+		servers.mmo.titansNear = 1;
 		string guildId = enterField();
-		Assert.True(waitFor(() => EnemyManager.enemies != null && EnemyManager.enemies.Count > 0));
+		Assert.True(waitFor(() => EnemyManager.enemies != null && EnemyManager.enemies.Count > 0 && button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF));
 		BasicEnemy titan = EnemyManager.enemies[0];
-		Vector2 fell = Player.vecConvert(titan.transform.position);
-		titan.damageTo("marker_neck", 10, false, "Alice");
+		string id = titan.mmoObject.objId;
+		Assert.True(rideTo(() => titan.transform.position, () => GameObject.Find(id + "@marker_lefttoe") != null, 30f));
+		Assert.True(Engine.RunUntil(() => button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF, 2f));
+		input("click r_btn_attack");
+		MissionPlayTests.kill(id);
 		Assert.Equal(titan.titanData.displayedName, OutdoorReport.Report.killedTitans.Single().displayedName);
-		DroppedItem drop = null;
-		Assert.True(waitFor(() => (drop = Object.FindObjectsOfType<DroppedItem>().FirstOrDefault(d => Vector2.Distance(Player.vecConvert(d.transform.position), fell) < 1)) != null, 5f));
-		HorseScript.myHorse.transform.position = drop.transform.position;
-		Assert.True(waitFor(() => OutdoorReport.Report.droppedItem.Count == 1, 5f));
-		DroppedItemData item = OutdoorReport.Report.droppedItem[0];
 
-		HorseScript.myHorse.transform.position = new Vector3(13000, 0, 3000);
-		Assert.True(waitFor(() => GameObject.Find("Question(Clone)") != null, 5f));
+		Vector2 fell = Player.vecConvert(titan.transform.position);
+		DroppedItem drop = null;
+		Assert.True(waitFor(() => OutdoorReport.Report.droppedItem.Count == 1 || (drop = UnityEngine.Object.FindObjectsOfType<DroppedItem>().FirstOrDefault(d => Vector2.Distance(Player.vecConvert(d.transform.position), fell) < 1)) != null, 5f));
+		Assert.True(rideTo(() => drop.transform.position, () => OutdoorReport.Report.droppedItem.Count == 1, 30f));
+		DroppedItemData item = OutdoorReport.Report.droppedItem[0];
+		// A called horse turns to the player but doesn't come: the engine stand-in's Animator has no horse controller to
+		// move it into its run; so the player walks back to it.
+		Assert.True(rideTo(() => HorseScript.myHorse.transform.position, () => button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_ON, 30f));
+		input("click r_btn_attack");
+		Assert.True(Engine.RunUntil(() => button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF, 5f));
+		Assert.True(rideTo(() => new Vector3(3000, 0, 3000), () => GameObject.Find("Question(Clone)") != null, 30f));
 		Assert.Equal(LanguageManager.getString(305), label("Question(Clone)/message"));
 		input("click okButton");
 		Assert.True(waitFor(() => Application.loadedLevelName == "Result"));
