@@ -178,7 +178,7 @@ public class MmoServer
 			break;
 		case "SENDRPC":
 			if (things.ContainsKey(p[1])) {
-				broadcast("RECVRPC " + rest);
+				broadcast("RECVRPC " + rest, user);
 			}
 			break;
 		case "SENDDESTROY":
@@ -283,10 +283,7 @@ public class MmoServer
 		}
 		thing.x = number(p[2]);
 		thing.z = number(p[3]);
-		string line = "RECVSERIALIZE " + thing.id + " " + thing.ownerId + " " + string.Join(" ", p.Skip(4));
-		foreach (MmoUser other in users.Values.Where(u => u != user)) {
-			other.Send(line);
-		}
+		broadcast("RECVSERIALIZE " + thing.id + " " + thing.ownerId + " " + string.Join(" ", p.Skip(4)), user);
 	}
 
 	// REQCREATEROOM mode maxNum timeLimitSec guild name... level rating
@@ -388,9 +385,11 @@ public class MmoServer
 		}
 	}
 
-	void broadcast(string line)
+	// To every user on the line, or to every one but the sender (an RPC or a serialized state, which the sender has run
+	// already).
+	void broadcast(string line, MmoUser sender = null)
 	{
-		foreach (MmoUser user in users.Values) {
+		foreach (MmoUser user in users.Values.Where(u => u != sender)) {
 			user.Send(line);
 		}
 	}

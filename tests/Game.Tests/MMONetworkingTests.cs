@@ -33,6 +33,8 @@ public class MMONetworkingTests : OutdoorTest
 		input("type input hello");
 		input("click send");
 		Assert.True(waitFor(() => saw(bob, "RECVRPC PlayerOf" + guildId + " ReceiveMessage<SEP>hello")));
+		Engine.Run(1f);
+		Assert.Single(Object.FindObjectsOfType<UILabel>(), l => l.name.StartsWith("message_") && l.text.EndsWith("hello"));
 		input("click OutdoorChat(Clone)/close");
 
 		input("click menu_room");

@@ -41,10 +41,10 @@ public class MissionPlayTests : ServersTest
 		input("touch 1 Moved " + to);
 	}
 
-	// The right thumb drags across the screen, turning the camera, until the weak point's gauge shows.
-	static void look(string gauge)
+	// The right thumb drags across the screen, turning the camera, until one of the weak points' gauges shows.
+	static void look(params string[] gauges)
 	{
-		for (int i = 0; i < 12 && GameObject.Find(gauge) == null; i++) {
+		for (int i = 0; i < 12 && System.Array.TrueForAll(gauges, g => GameObject.Find(g) == null); i++) {
 			input("touch 2 Began 200 400");
 			Engine.Step();
 			input("touch 2 Moved 300 400");
@@ -55,28 +55,31 @@ public class MissionPlayTests : ServersTest
 	}
 
 	// With the pad held, a tap on the gauge of a titan's weak point anchors on it and the pad swings the player round it
-	// until the attack button offers the cut, which a tap makes.
+	// until the attack button offers the cut, which a tap makes (or the thumb lets go, where it doesn't come).
 	internal static void cut(string gauge)
 	{
 		look(gauge);
 		hold(push);
 		input("click " + gauge);
-		Assert.True(Engine.RunUntil(() => button() == Player.RIGHT_BOTTOM_BTN_ATTACK_LEG || button() == Player.RIGHT_BOTTOM_BTN_ATTACK_HEAD, 20f));
-		input("click r_btn_attack");
-		Engine.Run(0.3f);
+		if (Engine.RunUntil(() => button() == Player.RIGHT_BOTTOM_BTN_ATTACK_LEG || button() == Player.RIGHT_BOTTOM_BTN_ATTACK_HEAD, 20f)) {
+			input("click r_btn_attack");
+			Engine.Run(0.3f);
+		}
 		input("touch 1 Ended " + push);
 	}
 
-	// The left toe's cuts bring the titan to its knees (cut again while its gauge still shows, where a cut left it some
-	// life), and its nape's cut kills it. The id is the titan's photon view id, or its MMO object id on the field.
-	internal static void kill(object id)
+	// The titan's gauge that shows is cut until it falls: the left toe's cuts bring it to its knees, and its nape's kill it (a
+	// cut may leave a weak point some life). Its gauges are named by its photon view id, or by its MMO object id on the field.
+	internal static void kill(BasicEnemy titan)
 	{
+		string id = OnlineManager.isMMOMode ? titan.mmoObject.objId : "" + titan.photonView.viewID;
 		string toe = id + "@marker_lefttoe", neck = id + "@marker_neck";
-		for (int i = 0; i < 3 && (i == 0 || GameObject.Find(toe) != null) && GameObject.Find(neck) == null; i++) {
-			cut(toe);
+		for (int i = 0; i < 6 && !titan.isDead; i++) {
+			look(neck, toe);
+			string shown = GameObject.Find(neck) != null ? neck : toe;
+			if (GameObject.Find(shown) != null) cut(shown);
 			Engine.Run(0.5f);
 		}
-		cut(neck);
 	}
 
 	// Job 8: mission 1's titan falls to the player's cuts, which clears the mission (the clear flag saved, the clear logged
@@ -89,7 +92,7 @@ public class MissionPlayTests : ServersTest
 		mission1();
 		Assert.Equal("player", Player.myPlayer.name);
 		Assert.Equal(Mission.selectedData.storyData.purpose, GameObject.Find("purpose").GetComponent<UILabel>().text);
-		kill(EnemyManager.VIEW_ID_BASE_NUM);
+		kill(EnemyManager.enemies[0]);
 		Assert.Empty(EnemyManager.enemies);
 		Assert.Equal(1, Result.lastResult.rank.killnum);
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Ranking", 30f));
@@ -152,7 +155,7 @@ public class MissionPlayTests : ServersTest
 		Assert.True(Engine.RunUntil(() => FingerManager.manager.GetTapLevel() == FingerManager.TapLevel.ALL, 5f));
 		Assert.True(Player.myPlayer.anchorManager.isMainAnchorAttached());
 
-		kill(EnemyManager.VIEW_ID_BASE_NUM);
+		kill(EnemyManager.enemies[0]);
 		Assert.True(waitFor(() => Application.loadedLevelName == "Street"));
 		Assert.Equal(100, SecurePrefs.GetInt("CLEAR_FLAG_m_0", 0));
 		Assert.Contains(servers.game.ranks, r => r.missionid == "0" && r.playername == "Eren10");

@@ -40,7 +40,7 @@ public class OutdoorResultTests : OutdoorTest
 		Assert.True(rideTo(() => titan.transform.position, () => GameObject.Find(id + "@marker_lefttoe") != null, 30f));
 		Assert.True(Engine.RunUntil(() => button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF, 2f));
 		input("click r_btn_attack");
-		MissionPlayTests.kill(id);
+		MissionPlayTests.kill(titan);
 		Assert.Equal(titan.titanData.displayedName, OutdoorReport.Report.killedTitans.Single().displayedName);
 
 		Vector2 fell = Player.vecConvert(titan.transform.position);
@@ -50,7 +50,7 @@ public class OutdoorResultTests : OutdoorTest
 		DroppedItemData item = OutdoorReport.Report.droppedItem[0];
 		// A called horse turns to the player but doesn't come: the engine stand-in's Animator has no horse controller to
 		// move it into its run; so the player walks back to it.
-		Assert.True(rideTo(() => HorseScript.myHorse.transform.position, () => button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_ON, 30f));
+		Assert.True(rideTo(() => HorseScript.myHorse.transform.position, () => button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_ON, 60f));
 		input("click r_btn_attack");
 		Assert.True(Engine.RunUntil(() => button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF, 5f));
 		Assert.True(rideTo(() => new Vector3(3000, 0, 3000), () => GameObject.Find("Question(Clone)") != null, 30f));

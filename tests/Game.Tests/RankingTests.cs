@@ -30,7 +30,7 @@ public class RankingTests : ServersTest
 		MissionPlayTests.mission1();
 		int coins = servers.guild.users["p9"].coins;
 		int[] items = Server.Player.myPlayer().items;
-		MissionPlayTests.kill(EnemyManager.VIEW_ID_BASE_NUM);
+		MissionPlayTests.kill(EnemyManager.enemies[0]);
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Ranking", 30f));
 
 		Assert.True(waitFor(() => servers.game.ranks.Count == 1 && label("level_o") == "" + servers.game.players["p9"].playerlevel
