@@ -15,12 +15,6 @@ public class HorseTests : OutdoorTest
 		return GuildAccount.Me.myHorse;
 	}
 
-	// What the action button offers now.
-	static string action()
-	{
-		return GameObject.Find("r_btn_attack").GetComponent<UISprite>().spriteName;
-	}
-
 	[Fact]
 	public void Horse()
 	{
@@ -32,19 +26,19 @@ public class HorseTests : OutdoorTest
 		Assert.Equal(servers.horses.horses[0].speed, horse.param.speed);
 		Assert.False(Player.myPlayer.GetComponent<BoxCollider>().enabled);
 
-		Assert.True(waitFor(() => action() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF, 5f));
+		Assert.True(waitFor(() => MissionPlayTests.button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF, 5f));
 		input("click r_btn_attack");
 		Assert.Null(horse.rider);
 		Assert.Null(Player.myPlayer.myHorse);
 		Assert.True(Player.myPlayer.GetComponent<BoxCollider>().enabled);
 		Player.myPlayer.transform.position = horse.transform.position + new Vector3(100, 0, 0);
-		Assert.True(waitFor(() => action() == Player.RIGHT_BOTTOM_BTN_HORSE_CALL, 5f));
+		Assert.True(waitFor(() => MissionPlayTests.button() == Player.RIGHT_BOTTOM_BTN_HORSE_CALL, 5f));
 		input("click r_btn_attack");
 		Assert.False(horse.canCallNow);
 		Engine.Run(2f);
 		Assert.True(Vector3.Angle(horse.transform.forward, (Player.myPlayer.transform.position - horse.transform.position).ToFlatVector3()) < 1f);
 		horse.transform.position = Player.myPlayer.transform.position;
-		Assert.True(waitFor(() => action() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_ON, 5f));
+		Assert.True(waitFor(() => MissionPlayTests.button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_ON, 5f));
 		input("click r_btn_attack");
 		Assert.Same(Player.myPlayer, horse.rider);
 

@@ -29,7 +29,8 @@ public class MissionPlayTests : ServersTest
 		Engine.Run(1f);
 	}
 
-	static string button()
+	// What the action button offers now.
+	internal static string button()
 	{
 		return GameObject.Find("r_btn_attack").GetComponent<UISprite>().spriteName;
 	}

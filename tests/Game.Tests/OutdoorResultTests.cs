@@ -8,11 +8,6 @@ using Xunit;
 // Go goes back to the street.
 public class OutdoorResultTests : OutdoorTest
 {
-	static string button()
-	{
-		return GameObject.Find("r_btn_attack").GetComponent<UISprite>().spriteName;
-	}
-
 	// The pad held toward a place on the field as the screen shows it (the camera's way is the pad's up) until done.
 	static bool rideTo(Func<Vector3> to, Func<bool> done, float seconds)
 	{
@@ -34,11 +29,11 @@ public class OutdoorResultTests : OutdoorTest
 	{
 		servers.mmo.titansNear = 1;
 		string guildId = enterField();
-		Assert.True(waitFor(() => EnemyManager.enemies != null && EnemyManager.enemies.Count > 0 && button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF));
+		Assert.True(waitFor(() => EnemyManager.enemies != null && EnemyManager.enemies.Count > 0 && MissionPlayTests.button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF));
 		BasicEnemy titan = EnemyManager.enemies[0];
 		string id = titan.mmoObject.objId;
 		Assert.True(rideTo(() => titan.transform.position, () => GameObject.Find(id + "@marker_lefttoe") != null, 30f));
-		Assert.True(Engine.RunUntil(() => button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF, 2f));
+		Assert.True(Engine.RunUntil(() => MissionPlayTests.button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF, 2f));
 		input("click r_btn_attack");
 		MissionPlayTests.kill(titan);
 		Assert.Equal(titan.titanData.displayedName, OutdoorReport.Report.killedTitans.Single().displayedName);
@@ -50,9 +45,9 @@ public class OutdoorResultTests : OutdoorTest
 		DroppedItemData item = OutdoorReport.Report.droppedItem[0];
 		// A called horse turns to the player but doesn't come: the engine stand-in's Animator has no horse controller to
 		// move it into its run; so the player walks back to it.
-		Assert.True(rideTo(() => HorseScript.myHorse.transform.position, () => button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_ON, 60f));
+		Assert.True(rideTo(() => HorseScript.myHorse.transform.position, () => MissionPlayTests.button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_ON, 60f));
 		input("click r_btn_attack");
-		Assert.True(Engine.RunUntil(() => button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF, 5f));
+		Assert.True(Engine.RunUntil(() => MissionPlayTests.button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF, 5f));
 		Assert.True(rideTo(() => new Vector3(3000, 0, 3000), () => GameObject.Find("Question(Clone)") != null, 30f));
 		Assert.Equal(LanguageManager.getString(305), label("Question(Clone)/message"));
 		input("click okButton");
