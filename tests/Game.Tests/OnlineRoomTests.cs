@@ -146,6 +146,23 @@ public class OnlineRoomTests : ServersTest, IDisposable
 		Engine.Run(12f);
 		Assert.True(waitFor(() => PhotonNetwork.inRoom));
 		Assert.Equal(match, PhotonNetwork.room.name);
+
+		// The other game's cut on the titan's nape counts on the master: the titan falls, the mission is cleared, the other game
+		// answers the master's vote to end it, and from Ranking the master goes back to the room.
+		send("INSTANTIATE 2004 PUNMessagePeer v:0,0,0 q:0,0,0,1");
+		BasicEnemy titan = UnityEngine.Object.FindObjectOfType<BasicEnemy>();
+		string cut = MessageEncoder.Encode(new Dictionary<string, string> { { "wn", "marker_neck" }, { "dm", "100" }, { "an", "Armin" },
+			{ "vpeer_method", "damageToSync" }, { "peer_id", "OTHER" }, { "peer_method", "vpeer_" + titan.photonView.viewID }, { "mes_id", "m0002" } });
+		Assert.True(streaming("SERIALIZE 2004 s:OTHER s:" + Uri.EscapeDataString(cut) + " ~", () => titan.isDead));
+		send("RPC master " + view("OnlineVotePrehab") + " voteDone s:Armin s:true");
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Ranking", 30f));
+		Assert.True(waitFor(() => servers.game.ranks.Count == 1));
+		RankingTests.next("paramsWindow");
+		RankingTests.next("ItemDialogPrehab(Clone)");
+		input("click close");
+		Engine.Run(1f);
+		input("click paper_ranking/next");
+		Assert.True(waitFor(() => Application.loadedLevelName == "OnlineRoom" && PhotonNetwork.inRoom));
 	}
 
 	// A member of a room someone else made takes the master's mission, one of the game's own; with no stamina left it is

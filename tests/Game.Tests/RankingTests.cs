@@ -11,7 +11,7 @@ public class RankingTests : ServersTest
 	}
 
 	// Taps anywhere on the sheet, each after the sheet's move, until the sheet asked for shows.
-	static void next(string sheet)
+	internal static void next(string sheet)
 	{
 		for (int i = 0; i < 4 && GameObject.Find(sheet) == null; i++) {
 			input("click NextScreenColider");
