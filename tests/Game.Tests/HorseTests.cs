@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 26: the player's horse on the field: ridden off and on and called with the action button; struck by a titan it
+// Job 26: the player's horse on the field: ridden off and on and called with the action button; taken by a titan it
 // dies on every client, its death goes to the horses API, and it is destroyed on the MMO network; a dead horse lives
 // again once its time has come.
 public class HorseTests : OutdoorTest
@@ -31,20 +31,22 @@ public class HorseTests : OutdoorTest
 		Assert.Null(horse.rider);
 		Assert.Null(Player.myPlayer.myHorse);
 		Assert.True(Player.myPlayer.GetComponent<BoxCollider>().enabled);
-		Player.myPlayer.transform.position = horse.transform.position + new Vector3(100, 0, 0);
+		Vector3 away = horse.transform.position + 100 * Camera.main.transform.forward.ToFlatVector3();
+		Assert.True(OutdoorResultTests.rideTo(() => away, () => Vector3.Distance(Player.myPlayer.transform.position, horse.transform.position) > 40, 30f));
 		Assert.True(waitFor(() => MissionPlayTests.button() == Player.RIGHT_BOTTOM_BTN_HORSE_CALL, 5f));
 		input("click r_btn_attack");
 		Assert.False(horse.canCallNow);
 		Engine.Run(2f);
 		Assert.True(Vector3.Angle(horse.transform.forward, (Player.myPlayer.transform.position - horse.transform.position).ToFlatVector3()) < 1f);
-		horse.transform.position = Player.myPlayer.transform.position;
-		Assert.True(waitFor(() => MissionPlayTests.button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_ON, 5f));
+		Assert.True(OutdoorResultTests.rideTo(() => horse.transform.position, () => MissionPlayTests.button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_ON, 30f));
 		input("click r_btn_attack");
 		Assert.Same(Player.myPlayer, horse.rider);
 
+		// Ridden up to a titan, which goes for the rider and takes the horse instead: it dies on every client.
 		second();
-		horse.onHittenByTitan();
-		Assert.True(waitFor(() => saw(bob, "RECVRPC HorseOf" + guildId + " DeathMMO")));
+		servers.mmo.titansNear = 1;
+		Assert.True(waitFor(() => EnemyManager.enemies.Count == 1));
+		Assert.True(OutdoorResultTests.rideTo(() => EnemyManager.enemies[0].transform.position, () => saw(bob, "RECVRPC HorseOf" + guildId + " DeathMMO"), 90f));
 		Assert.True(waitFor(() => saw(bob, "RECVDESTROY HorseOf" + guildId)));
 		Assert.True(waitFor(() => MMONetwork.findByObjId("HorseOf" + guildId) == null));
 		Assert.True(waitFor(() => servers.guild.users[guildId].horses[0].reviveTime != null));

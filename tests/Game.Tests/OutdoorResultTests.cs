@@ -9,7 +9,7 @@ using Xunit;
 public class OutdoorResultTests : OutdoorTest
 {
 	// The pad held toward a place on the field as the screen shows it (the camera's way is the pad's up) until done.
-	static bool rideTo(Func<Vector3> to, Func<bool> done, float seconds)
+	internal static bool rideTo(Func<Vector3> to, Func<bool> done, float seconds)
 	{
 		input("touch 1 Began 144 128");
 		Engine.Step();

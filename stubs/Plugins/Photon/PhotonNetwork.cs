@@ -143,6 +143,20 @@ public static class PhotonNetwork
 		if (r == mRoom && inRoom) Send("FLAGS", Flag(r.open), Flag(r.visible));
 	}
 
+	// PUN's scene sync: while automaticallySyncScene is on, the level the master loads is the room's "curScn", and the others
+	// load it when it comes, or when they join.
+	internal static void SetLevelInPropsIfSynced (string level)
+	{
+		if (automaticallySyncScene && isMasterClient) mRoom.SetCustomProperties(new Hashtable { { "curScn", level } });
+	}
+
+	static void LoadLevelIfSynced ()
+	{
+		if (!automaticallySyncScene || !isNonMasterClientInRoom) return;
+		string level = mRoom.customProperties["curScn"] as string;
+		if (level != null && level != Application.loadedLevelName) Application.LoadLevel(level);
+	}
+
 	// This client's views (a scene view is the master's) write their state for the others.
 	internal static void SerializeViews ()
 	{
@@ -176,6 +190,7 @@ public static class PhotonNetwork
 				string name = System.Uri.UnescapeDataString(p[1]);
 				if (!rooms.ContainsKey(name)) rooms[name] = new Room(name);
 				rooms[name].Set(p[2] == "true", p[3] == "true", int.Parse(p[4]), int.Parse(p[5]), int.Parse(p[6]), p.Skip(7).Select(kv => kv.Split('=')));
+				if (rooms[name] == mRoom) LoadLevelIfSynced();
 				break;
 			case "GONE":
 				rooms.Remove(System.Uri.UnescapeDataString(p[1]));
@@ -185,6 +200,7 @@ public static class PhotonNetwork
 				localPlayerId = int.Parse(p[2]);
 				if (p[3] == "true") Callback(PeerState.Joined, "OnCreatedRoom");
 				Callback(PeerState.Joined, "OnJoinedRoom");
+				LoadLevelIfSynced();
 				break;
 			case "FAILED":
 				Callback(PeerState.JoinedLobby, p[1] == "create" ? "OnPhotonCreateRoomFailed" : p[1] == "join" ? "OnPhotonJoinRoomFailed" : "OnPhotonRandomJoinFailed");
