@@ -168,6 +168,9 @@ namespace UnityEngine
 			{
 				loading = false;
 			}
+			// After the scene's Awakes and before its Starts, as the engine sends it.
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (mb.live && !mb.destroyed) Call(mb, "OnLevelWasLoaded", Application.loadedLevel, 1);
 		}
 
 		// A scene's layout is the "scene" part of its prefab: its objects are made as the scene's own, at the root.

@@ -148,7 +148,8 @@ public class OnlineRoomTests : ServersTest, IDisposable
 		Assert.Equal(match, PhotonNetwork.room.name);
 
 		// The other game's cut on the titan's nape counts on the master: the titan falls, the mission is cleared, the other game
-		// answers the master's vote to end it, and from Ranking the master goes back to the room.
+		// answers the master's vote to end it, and from Ranking the master goes back to the room, where the other game is told to
+		// follow.
 		send("INSTANTIATE 2004 PUNMessagePeer v:0,0,0 q:0,0,0,1");
 		BasicEnemy titan = UnityEngine.Object.FindObjectOfType<BasicEnemy>();
 		string cut = MessageEncoder.Encode(new Dictionary<string, string> { { "wn", "marker_neck" }, { "dm", "100" }, { "an", "Armin" },
@@ -163,6 +164,7 @@ public class OnlineRoomTests : ServersTest, IDisposable
 		Engine.Run(1f);
 		input("click paper_ranking/next");
 		Assert.True(waitFor(() => Application.loadedLevelName == "OnlineRoom" && PhotonNetwork.inRoom));
+		saw("ROOM " + match + " ", " curScn=s:OnlineRoom");
 	}
 
 	// A member of a room someone else made takes the master's mission, one of the game's own; with no stamina left it is

@@ -1,6 +1,7 @@
-// Stand-in for Photon PUN's PhotonHandler: the hidden object that, once a frame after every object's Update, notes a level
-// loaded (for the scene sync), has this client's views write their state for the others of the room (ten times a second,
-// PUN's sendRateOnSerialize), then takes what came from the cloud and sends the callbacks by name to every live MonoBehaviour.
+// Stand-in for Photon PUN's PhotonHandler: the hidden object that notes each level loaded (for the scene sync) and, once a
+// frame after every object's Update, has this client's views write their state for the others of the room (ten times a
+// second, PUN's sendRateOnSerialize), then takes what came from the cloud and sends the callbacks by name to every live
+// MonoBehaviour.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +15,6 @@ public class PhotonHandler : MonoBehaviour
 	static PhotonHandler instance;
 	readonly Queue<Action> pending = new Queue<Action>();
 	float nextSend;
-	string level;
 
 	internal static void Ensure ()
 	{
@@ -30,14 +30,14 @@ public class PhotonHandler : MonoBehaviour
 		instance.pending.Enqueue(action);
 	}
 
+	void OnLevelWasLoaded (int level)
+	{
+		PhotonNetwork.SetLevelInPropsIfSynced(Application.loadedLevelName);
+	}
+
 	// After every object's Update: this client's views write their state (at PUN's send rate), then what came is taken.
 	void LateUpdate ()
 	{
-		if (level != Application.loadedLevelName)
-		{
-			level = Application.loadedLevelName;
-			PhotonNetwork.SetLevelInPropsIfSynced(level);
-		}
 		if (PhotonNetwork.inRoom && Time.realtimeSinceStartup >= nextSend)
 		{
 			nextSend = Time.realtimeSinceStartup + SEND_INTERVAL;
