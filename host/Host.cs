@@ -17,7 +17,8 @@ using Object = UnityEngine.Object;
 //   push TEXT           the device receives a push notification of TEXT
 //   wait SECONDS        the next line waits that long
 //   show                the screen: each active label's path and text, each input's, slider's and toggle's value, each
-//                       tappable sprite's name, the web view's page, the radar's dots (their colour and place)
+//                       tappable sprite's name, the web view's page, the radar's dots (their colour and place; not the
+//                       copy each dot has for its blink, whose ring is hidden)
 // It ends when the game quits, or once its input has ended and the time given (default 10 s) has passed. On a fresh data folder
 // it writes the device's push token, as the device's push plug-in does.
 public static class Host
@@ -208,6 +209,6 @@ public static class Host
 			if (sprite.GetComponent<Collider>() != null) Console.WriteLine("[host]   " + pathOf(sprite.transform) + " (button): " + sprite.spriteName);
 		if (RaderManager.manager != null && RaderManager.manager.mapContainer != null)
 			foreach (Transform dot in RaderManager.manager.mapContainer.transform)
-				if (dot.gameObject.activeSelf) Console.WriteLine("[host]   radar dot " + dot.GetComponent<UISprite>().color + ": " + dot.localPosition.x.ToString("0.000", CultureInfo.InvariantCulture) + " " + dot.localPosition.y.ToString("0.000", CultureInfo.InvariantCulture));
+				if (dot.gameObject.activeSelf && (dot.childCount == 0 || dot.GetChild(0).gameObject.activeSelf)) Console.WriteLine("[host]   radar dot " + dot.GetComponent<UISprite>().color + ": " + dot.localPosition.x.ToString("0.000", CultureInfo.InvariantCulture) + " " + dot.localPosition.y.ToString("0.000", CultureInfo.InvariantCulture));
 	}
 }
