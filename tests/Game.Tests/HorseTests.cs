@@ -54,5 +54,7 @@ public class HorseTests : OutdoorTest
 		Assert.Null(myHorse());
 		servers.guild.users[guildId].horses[0].reviveTime = GameApi.timeText(System.DateTime.Now);
 		Assert.NotNull(myHorse());
+		// The titan goes on for the player on foot; the test ends once a grab's camera has let go (its timer ends with the run).
+		Assert.True(Engine.RunUntil(() => CameraWork.motionState != CameraWork.MOTION_STATE_GRAB_STARTED, 5f));
 	}
 }

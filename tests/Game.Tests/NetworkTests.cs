@@ -1,41 +1,25 @@
-using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Xunit;
 
-// Job 32: MTPClient against a line server on loopback.
-public class MTPClientTests
+// Job 32: MTPClient against the MMO line server of the servers stand-in: it registers for one transaction and gets the
+// reply to its message, the number of players on the field.
+public class MTPClientTests : ServersTest
 {
 	[Fact]
 	public void MTPClient_RegistersThenGetsTheReplyToItsMessage()
 	{
-		var listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		var seen = new List<string>();
-		var server = new Thread(() => {
-			using (TcpClient client = listener.AcceptTcpClient())
-			using (var reader = new StreamReader(client.GetStream()))
-			using (var writer = new StreamWriter(client.GetStream()) { AutoFlush = true }) {
-				seen.Add(reader.ReadLine());
-				seen.Add(reader.ReadLine());
-				writer.WriteLine("REGISTERED");
-				string message = reader.ReadLine();
-				seen.Add(message);
-				writer.WriteLine(message == "USERCOUNT" ? "3" : "ERROR");
-			}
-		});
-		server.Start();
-
-		string reply = null;
-		var done = new ManualResetEventSlim();
-		new MTPClient("127.0.0.1", port).CreateRequest("USERCOUNT").then(r => { reply = r; done.Set(); });
-		Assert.True(done.Wait(5000));
-		server.Join();
-		listener.Stop();
-		Assert.Equal("3", reply);
-		Assert.Equal(new[] { "TRANS", "REGISTER trans", "USERCOUNT" }, seen);
+		using (TcpClient bob = new TcpClient("127.0.0.1", servers.mmo.port)) {
+			StreamWriter toServer = new StreamWriter(bob.GetStream()) { NewLine = "\n", AutoFlush = true };
+			toServer.WriteLine("WRITE");
+			toServer.WriteLine("REGISTER bob 127.0.0.1 " + servers.mmo.version);
+			Assert.True(waitFor(() => servers.mmo.users.ContainsKey("bob")));
+			string reply = null;
+			var done = new ManualResetEventSlim();
+			new MTPClient("127.0.0.1", servers.mmo.port).CreateRequest("USERCOUNT").then(r => { reply = r; done.Set(); });
+			Assert.True(done.Wait(5000));
+			Assert.Equal("1", reply);
+		}
 	}
 }
