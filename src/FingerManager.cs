@@ -124,6 +124,7 @@ public class FingerManager : MonoBehaviour {
 		ScreenUtil.sizeAdjust(jog_shadow);
 		
 		jogVector = Vector2.zero;
+		LeftFingerId = RightFingerId = -100;
 		jog_origin = jog_shadow.GetComponent<UIAnchor>().relativeOffset;
 		prevScreenPoint = Vector2.zero;
 		isAnchorEnabled = true;

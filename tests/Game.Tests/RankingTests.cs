@@ -21,7 +21,8 @@ public class RankingTests : ServersTest
 
 	// Job 9: after mission 1 cleared, Ranking's taps show the result, the character, the coins and the items won, then the
 	// weekly and daily lists with the score the servers ranked; next goes to Street, with the coins shown on the guild
-	// account and the items shown in the saved player.
+	// account and the items shown in the saved player. The pad, held as the mission ends and let go in Ranking, walks in
+	// Street.
 	[Fact]
 	public void Ranking()
 	{
@@ -31,7 +32,11 @@ public class RankingTests : ServersTest
 		int coins = servers.guild.users["p9"].coins;
 		int[] items = Server.Player.myPlayer().items;
 		MissionPlayTests.kill(EnemyManager.enemies[0]);
+		input("touch 1 Began 144 128");
+		Engine.Step();
+		input("touch 1 Moved 144 188");
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Ranking", 30f));
+		input("touch 1 Ended 144 188");
 
 		Assert.True(waitFor(() => servers.game.ranks.Count == 1 && label("level_o") == "" + servers.game.players["p9"].playerlevel
 			&& label("exp_o") == "" + servers.game.players["p9"].playerexp));
@@ -53,6 +58,7 @@ public class RankingTests : ServersTest
 		Assert.True(waitFor(() => servers.guild.users["p9"].coins == coins + int.Parse(allCoins)));
 		int[] now = Server.Player.myPlayer().items;
 		Assert.Equal(shown, Enumerable.Range(0, now.Length).Where(i => now[i] > items[i]).ToDictionary(i => "i_num_" + i, i => "x" + (now[i] - items[i])));
+		StreetTests.enter(StreetManager.manager, "Door_Mission");
 	}
 
 	// The character window's rule: each level costs the exp of the character's skill level, and the level stops at ten
