@@ -46,7 +46,9 @@ public class HorseTests : OutdoorTest
 		second();
 		servers.mmo.titansNear = 1;
 		Assert.True(waitFor(() => EnemyManager.enemies.Count == 1));
-		Assert.True(OutdoorResultTests.rideTo(() => EnemyManager.enemies[0].transform.position, () => saw(bob, "RECVRPC HorseOf" + guildId + " DeathMMO"), 90f));
+		// The rider is pulled off once the titan has it; the other client then sees the death by the line server's time.
+		Assert.True(OutdoorResultTests.rideTo(() => EnemyManager.enemies[0].transform.position, () => horse.rider == null, 90f));
+		Assert.True(waitFor(() => saw(bob, "RECVRPC HorseOf" + guildId + " DeathMMO")));
 		Assert.True(waitFor(() => saw(bob, "RECVDESTROY HorseOf" + guildId)));
 		Assert.True(waitFor(() => MMONetwork.findByObjId("HorseOf" + guildId) == null));
 		Assert.True(waitFor(() => servers.guild.users[guildId].horses[0].reviveTime != null));
