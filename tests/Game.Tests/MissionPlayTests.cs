@@ -35,7 +35,7 @@ public class MissionPlayTests : ServersTest
 		return GameObject.Find("r_btn_attack").GetComponent<UISprite>().spriteName;
 	}
 
-	static void hold(string to)
+	internal static void hold(string to)
 	{
 		input("touch 1 Began " + pad);
 		Engine.Step();

@@ -32,9 +32,7 @@ public class RankingTests : ServersTest
 		int coins = servers.guild.users["p9"].coins;
 		int[] items = Server.Player.myPlayer().items;
 		MissionPlayTests.kill(EnemyManager.enemies[0]);
-		input("touch 1 Began 144 128");
-		Engine.Step();
-		input("touch 1 Moved 144 188");
+		MissionPlayTests.hold("144 188");
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Ranking", 30f));
 		input("touch 1 Ended 144 188");
 
