@@ -341,10 +341,11 @@ namespace UnityEngine
 			if (go.destroyed) return;
 			foreach (Transform child in go.transform.children.ToArray()) DestroyGameObject(child.gameObject, callbacks);
 			for (int i = go.components.Count - 1; i >= 1; i--) RemoveComponent(go.components[i], callbacks);
+			Transform own = go.transform;
 			go.destroyed = true;
-			go.transform.destroyed = true;
-			Transform parent = go.transform.parentTransform;
-			if (parent != null) parent.children.RemoveAll(t => ReferenceEquals(t, go.transform));
+			own.destroyed = true;
+			Transform parent = own.parentTransform;
+			if (parent != null) parent.children.RemoveAll(t => ReferenceEquals(t, own));
 			objects.RemoveAll(o => ReferenceEquals(o, go));
 		}
 

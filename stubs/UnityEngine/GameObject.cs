@@ -24,7 +24,7 @@ namespace UnityEngine
 			foreach (Type type in components) AddComponent(type);
 		}
 
-		public Transform transform { get { return (Transform)components[0]; } }
+		public Transform transform { get { Alive(); return (Transform)components[0]; } }
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public bool isStatic { get; set; }
@@ -47,6 +47,12 @@ namespace UnityEngine
 			}
 		}
 
+		// Reading a destroyed object's parts throws, as the engine's does; "== null" is the way to ask.
+		void Alive()
+		{
+			if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+		}
+
 		public void SetActive(bool value)
 		{
 			if (selfActive == value) return;
@@ -66,6 +72,7 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type)
 		{
+			Alive();
 			foreach (Component c in components)
 				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
