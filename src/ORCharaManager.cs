@@ -173,8 +173,7 @@ public class ORCharaManager : MonoBehaviour {
 		}
 
 		private void removeNullObjs(){
-			// ArrayList.Remove drops only the first null, so one per call.
-			players.Remove (null);
+			for (int i = players.Count - 1; i >= 0; i--) if ((GameObject)players[i] == null) players.RemoveAt (i);
 		}
 
 		public class GameObjectComparer : IComparer{

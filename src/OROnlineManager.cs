@@ -71,7 +71,7 @@ public class OROnlineManager : MonoBehaviour {
 		}
 
 		// Destroyed info objects read as null in Unity and are dropped here before use.
-		PlayerInfo.Remove (null);
+		for (int i = PlayerInfo.Count - 1; i >= 0; i--) if ((GameObject)PlayerInfo[i] == null) PlayerInfo.RemoveAt (i);
 		{
 			// Each new ORPlayerInfo names itself "ORPlayerInfo" in Start; renaming it after adding
 			// keeps Find from returning the same object twice.
@@ -84,7 +84,7 @@ public class OROnlineManager : MonoBehaviour {
 		}
 		try{
 			if(ORManager.GetComponent<ORManager> ().InstanceShortStatus != null){
-				PlayerInfo.Remove (null);
+				for (int i = PlayerInfo.Count - 1; i >= 0; i--) if ((GameObject)PlayerInfo[i] == null) PlayerInfo.RemoveAt (i);
 				ShortStatus ss = ORManager.GetComponent<ORManager> ().InstanceShortStatus.GetComponent<ShortStatus> ();
 				// All four slots are cleared each frame, so a player who left stops showing once
 				// their object is gone.

@@ -108,20 +108,35 @@ public class OnlineRoomTests : ServersTest, IDisposable
 		Assert.True(PhotonNetwork.isMasterClient);
 		Assert.Equal("Titans", PhotonNetwork.room.name);
 
-		// The other game joins by the name, makes its player info and message peer, and is ready.
+		// A member joins by the name with its player info and its character, whose marker shows its name, and leaves: its marker
+		// goes, and the master's lists let go of its info.
 		connectOther();
 		send("JOIN Titans");
 		view("ORPlayerInfo");
+		servers.game.players["p11"] = new PlayerRecord { playerid = "p11", name = "Kaito" };
+		string[] mine = PlayerParameters.myParam().toString().Split('/');
 		send("INSTANTIATE 2001 ORPlayerInfo v:0,0,0 q:0,0,0,1");
-		send("INSTANTIATE 2002 PUNMessagePeer v:0,0,0 q:0,0,0,1");
-		Assert.True(streaming("SERIALIZE 2001 i:1 b:true b:false", () => UnityEngine.Object.FindObjectOfType<OROnlineManager>().IsEveryoneReady()));
+		send("INSTANTIATE 2002 CHARA_Aki v:0,0,0 q:0,0,0,1");
+		send("RPC others 2002 initialize s:" + Uri.EscapeDataString("p11/Kaito/" + string.Join("/", mine.Skip(2))));
+		Func<bool> marked = () => UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.name == "M_Name" && l.text == "Kaito");
+		Assert.True(waitFor(marked));
+		send("LEAVE");
+		Assert.True(waitFor(() => !marked() && UnityEngine.Object.FindObjectOfType<OROnlineManager>().PlayerInfo.Count == 1));
+
+		// Another game joins, makes its player info and message peer, and is ready.
+		send("JOIN Titans");
+		Assert.True(waitFor(() => PhotonNetwork.room.playerCount == 2));
+		send("INSTANTIATE 3001 ORPlayerInfo v:0,0,0 q:0,0,0,1");
+		send("INSTANTIATE 3002 PUNMessagePeer v:0,0,0 q:0,0,0,1");
+		Assert.True(streaming("SERIALIZE 3001 i:1 b:true b:false", () => UnityEngine.Object.FindObjectOfType<OROnlineManager>().IsEveryoneReady()));
+		lock (Debug.logs) Assert.DoesNotContain(Debug.logs, l => l.Contains("NullReferenceException"));
 
 		// The master starts: its stamina is spent, its peer asks the other's to spend stamina, the answer starts the match.
 		input("click StartButton");
 		Assert.True(waitFor(() => servers.game.players["p10"].stamina_prev_num == 20 - Mission.selectedData.Stamina));
 		saw("SERIALIZE 1 " + view("PUNMessagePeer") + " ", "peer_method%3DcrStaminaDecr");
 		string message = MessageEncoder.Encode(new Dictionary<string, string> { { "peer_id", "OTHER" }, { "peer_method", "mrStaminaOK" }, { "mes_id", "m0001" } });
-		Assert.True(streaming("SERIALIZE 2002 s:OTHER s:" + Uri.EscapeDataString(message) + " ~", () => Application.loadedLevelName == "Main_1"));
+		Assert.True(streaming("SERIALIZE 3002 s:OTHER s:" + Uri.EscapeDataString(message) + " ~", () => Application.loadedLevelName == "Main_1"));
 		string match = saw("RPC 1 354 crStartGame s:").Split(' ')[4].Substring(2);
 		Assert.True(waitFor(() => PhotonNetwork.inRoom));
 		Assert.Equal(match, PhotonNetwork.room.name);
