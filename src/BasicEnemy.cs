@@ -142,6 +142,7 @@ public class BasicEnemy : MonoBehaviour {
         }
     }
     public StateIds nowStateReceiving { get; set; }
+    public string[] nowArgs { get; set; }
     public string[] _nextArgs;
     public string[] nextArgs {
         get {
@@ -255,6 +256,7 @@ public class BasicEnemy : MonoBehaviour {
             nextState = StateIds.Null;
             MethodInfo method = null;
             method = this.GetType ().GetMethod(id.ToString ("F"));
+            nowArgs = nextArgs;
             method.Invoke (this, nextArgs);
         }
 

@@ -51,7 +51,7 @@ public class BasicEnemySync : MMOSync {
 
 	public override ListX<string> SendSerialize(){
 		return new ListX<string>(new string[]{ScreenUtil.stringFromVector3(transform.position), ScreenUtil.stringFromQuaternion(transform.rotation),
-			enemy.state.ToString(), enemy.nowState.ToString("F"), string.Join("<AR>", enemy.nextArgs ?? new string[0])});
+			enemy.state.ToString(), enemy.nowState.ToString("F"), string.Join("<AR>", enemy.nowArgs ?? new string[0])});
 	}
 
 	public override void OnSerialized(ListX<string> list){
@@ -63,7 +63,7 @@ public class BasicEnemySync : MMOSync {
 		Quaternion rot = transform.rotation;
 		string state = enemy.state.ToString();
 		string nowState = enemy.nowState.ToString("F");
-		string args = string.Join("<AR>", enemy.nextArgs ?? new string[0]);
+		string args = string.Join("<AR>", enemy.nowArgs ?? new string[0]);
 		stream.Serialize(ref pos);
 		stream.Serialize(ref rot);
 		stream.Serialize(ref state);
