@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // Job 12: Status (Scenes/Status) from the Shop's status bar: choosing a VMG saves the choice and shows its name and the
-// changed parameters; polishing a character with the materials it needs sends activateChara and spends them; an accessory
-// chosen in the item selecter is posted to the guild API as worn; the exit goes back to the Shop.
+// changed parameters, each under its own name; polishing a character with the materials it needs sends activateChara and
+// spends them; an accessory chosen in the item selecter is posted to the guild API as worn; the exit goes back to the Shop.
 public class StatusTests : ServersTest
 {
 	[Fact]
@@ -26,6 +26,8 @@ public class StatusTests : ServersTest
 		string[] shown = Enumerable.Range(0, now.Length).Select(i => GameObject.Find("p_r_" + i).GetComponent<UILabel>().text).ToArray();
 		Assert.All(Enumerable.Range(0, now.Length), i => Assert.StartsWith(((int)now[i]).ToString(), shown[i]));
 		Assert.Contains(shown, s => s.Contains("▲") || s.Contains("▼"));
+		Assert.Equal("体力", GameObject.Find("p_l_" + System.Array.IndexOf(new ParameterFields { life = 1 }.toArray(), 1f)).GetComponent<UILabel>().text);
+		Assert.Equal("歩行速度", GameObject.Find("p_l_" + System.Array.IndexOf(new ParameterFields { walkSpeed = 1 }.toArray(), 1f)).GetComponent<UILabel>().text);
 
 		input("click right_tray/back");
 		ShopTests.materials(3, 2);
