@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // Job 5: the player walks the street with the pad into a door, whose board is tapped to enter: mission select, the equipment
-// gacha, the shops and the Hotel.
+// gacha, the shops and the Hotel; the stamina gauge's restore button opens the stamina page until its return.
 public class StreetTests : ServersTest
 {
 	// The guild account of the player who has just been saved (and backed up), as the title leaves it.
@@ -49,6 +49,10 @@ public class StreetTests : ServersTest
 
 		StreetManager s = street();
 		Assert.Equal("Street", StatusManager.ReturnScene);
+		input("click restoreButton");
+		Assert.Contains("/users/p5/stamina?", Object.FindObjectOfType<WebViewObject>().url);
+		input("page return");
+		Assert.True(waitFor(() => Object.FindObjectOfType<WebViewObject>() == null));
 		enter(s, "Door_Mission");
 		Assert.Equal("city_board_MISSION_JA", s.bar.GetComponent<UIButton>().normalSprite);
 		Assert.True(waitFor(() => Object.FindObjectOfType<ScrollManager>() != null));
