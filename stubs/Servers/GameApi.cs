@@ -181,20 +181,20 @@ public class GameApi
 		return rank.rankingid;
 	}
 
-	// The ranking of a mission (online or offline) over the last days, best score first.
+	// The ranking of a mission (online or offline) over the last days: its cleared runs, best score first.
 	List<RankRecord> ranking(Dictionary<string, string> args)
 	{
 		string mission = args.ContainsKey("missionid") ? args["missionid"] : null;
 		DateTime since = DateTime.Now.AddDays(-number(args, "days"));
 		bool online = number(args, "isonline") == 1;
-		return ranks.Where(r => r.missionid == mission && r.isonline == online && r.time >= since)
+		return ranks.Where(r => r.iscleared && r.missionid == mission && r.isonline == online && r.time >= since)
 			.OrderByDescending(r => r.score).ThenBy(r => r.time).ToList();
 	}
 
 	string getRank(Dictionary<string, string> args)
 	{
 		List<RankRecord> list = ranking(args);
-		return string.Join("<BR>", list.Take(10).Select((r, i) => r.line(i + 1)));
+		return string.Join("<BR>", list.Take(50).Select((r, i) => r.line(i + 1)));
 	}
 
 	string getRankById(Dictionary<string, string> args)

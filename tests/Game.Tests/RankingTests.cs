@@ -20,12 +20,17 @@ public class RankingTests : ServersTest
 	}
 
 	// Job 9: after mission 1 cleared, Ranking's taps show the result, the character, the coins and the items won, then the
-	// weekly and daily lists with the score the servers ranked; next goes to Street, with the coins shown on the guild
-	// account and the items shown in the saved player. The pad, held as the mission ends and let go in Ranking, walks in
-	// Street.
+	// weekly and daily lists of the cleared runs, where the player's run stands below twelve others' and a run given up
+	// does not; next goes to Street, with the coins shown on the guild account and the items shown in the saved player. The
+	// pad, held as the mission ends and let go in Ranking, walks in Street.
 	[Fact]
 	public void Ranking()
 	{
+		// Others' runs of mission 1 today: twelve cleared with scores above the player's, and one given up above them all.
+		for (int i = 0; i < 13; i++) {
+			servers.game.ranks.Add(new RankRecord { rankingid = "r" + i, playerid = "o" + i, playername = "o" + i, missionid = "1", time = System.DateTime.Now,
+				iscleared = i < 12, score = i < 12 ? 1000000 + i : 2000000 });
+		}
 		player("p9", "mikasa");
 		StreetTests.guildAccount(servers);
 		MissionPlayTests.mission1();
@@ -36,7 +41,7 @@ public class RankingTests : ServersTest
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Ranking", 30f));
 		input("touch 1 Ended 144 188");
 
-		Assert.True(waitFor(() => servers.game.ranks.Count == 1 && label("level_o") == "" + servers.game.players["p9"].playerlevel
+		Assert.True(waitFor(() => servers.game.ranks.Count == 14 && label("level_o") == "" + servers.game.players["p9"].playerlevel
 			&& label("exp_o") == "" + servers.game.players["p9"].playerexp));
 		next("paramsWindow");
 		string allCoins = label("allCoins_o");
@@ -47,8 +52,10 @@ public class RankingTests : ServersTest
 		Engine.Run(1f);
 		foreach (string list in new[] { "ranking_scroll_container", "ranking_scroll_container_daily" }) {
 			ScrollViewManager scroll = GameObject.Find(list).GetComponent<ScrollViewManager>();
-			Assert.Equal(1, scroll.getCellTotalNumber());
-			Assert.Equal("" + servers.game.ranks[0].score, scroll.getCellObject(0).transform.FindChild("cell_score").GetComponent<UILabel>().text);
+			Assert.Equal(13, scroll.getCellTotalNumber());
+			Transform mine = scroll.getCellObject(12).transform;
+			Assert.Equal("" + servers.game.ranks[13].score, mine.FindChild("cell_score").GetComponent<UILabel>().text);
+			Assert.Equal(Color.red, mine.FindChild("cell_rank").GetComponent<UILabel>().color);
 		}
 		input("click paper_ranking/next");
 		Engine.Step();
