@@ -78,7 +78,7 @@ public class GameServers
 				game.mails.Add(new MailRecord { id = int.Parse(f[0]), mail_to = f[1], timestamp = f[2], mail_from = f[3], mail_subject = f[4], mail_body = f[5] });
 			} else if (kind[0] == "achievement") {
 				guild.achievements.Add(new GuildUser.Achievement { id = f[0], reward = f[1], rewardNum = int.Parse(f[2]), progressMax = int.Parse(f[3]),
-					progress = int.Parse(f[4]), titles = f.Skip(5).ToDictionary(t => t.Split('=')[0], t => t.Split('=')[1]) });
+					progress = int.Parse(f[4]), activity = f[5] == "-" ? null : f[5], titles = f.Skip(6).ToDictionary(t => t.Split('=')[0], t => t.Split('=')[1]) });
 			}
 		}
 	}

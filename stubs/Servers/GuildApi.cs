@@ -109,6 +109,7 @@ public class GuildApi
 				return call.refuse(u == null ? 404 : 403, "not this player");
 			}
 			u.activities.Add(call.field("activity"));
+			advance(u, call.field("activity"));
 			return "ok";
 		}
 		return call.refuse(404, "not found");
@@ -223,6 +224,17 @@ public class GuildApi
 		}
 		return Json.Write(new { currentNum = u.activities.Count(a => a.Contains("TitanKill")), mission = new { num = dailyTitans },
 			textJa = "巨人を" + dailyTitans + "体倒せ", textEn = "Take down " + dailyTitans + " titans", rewardTextJa = "コイン100枚", rewardTextEn = "100 coins" });
+	}
+
+	// The achievements that an activity of their tag advances; one that it completes waits unread, its gold in goldNotice.
+	void advance(GuildUser u, string activity)
+	{
+		foreach (GuildUser.Achievement a in u.achievements.Where(a => a.activity != null && a.progress < a.progressMax && activity.Contains("\"tag\":\"" + a.activity + "\""))) {
+			a.progress++;
+			if (a.progress == a.progressMax && a.reward == "gold") {
+				u.goldNotice += a.rewardNum;
+			}
+		}
 	}
 
 	string achievement(Call call, GuildUser u, string operation)

@@ -19,6 +19,8 @@ public class GuildUser
 		public Dictionary<string, string> titles = new Dictionary<string, string>();
 		public int progressMax = 1;
 		public int progress;
+		// The tag of the activity (activityLog) that advances it, or null.
+		public string activity;
 		public bool isPresentReceived;
 		public bool isRead;
 

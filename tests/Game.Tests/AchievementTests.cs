@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // Job 21: Street's achievement button shows the unread count from the guild API and the newest one; reading them on the
-// page clears the badge; a gold notice takes the gold and goes to the Hotel.
+// page clears the badge. (The gold notice of an achievement completed by a mission's clear: RankingTests.)
 public class AchievementTests : ServersTest
 {
 	GuildUser.Achievement done(string id)
@@ -31,17 +31,5 @@ public class AchievementTests : ServersTest
 		input("page return");
 		Assert.True(waitFor(() => !badge.gameObject.activeSelf));
 		Assert.Null(Object.FindObjectOfType<WebViewObject>());
-	}
-
-	[Fact]
-	public void GoldNotice_TakesTheGoldAndGoesToHotel()
-	{
-		player("p21", "rin");
-		servers.guild.user("p21").goldNotice = 1000;
-		toStreet();
-		Assert.True(waitFor(() => GameObject.Find("longButton") != null));
-		input("click longButton");
-		Assert.True(waitFor(() => Application.loadedLevelName == "Hotel"));
-		Assert.Equal(1000, servers.game.players["p21"].gold);
 	}
 }

@@ -22,7 +22,8 @@ public class RankingTests : ServersTest
 	// Job 9: after mission 1 cleared, Ranking's taps show the result, the character, the coins and the items won, then the
 	// weekly and daily lists of the cleared runs, where the player's run stands below twelve others' and a run given up
 	// does not; next goes to Street, with the coins shown on the guild account and the items shown in the saved player. The
-	// pad, held as the mission ends and let go in Ranking, walks in Street.
+	// pad, held as the mission ends and let go in Ranking, walks in Street. There (job 21) the clear has completed the
+	// achievement that start.txt gives for it: its gold notice's OK takes the gold and goes to the Hotel.
 	[Fact]
 	public void Ranking()
 	{
@@ -64,6 +65,12 @@ public class RankingTests : ServersTest
 		int[] now = Server.Player.myPlayer().items;
 		Assert.Equal(shown, Enumerable.Range(0, now.Length).Where(i => now[i] > items[i]).ToDictionary(i => "i_num_" + i, i => "x" + (now[i] - items[i])));
 		StreetTests.enter(StreetManager.manager, "Door_Mission");
+
+		int gold = servers.game.players["p9"].gold;
+		Assert.True(waitFor(() => GameObject.Find("longButton") != null));
+		input("click longButton");
+		Assert.True(waitFor(() => Application.loadedLevelName == "Hotel"));
+		Assert.Equal(gold + servers.guild.achievements.Single(a => a.activity == "MissionClear").rewardNum, servers.game.players["p9"].gold);
 	}
 
 	// The character window's rule: each level costs the exp of the character's skill level, and the level stops at ten
