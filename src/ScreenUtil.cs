@@ -8,7 +8,7 @@ using System.Globalization;
 /// Shared helpers: the UI tweens (fade, move, scale, shake, blackout) run on frames through a
 /// host object kept across scenes; the rest parse and format the save and network texts.
 /// Moves and sizes are screen-relative, as UIAnchor.relativeOffset and UIStretch.relativeSize.
-/// The network lookups are in ScreenUtil.Network.cs, which builds once the MMO classes do.
+/// The network lookups are in ScreenUtil.Network.cs.
 /// </summary>
 public static partial class ScreenUtil {
 
