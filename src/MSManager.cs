@@ -451,7 +451,7 @@ public class MSManager : MonoBehaviour {
 		}else{
 			// The lobby's stamina bar is created on first use and reused afterward.
 			if(staminaBar == null){
-				staminaBar = StaminaBar.Show(staminaBarPrehab,false);
+				staminaBar = StaminaBar.show(staminaBarPrehab,false);
 			}else{
 				staminaBar.show(false);
 			}

@@ -199,7 +199,7 @@ public class RoomLower : MonoBehaviour {
 						});
 				}, delegate() {
 					return;
-				}, StaminaBar.Show(StaminaBarPrehab, false));
+				}, StaminaBar.show(StaminaBarPrehab, false));
 			}
 		}
 

@@ -18,7 +18,7 @@ public class StaminaBar : MonoBehaviour {
 
 	WebViewManager restorePage;
 
-	public static StaminaBar Show(GameObject prefab, bool withRestore) {
+	public static StaminaBar show(GameObject prefab, bool withRestore) {
 		StaminaBar bar = ((GameObject)Instantiate(prefab)).GetComponent<StaminaBar>();
 		bar.show(withRestore);
 		return bar;

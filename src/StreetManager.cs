@@ -76,7 +76,7 @@ public class StreetManager : MonoBehaviour {
 		isInGatya = false;
 
 		imobManager.showBannerAd();
-		staminaBar = StaminaBar.Show (staminaBarPrehab, true);
+		staminaBar = StaminaBar.show (staminaBarPrehab, true);
 
 		questionBtn.show ("exp_street", questionBtn.SHOW_POSITION_RIGHT_MIDDLE, null, null);
 
