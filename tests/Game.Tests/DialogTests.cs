@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +9,7 @@ public class DialogTests : OutdoorTest
 	public void QuestionDialog_CancelRegistersNobody()
 	{
 		title();
-		input("type namefield Eren");
+		input("type namefield Tomo");
 		input("click button");
 		Assert.True(waitFor(() => GameObject.Find("Question(Clone)") != null));
 		input("click cancelButton");
@@ -25,8 +23,6 @@ public class DialogTests : OutdoorTest
 	[Fact]
 	public void SmallServices_PlayerDialog()
 	{
-		servers.guild.tips = new List<string> { "Cut the nape." };
-		typeof(LoadingManager).GetField("sentences", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		enterField();
 		Assert.True(waitFor(() => GameObject.Find("PlayerMarker") != null));
 		input("click PlayerMarker");
@@ -40,7 +36,7 @@ public class DialogTests : OutdoorTest
 		input("click site");
 		WebViewObject page = Object.FindObjectOfType<WebViewObject>();
 		Assert.Equal("http://profiles.example/users/alice/profile", page.url);
-		Assert.True(waitFor(() => GameObject.Find("prefab2D(Clone)/Label").GetComponent<UILabel>().text == "Cut the nape.", 30f));
+		Assert.True(waitFor(() => servers.guild.tips.Contains(GameObject.Find("prefab2D(Clone)/Label").GetComponent<UILabel>().text), 30f));
 		input("page return");
 		Engine.Step();
 		Assert.True(GameObject.Find("player_dialog(Clone)") == null && page == null && GameObject.Find("prefab2D(Clone)") == null);

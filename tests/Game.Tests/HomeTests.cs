@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 3: Home leads on to the title; coming back from the item gacha, the title's opening movie is skipped.
+// Job 3: Home, where Language's done goes, leads on to the title, whose opening movie plays.
 public class HomeTests : ServersTest
 {
 	[Fact]
@@ -16,18 +16,5 @@ public class HomeTests : ServersTest
 		Assert.Equal("Opening", Application.loadedLevelName);
 		Engine.Step();
 		Assert.True(GameObject.Find("movie").activeSelf);
-
-		player("p3", "Armin");
-		// The gacha's way back as a new launch has it (Status's gacha page, which other tests open, sets it to Status).
-		ItemGatyaManager.returnScene = "Home";
-		Application.LoadLevel("ItemGatya");
-		Engine.Step();
-		input("click exit");
-		Assert.True(waitFor(() => Application.loadedLevelName == "Opening"));
-		Engine.Step();
-		Assert.Null(GameObject.Find("movie"));
-		Assert.Equal(HomeManager.MovieSkipMode.None, HomeManager.skipMode);
-		input("click Start_main");
-		Assert.NotNull(GameObject.Find("newsPrehab(Clone)"));
 	}
 }

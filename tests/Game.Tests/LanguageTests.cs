@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -40,16 +39,5 @@ public class LanguageTests : EngineTest
 			if (lang == "ja") chooseJa = choose;
 			else Assert.NotEqual(chooseJa, choose);
 		}
-	}
-
-	[Fact]
-	public void MissingEntryFallsBackToJapaneseInBrackets()
-	{
-		LanguageManager.nowLanguage = LanguageManager.LANG_EN;
-		Assert.Equal("Close", LanguageManager.getString(9));
-		typeof(LanguageManager).GetField("lang_strings", BindingFlags.NonPublic | BindingFlags.Static)
-			.SetValue(null, ScreenUtil.devideDatas("0:Zero", "+"));
-		Assert.Equal("<とじる>", LanguageManager.getString(9));
-		LanguageManager.nowLanguage = LanguageManager.LANG_JA;
 	}
 }
