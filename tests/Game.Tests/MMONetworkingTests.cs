@@ -12,14 +12,14 @@ public class MMONetworkingTests : OutdoorTest
 	{
 		string guildId = enterField();
 		second();
-		other.Send("POS 3050 13150");
+		other.WriteLine("POS 3050 13150");
 		Assert.True(waitFor(() => saw(bob, "RECVMAKE PlayerOf" + guildId + " CHARA_Aki " + guildId) && saw(bob, "RECVMAKE HorseOf" + guildId)));
 		Assert.True(waitFor(() => saw(bob, "RECVSERIALIZE PlayerOf" + guildId + " " + guildId + " ")));
-		other.Send("SENDMAKE HorseOfbob Outdoor/Horse_Prefab 3060 13160 3060|0|13160,0|0|0|1");
+		other.WriteLine("SENDMAKE HorseOfbob Outdoor/Horse_Prefab 3060 13160 3060|0|13160,0|0|0|1");
 		Assert.True(waitFor(() => MMONetwork.findByObjId("HorseOfbob") != null));
 		GameObject his = MMONetwork.findByObjId("HorseOfbob");
 		Assert.False(his.GetComponent<MMOObject>().isMine);
-		other.Send("SENDSERIALIZE HorseOfbob 3070 13170 3070|0|13170<SEP>0|0|0|1<SEP>" + new HorseState(1));
+		other.WriteLine("SENDSERIALIZE HorseOfbob 3070 13170 3070|0|13170<SEP>0|0|0|1<SEP>" + new HorseState(1));
 		Assert.True(waitFor(() => his.GetComponent<MMOObject>().RecvSerializeCount == 1));
 		input("click menu_info");
 		Engine.Run(1f);
@@ -43,7 +43,7 @@ public class MMONetworkingTests : OutdoorTest
 		input("type create/name field");
 		input("click send");
 		Assert.True(waitFor(() => MMONetwork.Room != null && MMONetwork.Room.isMaster && MMONetwork.Room.mode == MMORoom.BATTLE_MODE_TAIMAN));
-		other.Send("REQJOINROOM " + MMONetwork.Room.id + " none 3 1400");
+		other.WriteLine("REQJOINROOM " + MMONetwork.Room.id + " none 3 1400");
 		Assert.True(waitFor(() => saw(bob, "RESJOINROOM SUCCEEDED") && GameObject.Find("upper_normal/start") != null));
 		Assert.Equal(new[] { guildId, "bob" }, MMONetwork.Room.AllMembers.OrderBy(m => m == "bob").ToArray());
 		input("click start");
@@ -57,11 +57,11 @@ public class MMONetworkingTests : OutdoorTest
 		input("click send");
 		Assert.True(waitFor(() => saw(bob, "MESRECV " + guildId + " [Message]:go")));
 		input("click OutdoorChat(Clone)/close");
-		other.Send("MESSEND " + guildId + " [Message]:hi");
+		other.WriteLine("MESSEND " + guildId + " [Message]:hi");
 		Assert.True(waitFor(() => OutdoorMessageManager.manager.GetLatestMessages(OutdoorMessageManager.MessageTag.Battle).Any(m => m.text == "Bob: hi")));
 
 		BasicEnemy titan = EnemyManager.enemies[0];
-		titan.damageTo("marker_neck", 10, false, "Alice");
+		OutdoorResultTests.cutDown(titan);
 		Assert.True(waitFor(() => MMONetwork.Room.myTeam.score == titan.titanData.score && saw(bob, "RECVADDSCORE " + titan.mmoObject.objId)));
 		Assert.True(waitFor(() => !servers.mmo.things.ContainsKey(titan.mmoObject.objId) && EnemyManager.enemies.Count == servers.mmo.titansNear, 10f));
 

@@ -24,6 +24,16 @@ public class OutdoorResultTests : OutdoorTest
 		return reached;
 	}
 
+	// The player rides to a titan on the field until its gauge shows, rides off and cuts it down.
+	internal static void cutDown(BasicEnemy titan)
+	{
+		string id = titan.mmoObject.objId;
+		Assert.True(rideTo(() => titan.transform.position, () => GameObject.Find(id + "@marker_lefttoe") != null, 30f));
+		Assert.True(Engine.RunUntil(() => MissionPlayTests.button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF, 2f));
+		input("click r_btn_attack");
+		MissionPlayTests.kill(titan);
+	}
+
 	[Fact]
 	public void OutdoorResult()
 	{
@@ -31,11 +41,7 @@ public class OutdoorResultTests : OutdoorTest
 		string guildId = enterField();
 		Assert.True(waitFor(() => EnemyManager.enemies != null && EnemyManager.enemies.Count > 0 && MissionPlayTests.button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF));
 		BasicEnemy titan = EnemyManager.enemies[0];
-		string id = titan.mmoObject.objId;
-		Assert.True(rideTo(() => titan.transform.position, () => GameObject.Find(id + "@marker_lefttoe") != null, 30f));
-		Assert.True(Engine.RunUntil(() => MissionPlayTests.button() == Player.RIGHT_BOTTOM_BTN_HORSE_RIDE_OFF, 2f));
-		input("click r_btn_attack");
-		MissionPlayTests.kill(titan);
+		cutDown(titan);
 		Assert.Equal(titan.titanData.displayedName, OutdoorReport.Report.killedTitans.Single().displayedName);
 
 		Vector2 fell = Player.vecConvert(titan.transform.position);

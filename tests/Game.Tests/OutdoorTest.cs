@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -10,9 +13,9 @@ using Xunit;
 // types by hand.
 public abstract class OutdoorTest : ServersTest
 {
-	// What the second client on the MMO line server receives, and that client.
+	// What the second client on the MMO line server receives, and the line it writes to.
 	protected List<string> bob = new List<string>();
-	protected MMOSocket other;
+	protected StreamWriter other;
 
 	protected string me(string id, string name)
 	{
@@ -25,14 +28,29 @@ public abstract class OutdoorTest : ServersTest
 		return guildId;
 	}
 
-	// The second client ("bob", a player of the game API) registered on the MMO line server.
+	// The second client ("bob", a player of the game API) registered on the MMO line server: its write line, then its read line.
 	protected void second()
 	{
 		servers.game.players["bob"] = new PlayerRecord { playerid = "bob", name = "Bob", invite_code = "INVITEbob", stamina_prev_time = GameApi.timeText(DateTime.Now) };
 		servers.guild.user("bob");
-		MMOConnecter.myId = "bob";
-		other = MMOSocket.ConnectToServer(line => { lock (bob) bob.Add(line); }, () => { }, v => { }, () => { });
+		other = register("WRITE");
+		Assert.Equal("REGISTER OK", new StreamReader(other.BaseStream).ReadLine());
+		StreamReader read = new StreamReader(register("READ").BaseStream);
+		new Thread(() => {
+			string line;
+			try {
+				while ((line = read.ReadLine()) != null) lock (bob) bob.Add(line);
+			} catch (IOException) { }
+		}) { IsBackground = true }.Start();
 		Assert.True(waitFor(() => saw(bob, "REGISTER OK")));
+	}
+
+	StreamWriter register(string role)
+	{
+		StreamWriter line = new StreamWriter(new TcpClient("127.0.0.1", servers.mmo.port).GetStream()) { NewLine = "\n", AutoFlush = true };
+		line.WriteLine(role);
+		line.WriteLine("REGISTER bob 127.0.0.1 " + servers.mmo.version);
+		return line;
 	}
 
 	// The game's player goes out of the gate choice's Go (the north gate) to the field; gives its guild id.
