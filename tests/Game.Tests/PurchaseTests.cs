@@ -25,7 +25,7 @@ public class PurchaseTests : ServersTest
 		Engine.Run(1f);
 		Assert.Equal(0, servers.game.players["p23"].gold);
 
-		GoogleIAB.setPurchaseForTest("jp.melvolor.gold_2");
+		GoogleIAB.setPurchaseForTest(PurchaseIds.GetIdentifiers().FindFromiOSId("gold_2").IdAndroid);
 		buy();
 		Assert.True(waitFor(() => Server.Player.myPlayer().json.gold == 7));
 		Assert.Equal(7, servers.game.players["p23"].gold);
