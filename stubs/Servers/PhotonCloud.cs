@@ -1,7 +1,7 @@
 // Stand-in for the Photon cloud that the game's PUN client joins: a TCP line server on 127.0.0.1:4530 (the Photon stand-in in
 // stubs/Plugins is its client). It keeps the rooms (name, open, visible, max players, custom properties, the players and their
 // master) and relays what the players of a room send to each other. A value (a property's, an RPC argument, a streamed one)
-// travels as one token that the client writes and reads ("i:2", "s:Eren", "~" for null); the cloud compares tokens as they are.
+// travels as one token that the client writes and reads ("i:2", "s:Tomo", "~" for null); the cloud compares tokens as they are.
 // Client to cloud: CONNECT; CREATE name visible open max key=token...; JOIN name; RANDOM max key=token...; LEAVE;
 // PROPS key=token... ("~" removes); FLAGS open visible; INSTANTIATE viewId prefab position rotation; DESTROY viewId;
 // RPC others|master viewId method token...; SERIALIZE viewId token...

@@ -12,9 +12,9 @@ public class PureLogicTests : EngineTest
 	[Fact]
 	public void KSParser_ReadsValuesAndWritesTheSameJson()
 	{
-		string json = "{\"name\":\"Eren\",\"level\":12,\"alive\":true,\"items\":[3,5],\"horse\":{\"type\":2}}";
+		string json = "{\"name\":\"Tomo\",\"level\":12,\"alive\":true,\"items\":[3,5],\"horse\":{\"type\":2}}";
 		KSParser.PSValue v = KSParser.Parse(json);
-		Assert.Equal("Eren", v.Get("name").ToString());
+		Assert.Equal("Tomo", v.Get("name").ToString());
 		Assert.Equal(12, v.Get("level").ToInt());
 		Assert.True(v.Get("alive").ToBool());
 		Assert.Equal(new[] { 3, 5 }, v.Get("items").ToArray().Map(i => i.ToInt()).ToArray());

@@ -137,7 +137,7 @@ public class MissionPlayTests : ServersTest
 	public void Tutorial()
 	{
 		title();
-		input("type namefield Eren10");
+		input("type namefield Tomo5");
 		input("click button");
 		Assert.True(waitFor(() => GameObject.Find("Question(Clone)") != null));
 		input("click okButton");
@@ -159,6 +159,6 @@ public class MissionPlayTests : ServersTest
 		kill(EnemyManager.enemies[0]);
 		Assert.True(waitFor(() => Application.loadedLevelName == "Street"));
 		Assert.Equal(100, SecurePrefs.GetInt("CLEAR_FLAG_m_0", 0));
-		Assert.Contains(servers.game.ranks, r => r.missionid == "0" && r.playername == "Eren10");
+		Assert.Contains(servers.game.ranks, r => r.missionid == "0" && r.playername == "Tomo5");
 	}
 }

@@ -38,7 +38,7 @@ public class MissionSelectTests : ServersTest
 	[Fact]
 	public void MissionSelect()
 	{
-		player("p6", "Armin");
+		player("p6", "Kaito");
 		StreetTests.guildAccount(servers);
 		missionSelect();
 		Assert.Equal(10, UnityEngine.Object.FindObjectsOfType<MissionChoice>().Length);
@@ -78,7 +78,7 @@ public class MissionSelectTests : ServersTest
 	[Fact]
 	public void QuestTab_WithNoQuests_SaysSo()
 	{
-		player("p6", "Armin");
+		player("p6", "Kaito");
 		StreetTests.guildAccount(servers);
 		servers.game.quests.Clear();
 		missionSelect();

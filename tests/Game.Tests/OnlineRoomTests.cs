@@ -31,7 +31,7 @@ public class OnlineRoomTests : ServersTest, IDisposable
 	// The room scene, entered with the player's guild account as the title leaves it; the mission is the room's own default.
 	void openRoom()
 	{
-		player("p10", "Eren");
+		player("p10", "Tomo");
 		StreetTests.guildAccount(servers);
 		Application.LoadLevel("OnlineRoom");
 		Assert.True(waitFor(() => PhotonNetwork.insideLobby && GameObject.Find("Choices2Prehab(Clone)") != null));
@@ -152,10 +152,10 @@ public class OnlineRoomTests : ServersTest, IDisposable
 		// follow.
 		send("INSTANTIATE 2004 PUNMessagePeer v:0,0,0 q:0,0,0,1");
 		BasicEnemy titan = UnityEngine.Object.FindObjectOfType<BasicEnemy>();
-		string cut = MessageEncoder.Encode(new Dictionary<string, string> { { "wn", "marker_neck" }, { "dm", "100" }, { "an", "Armin" },
+		string cut = MessageEncoder.Encode(new Dictionary<string, string> { { "wn", "marker_neck" }, { "dm", "100" }, { "an", "Kaito" },
 			{ "vpeer_method", "damageToSync" }, { "peer_id", "OTHER" }, { "peer_method", "vpeer_" + titan.photonView.viewID }, { "mes_id", "m0002" } });
 		Assert.True(streaming("SERIALIZE 2004 s:OTHER s:" + Uri.EscapeDataString(cut) + " ~", () => titan.isDead));
-		send("RPC master " + view("OnlineVotePrehab") + " voteDone s:Armin s:true");
+		send("RPC master " + view("OnlineVotePrehab") + " voteDone s:Kaito s:true");
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Ranking", 30f));
 		Assert.True(waitFor(() => servers.game.ranks.Count == 1));
 		RankingTests.next("paramsWindow");

@@ -42,13 +42,13 @@ public class OpeningTests : ServersTest
 		string invalid = LanguageManager.getString(LanguageManager.StringTableIndex.COLUMN_INVALID_USERNAME);
 		Assert.Equal(invalid, refused(""));
 		Assert.Equal(invalid, refused("Abcdefghijk"));
-		Assert.Equal(invalid, refused("Eren!"));
+		Assert.Equal(invalid, refused("Tomo!"));
 		Assert.Equal(LanguageManager.getString(LanguageManager.StringTableIndex.COLUMN_ALREADY_EXIST_USERNAME), refused("Taken", true));
 		Assert.Single(servers.game.players);
 
-		register("Eren10");
-		Assert.Contains(servers.game.players.Values, p => p.name == "Eren10");
-		Assert.Equal("Eren10", Server.Player.myPlayer().name);
+		register("Tomo5");
+		Assert.Contains(servers.game.players.Values, p => p.name == "Tomo5");
+		Assert.Equal("Tomo5", Server.Player.myPlayer().name);
 		Assert.True(FlagManager.getFlag(FlagManager.FLAG_DONE_FIRST_LAUNCH));
 		Assert.True(waitFor(() => servers.guild.users.ContainsKey(GuildAccount.PlayerId) && servers.guild.users[GuildAccount.PlayerId].backup != null));
 	}
@@ -57,7 +57,7 @@ public class OpeningTests : ServersTest
 	public void Opening_LaterLaunch()
 	{
 		title();
-		register("Mikasa");
+		register("Rin");
 		Engine.Reset();
 		servers.guild.users[GuildAccount.PlayerId].coins = 55;
 

@@ -24,7 +24,7 @@ public class PasswordSettingTests : ServersTest
 	[Fact]
 	public void PasswordSetting()
 	{
-		player("p4", "Ymir");
+		player("p4", "Riku");
 		Assert.Equal(LanguageManager.getString(263), ok("scout@portal", "guess"));
 		Assert.False(FlagManager.getFlag(FlagManager.FLAG_CONNECTED_PORTAL));
 		Assert.False(servers.portal.joined.ContainsKey("p4"));

@@ -27,7 +27,7 @@ public class PrepareTests : ServersTest
 	[Fact]
 	public void Prepare()
 	{
-		player("p15", "Connie");
+		player("p15", "Sota");
 		StreetTests.guildAccount(servers);
 		typeof(ZenveTraConnecter).GetField("_client", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 

@@ -26,7 +26,7 @@ public class RankingTests : ServersTest
 	[Fact]
 	public void Ranking()
 	{
-		player("p9", "mikasa");
+		player("p9", "rin");
 		StreetTests.guildAccount(servers);
 		MissionPlayTests.mission1();
 		int coins = servers.guild.users["p9"].coins;
@@ -64,7 +64,7 @@ public class RankingTests : ServersTest
 	[Fact]
 	public void CharacterLevelStopsAtTenTimesItsSkillLevel()
 	{
-		player("p9", "mikasa");
+		player("p9", "rin");
 		CharacterParams chara = CharacterParams.myChara();
 		int cost = chara.skillexp_lv[chara.skilllevel - 1];
 		int cap = 10 * chara.skilllevel;

@@ -7,7 +7,7 @@ public class ServicesTests : ServersTest
 	[Fact]
 	public void SmallServices_CameraSettingPersists()
 	{
-		player("p31", "mikasa");
+		player("p31", "rin");
 		toStreet();
 		Assert.False(CameraWork.isNormalRotate);
 		input("click setting");
@@ -27,7 +27,7 @@ public class ServicesTests : ServersTest
 	[Fact]
 	public void SmallServices_OnlinePictureShown()
 	{
-		player("p31", "mikasa");
+		player("p31", "rin");
 		news();
 		GameObject picture = GameObject.Find("OnLineFile");
 		Assert.True(waitFor(() => picture.GetComponent<GUITexture>() != null, 30f));

@@ -15,7 +15,7 @@ public class StoryTests : ServersTest
 	[Fact]
 	public void Story()
 	{
-		player("p7", "Sasha");
+		player("p7", "Nao");
 		StreetTests.guildAccount(servers);
 		story();
 		UILabel subtitle = GameObject.Find("subtitle").GetComponent<UILabel>();

@@ -37,7 +37,7 @@ public class StreetTests : ServersTest
 	[Fact]
 	public void Street()
 	{
-		player("p5", "Levi");
+		player("p5", "Haru");
 		guildAccount(servers);
 		string[,] doors = { { "Door_VMGShop", "Shop" }, { "Door_BladeShop", "Shop" }, { "Door_Hotel", "Hotel" } };
 		for (int i = 0; i < doors.GetLength(0); i++) {
