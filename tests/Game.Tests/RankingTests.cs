@@ -32,7 +32,7 @@ public class RankingTests : ServersTest
 			servers.game.ranks.Add(new RankRecord { rankingid = "r" + i, playerid = "o" + i, playername = "o" + i, missionid = "1", time = System.DateTime.Now,
 				iscleared = i < 12, score = i < 12 ? 1000000 + i : 2000000 });
 		}
-		player("p9", "mikasa");
+		player("p9", "rin");
 		StreetTests.guildAccount(servers);
 		MissionPlayTests.mission1();
 		int coins = servers.guild.users["p9"].coins;
@@ -78,7 +78,7 @@ public class RankingTests : ServersTest
 	[Fact]
 	public void CharacterLevelStopsAtTenTimesItsSkillLevel()
 	{
-		player("p9", "mikasa");
+		player("p9", "rin");
 		CharacterParams chara = CharacterParams.myChara();
 		int cost = chara.skillexp_lv[chara.skilllevel - 1];
 		int cap = 10 * chara.skilllevel;
