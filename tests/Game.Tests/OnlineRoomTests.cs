@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -60,13 +59,7 @@ public class OnlineRoomTests : ServersTest, IDisposable
 	{
 		other = new TcpClient("127.0.0.1", servers.photon.port);
 		toCloud = new StreamWriter(other.GetStream()) { NewLine = "\n", AutoFlush = true };
-		StreamReader reader = new StreamReader(other.GetStream());
-		new Thread(() => {
-			string line;
-			try {
-				while ((line = reader.ReadLine()) != null) lock (got) got.Add(line);
-			} catch (Exception e) when (e is IOException || e is ObjectDisposedException) { }
-		}) { IsBackground = true }.Start();
+		collect(new StreamReader(other.GetStream()), got);
 		send("CONNECT");
 	}
 

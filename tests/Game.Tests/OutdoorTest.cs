@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -35,13 +34,7 @@ public abstract class OutdoorTest : ServersTest
 		servers.guild.user("bob");
 		other = register("WRITE");
 		Assert.Equal("REGISTER OK", new StreamReader(other.BaseStream).ReadLine());
-		StreamReader read = new StreamReader(register("READ").BaseStream);
-		new Thread(() => {
-			string line;
-			try {
-				while ((line = read.ReadLine()) != null) lock (bob) bob.Add(line);
-			} catch (IOException) { }
-		}) { IsBackground = true }.Start();
+		collect(new StreamReader(register("READ").BaseStream), bob);
 		Assert.True(waitFor(() => saw(bob, "REGISTER OK")));
 	}
 

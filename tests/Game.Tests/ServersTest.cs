@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -23,6 +25,17 @@ public abstract class ServersTest : EngineTest, IDisposable
 	{
 		servers.Stop();
 		Dispose();
+	}
+
+	// A second client of a stand-in's line server: what it reads is kept in that list, on a thread of its own.
+	protected static void collect(StreamReader reader, List<string> got)
+	{
+		new Thread(() => {
+			string line;
+			try {
+				while ((line = reader.ReadLine()) != null) lock (got) got.Add(line);
+			} catch (Exception e) when (e is IOException || e is ObjectDisposedException) { }
+		}) { IsBackground = true }.Start();
 	}
 
 	// A player the servers know, saved on this device as the game's own player after its first launch.
