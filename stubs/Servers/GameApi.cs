@@ -194,7 +194,7 @@ public class GameApi
 	string getRank(Dictionary<string, string> args)
 	{
 		List<RankRecord> list = ranking(args);
-		return string.Join("<BR>", list.Take(50).Select((r, i) => r.line(i + 1)));
+		return list.Count == 0 ? "null" : string.Join("<BR>", list.Take(50).Select((r, i) => r.line(i + 1)));
 	}
 
 	string getRankById(Dictionary<string, string> args)

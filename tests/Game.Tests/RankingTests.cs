@@ -73,6 +73,26 @@ public class RankingTests : ServersTest
 		Assert.Equal(gold + servers.guild.achievements.Single(a => a.activity == "MissionClear").rewardNum, servers.game.players["p9"].gold);
 	}
 
+	// A fresh player's first try of mission 1 runs out of time while nobody has a run in its ranking: Ranking goes on
+	// to its lists with the game's notice that the rankings have not loaded, and throws nothing.
+	[Fact]
+	public void EmptyRanking()
+	{
+		player("p9", "rin");
+		StreetTests.guildAccount(servers);
+		MissionPlayTests.mission1();
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Ranking", Mission.selectedData.storyData.timeleft + 10f));
+		Assert.True(waitFor(() => servers.game.ranks.Count == 1 && label("level_o") == "" + servers.game.players["p9"].playerlevel));
+		System.Func<bool> notice = () => Object.FindObjectsOfType<UILabel>().Any(l => l.text == LanguageManager.getString(197));
+		for (int i = 0; i < 4 && !notice(); i++) {
+			input("click NextScreenColider");
+			Engine.Run(1f);
+		}
+		Assert.True(notice());
+		Assert.Equal(0, GameObject.Find("ranking_scroll_container").GetComponent<ScrollViewManager>().getCellTotalNumber());
+		lock (Debug.logs) Assert.DoesNotContain(Debug.logs, l => l.Contains("NullReferenceException"));
+	}
+
 	// The character window's rule: each level costs the exp of the character's skill level, and the level stops at ten
 	// times the skill level, where the skill can be raised; a character already there gains nothing.
 	[Fact]
