@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		static int currentSeed = System.Environment.TickCount;
+		static int currentSeed = new System.Random().Next();
 		static System.Random rng = new System.Random(currentSeed);
 
 		public static int seed
