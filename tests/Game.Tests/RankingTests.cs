@@ -10,10 +10,15 @@ public class RankingTests : ServersTest
 		return GameObject.Find(name)?.GetComponent<UILabel>().text;
 	}
 
-	// Taps anywhere on the sheet, each after the sheet's move, until the sheet asked for shows.
+	// Taps anywhere on the sheet, each after the sheet's move, until the sheet asked for (or what shown looks for) shows.
 	internal static void next(string sheet)
 	{
-		for (int i = 0; i < 4 && GameObject.Find(sheet) == null; i++) {
+		next(() => GameObject.Find(sheet) != null);
+	}
+
+	static void next(System.Func<bool> shown)
+	{
+		for (int i = 0; i < 4 && !shown(); i++) {
 			input("click NextScreenColider");
 			Engine.Run(3f);
 		}
@@ -84,10 +89,7 @@ public class RankingTests : ServersTest
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Ranking", Mission.selectedData.storyData.timeleft + 10f));
 		Assert.True(waitFor(() => servers.game.ranks.Count == 1 && label("level_o") == "" + servers.game.players["p9"].playerlevel));
 		System.Func<bool> notice = () => Object.FindObjectsOfType<UILabel>().Any(l => l.text == LanguageManager.getString(197));
-		for (int i = 0; i < 4 && !notice(); i++) {
-			input("click NextScreenColider");
-			Engine.Run(1f);
-		}
+		next(notice);
 		Assert.True(notice());
 		Assert.Equal(0, GameObject.Find("ranking_scroll_container").GetComponent<ScrollViewManager>().getCellTotalNumber());
 		lock (Debug.logs) Assert.DoesNotContain(Debug.logs, l => l.Contains("NullReferenceException"));
