@@ -122,7 +122,9 @@ public class Server
 			new Server.Request<PlayerJSON> ().SendreqFullyAsync ("getData,id=" + playerid, (t) => {
 				if(t != null){
 					json = (PlayerJSON)t;
-					saveAsMe ();
+					Player me = myPlayer ();
+					me.json = json;
+					me.saveAsMe ();
 				}else{
 					Debug.Log("Server.reflesh() : return is null");
 				}

@@ -63,6 +63,21 @@ public class ServerTests : ServersTest
 		Assert.Equal(Server.STAMINA_MAX_DEFAULT, Server.Player.myPlayer().getNowStamina());
 	}
 
+	// What is saved while the refresh waits for its reply (the equipment gacha's blades) stays.
+	[Fact]
+	public void Reflesh_KeepsWhatIsSavedWhileItWaits()
+	{
+		player("p19", "hana");
+		servers.replyDelay = 500;
+		bool refleshed = false;
+		Server.Player.myPlayer().reflesh(() => refleshed = true);
+		Server.Player me = Server.Player.myPlayer();
+		me.blades[1] += 20;
+		me.saveAsMe();
+		Assert.True(waitFor(() => refleshed));
+		Assert.Equal(20, Server.Player.myPlayer().blades[1]);
+	}
+
 	[Fact]
 	public void NoReplyWithinTheTimeout_GivesNull()
 	{
