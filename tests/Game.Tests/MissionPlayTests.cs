@@ -56,13 +56,13 @@ public class MissionPlayTests : ServersTest
 	}
 
 	// With the pad held, a tap on the gauge of a titan's weak point anchors on it and the pad swings the player round it
-	// until the attack button offers the cut, which a tap makes (or the thumb lets go, where it doesn't come).
+	// until the attack button offers the cut, which a tap makes (or the thumb lets go, where the gauge has gone or the cut doesn't
+	// come).
 	internal static void cut(string gauge)
 	{
 		look(gauge);
 		hold(push);
-		input("click " + gauge);
-		if (Engine.RunUntil(() => button() == Player.RIGHT_BOTTOM_BTN_ATTACK_LEG || button() == Player.RIGHT_BOTTOM_BTN_ATTACK_HEAD, 20f)) {
+		if (Host.Do("click " + gauge) && Engine.RunUntil(() => button() == Player.RIGHT_BOTTOM_BTN_ATTACK_LEG || button() == Player.RIGHT_BOTTOM_BTN_ATTACK_HEAD, 20f)) {
 			input("click r_btn_attack");
 			Engine.Run(0.3f);
 		}
@@ -75,7 +75,7 @@ public class MissionPlayTests : ServersTest
 	{
 		string id = OnlineManager.isMMOMode ? titan.mmoObject.objId : "" + titan.photonView.viewID;
 		string toe = id + "@marker_lefttoe", neck = id + "@marker_neck";
-		for (int i = 0; i < 6 && !titan.isDead; i++) {
+		for (int i = 0; i < 12 && !titan.isDead; i++) {
 			look(neck, toe);
 			string shown = GameObject.Find(neck) != null ? neck : toe;
 			if (GameObject.Find(shown) != null) cut(shown);
