@@ -40,6 +40,16 @@ namespace UnityEngine
 		internal static bool buildingPrefab;
 		[ThreadStatic] internal static GameObject constructingFor;
 
+		// An exception that no code catches on one of the game's own threads (a request's) is logged and the app goes on, as in
+		// the engine; the runtime alone would end the process.
+		static Engine()
+		{
+			System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(e => {
+				Debug.LogException(e);
+				return true;
+			});
+		}
+
 		// ---- the frame loop ----
 
 		public static void Step(float deltaTime = 1f / 30f)

@@ -22,8 +22,8 @@ public abstract class EngineTest : IDisposable
 		Assert.True(Host.Do(line), line);
 	}
 
-	// The Photon client, the game's online flags and its mission's statics (the titans' list) are the process's and outlive the
-	// engine's reset: the next test starts as a fresh launch does.
+	// The Photon client, the game's online flags, its mission's statics (the titans' list) and the grab camera's state (which
+	// a timer of the run ends) are the process's and outlive the engine's reset: the next test starts as a fresh launch does.
 	public void Dispose()
 	{
 		PhotonNetwork.Disconnect();
@@ -31,6 +31,7 @@ public abstract class EngineTest : IDisposable
 		OnlineManager.isMMOMode = true;
 		MMONetwork.isReady = false;
 		GameManager.reset();
+		CameraWork.motionState = CameraWork.MOTION_STATE_NONE;
 		Engine.Reset();
 		try { Directory.Delete(dataDir, true); } catch (IOException) { }
 	}
