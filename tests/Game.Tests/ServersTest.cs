@@ -81,11 +81,13 @@ public abstract class ServersTest : EngineTest, IDisposable
 		Engine.Step();
 	}
 
-	// Runs frames at the engine's pace in real time (the replies come on other threads) until done or the seconds are up.
+	// Runs frames at the engine's pace in real time (the replies come on other threads) until done or the seconds are up, both on
+	// the clock and in the game's own time (on a busy machine a frame takes longer than its time in the game).
 	protected static bool waitFor(Func<bool> done, float seconds = 20f)
 	{
 		Stopwatch watch = Stopwatch.StartNew();
-		while (watch.Elapsed.TotalSeconds < seconds) {
+		float until = Time.unscaledTime + seconds;
+		while (watch.Elapsed.TotalSeconds < seconds || Time.unscaledTime < until) {
 			if (done()) return true;
 			Thread.Sleep(10);
 			Engine.Step();
