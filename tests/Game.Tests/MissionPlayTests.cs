@@ -75,12 +75,13 @@ public class MissionPlayTests : ServersTest
 	{
 		string id = OnlineManager.isMMOMode ? titan.mmoObject.objId : "" + titan.photonView.viewID;
 		string toe = id + "@marker_lefttoe", neck = id + "@marker_neck";
-		for (int i = 0; i < 12 && !titan.isDead; i++) {
+		for (float until = Time.unscaledTime + 180; !titan.isDead && Time.unscaledTime < until; ) {
 			look(neck, toe);
 			string shown = GameObject.Find(neck) != null ? neck : toe;
 			if (GameObject.Find(shown) != null) cut(shown);
 			Engine.Run(0.5f);
 		}
+		Assert.True(titan.isDead);
 	}
 
 	// Job 8: mission 1's titan falls to the player's cuts, which clears the mission (the clear flag saved, the clear logged
