@@ -42,12 +42,13 @@ public class HorseTests : OutdoorTest
 		input("click r_btn_attack");
 		Assert.Same(Player.myPlayer, horse.rider);
 
-		// Ridden up to a titan, which goes for the rider and takes the horse instead: it dies on every client.
+		// Ridden up in front of a titan, which goes for the rider and takes the horse instead: it dies on every client.
 		second();
 		servers.mmo.titansNear = 1;
 		Assert.True(waitFor(() => EnemyManager.enemies.Count == 1));
 		// The rider is pulled off once the titan has it; the other client then sees the death by the line server's time.
-		Assert.True(OutdoorResultTests.rideTo(() => EnemyManager.enemies[0].transform.position, () => horse.rider == null, 90f));
+		Transform titan = EnemyManager.enemies[0].transform;
+		Assert.True(OutdoorResultTests.rideTo(() => titan.position + 15 * titan.forward, () => horse.rider == null, 90f));
 		Assert.True(waitFor(() => saw(bob, "RECVRPC HorseOf" + guildId + " DeathMMO")));
 		Assert.True(waitFor(() => saw(bob, "RECVDESTROY HorseOf" + guildId)));
 		Assert.True(waitFor(() => MMONetwork.findByObjId("HorseOf" + guildId) == null));
