@@ -8,20 +8,16 @@ using Xunit;
 // Go goes back to the street.
 public class OutdoorResultTests : OutdoorTest
 {
-	// The pad held toward a place on the field until done: on foot as the screen shows it (the camera's way is the pad's up); on
-	// horseback as the horse heads (the pad turns it), pushed less the more the place is to the side, as a rider slows to turn (at
-	// full speed a horse circles a place near it).
+	// The pad held toward a place on the field as the screen shows it (the camera's way is the pad's up) until done.
 	internal static bool rideTo(Func<Vector3> to, Func<bool> done, float seconds)
 	{
 		input("touch 1 Began 144 128");
 		Engine.Step();
 		bool reached = Engine.RunUntil(() => {
 			if (done()) return true;
-			Player me = Player.myPlayer;
-			Vector3 way = (me.isHorseRide ? me.myHorse.transform : Camera.main.transform).forward.ToFlatVector3(), d = (to() - me.transform.position).ToFlatVector3();
+			Vector3 way = Camera.main.transform.forward.ToFlatVector3(), d = (to() - Player.myPlayer.transform.position).ToFlatVector3();
 			float a = Vector3.Angle(way, d) * Mathf.Sign(Vector3.Cross(way, d).y) * Mathf.Deg2Rad;
-			float push = me.isHorseRide ? 60 * Mathf.Max(0.2f, Mathf.Cos(a)) : 60;
-			input("touch 1 Moved " + (int)(144 + push * Mathf.Sin(a)) + " " + (int)(128 + push * Mathf.Cos(a)));
+			input("touch 1 Moved " + (int)(144 + 60 * Mathf.Sin(a)) + " " + (int)(128 + 60 * Mathf.Cos(a)));
 			return false;
 		}, seconds);
 		input("touch 1 Ended 144 128");
