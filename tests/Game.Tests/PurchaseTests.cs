@@ -17,6 +17,9 @@ public class PurchaseTests : ServersTest
 		input("click itemGatya");
 		input("page gatya?Royal");
 		Engine.Run(2f);
+		// The guild account's reply, which comes on its own thread, may show the status bar again and bring the gold popup back a
+		// second later.
+		Assert.True(waitFor(() => GameObject.Find("gold_popup") != null));
 		input("click gold_popup");
 		Engine.Step();
 		Assert.Equal("金貨7枚()", GameObject.Find("PurchaseWindow(Clone)/gold_2").GetComponent<UILabel>().text);
