@@ -22,11 +22,13 @@ public abstract class EngineTest : IDisposable
 		Assert.True(Host.Do(line), line);
 	}
 
-	// The Photon client, the game's online flags, its mission's statics (the titans' list) and the grab camera's state (which
-	// a timer of the run ends) are the process's and outlive the engine's reset: the next test starts as a fresh launch does.
+	// The Photon client, the game's online flags, its mission's statics (the mission chosen, the titans' list) and the grab
+	// camera's state (which a timer of the run ends) are the process's and outlive the engine's reset: the next test starts
+	// as a fresh launch does (a first launch leaves the tutorial chosen, and a field entered after it plays as a tutorial).
 	public void Dispose()
 	{
 		PhotonNetwork.Disconnect();
+		Mission.selectedData = null;
 		Mission.isOnlineMode = false;
 		OnlineManager.isMMOMode = true;
 		MMONetwork.isReady = false;

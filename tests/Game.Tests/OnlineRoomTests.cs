@@ -14,12 +14,6 @@ public class OnlineRoomTests : ServersTest, IDisposable
 	StreamWriter toCloud;
 	readonly List<string> got = new List<string>();
 
-	// A fresh launch: no mission chosen yet.
-	public OnlineRoomTests()
-	{
-		Mission.selectedData = null;
-	}
-
 	void IDisposable.Dispose()
 	{
 		other?.Close();
