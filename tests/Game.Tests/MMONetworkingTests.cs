@@ -10,6 +10,8 @@ public class MMONetworkingTests : OutdoorTest
 	[Fact]
 	public void MMONetworking()
 	{
+		// One titan near: with two, each grabs the player out of the other's hand, again and again, until its life runs out.
+		servers.mmo.titansNear = 1;
 		string guildId = enterField();
 		second();
 		other.WriteLine("POS 3050 13150");
