@@ -43,7 +43,7 @@ public class CameraAxisManager : MonoBehaviour {
 
 				transform.Rotate (new Vector3 (0f, i * Time.deltaTime * Mathf.PI, 0f));
 			} else {
-				transform.Rotate (new Vector3 (0f, rotationModeAccelerating.velocity * Time.deltaTime * Mathf.PI, 0f));
+				transform.Rotate (new Vector3 (0f, rotationModeAccelerating.finalVelocity * Time.deltaTime * Mathf.PI, 0f));
 			}
 
 		} else {
