@@ -80,7 +80,7 @@ public class CameraWork : MonoBehaviour {
 		// While the colour curves are on, a finish shot is playing. The camera eases toward the
 		// baked pose and desaturates to grey over 5 seconds after the clear time, and normal
 		// follow logic is skipped.
-		if (curves.enabled) {
+		if (curves != null && curves.enabled) {
 			if(isCameraBaked){
 				
 				transform.position = (bakedTransform.position - transform.position) * 3f * Time.deltaTime + transform.position;
