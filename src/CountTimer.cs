@@ -4,7 +4,7 @@ public class CountTimer : MonoBehaviour {
     // counting actions , until some times , run delegates, then self destroy.
     int count;
 	// Use this for initialization
-	void Start () {
+	void Awake () {
         count = 0;
 	}
 
