@@ -59,6 +59,10 @@ public class CreatePolygon : MonoBehaviour {
 					Debug.LogError("[CreatePolygon ] No Enough Data In ("+j+","+i+")");
 					continue;
 				}
+				if (p.right == null || p.bottom == null || p.right_bottom == null) {
+					Debug.LogWarning ("[CreatePolygon ] No Neighbour Data For ("+j+","+i+")");
+					continue;
+				}
 				// Back-links are set before the already-rendered check, so panels skipped at the
 				// next step still get their neighbour links.
 				p.right.left = p;
@@ -101,11 +105,12 @@ public class CreatePolygon : MonoBehaviour {
 				}
                 p.riverPoints = new ListX<Vector3>();
 
-				// MakeRiver already loops over every river, so this outer loop applies the full
-				// set of river carvings once per river. Where rivers overlap, the last carving
-				// written wins.
+				// MakeRiver already loops over every river, so it runs only on the first pass of
+				// this loop. Where rivers overlap, their carvings add up.
 				for (int r = 0; r < p.riverStart.Length; r++) {
-					target_vertex = MakeRiver (target_vertex, p);
+					if (r == 0) {
+						target_vertex = MakeRiver (target_vertex, p);
+					}
 					if (isCoroutine) {
 						yield return null;
 					}
@@ -568,7 +573,7 @@ public class CreatePolygon : MonoBehaviour {
 				// square (DENSITY×DENSITY).
 				for (int k = 0; k < vertex.Length; k++) {
 					var depth = GetRiverDepth (vertex [j] [k], p, i, rivers);
-					vertex [j] [k] = ScreenUtil.ChangeY (vertex [j] [k], depth);
+					vertex [j] [k] = ScreenUtil.ChangeY (vertex [j] [k], vertex [j] [k].y + depth);
 				}
 			}
 		}

@@ -4,8 +4,7 @@
 // a test may change a stored panel. Regions are 8 panels square, each with its own ground (of those the player has
 // footsteps for); the level band grows with the distance from the field's centre (3000, 3000); trees and rocks stand on
 // every panel. The ground keeps within a few units of 0, as the game's gates take it (a new player and its horse start at
-// y 0 there, and the horse is ridden only when within 10 of the player on the ground) and its rivers (a river panel's
-// ground is laid at the river's depth).
+// y 0 there, and the horse is ridden only when within 10 of the player on the ground).
 using System;
 using System.Collections.Generic;
 using System.Linq;
