@@ -169,7 +169,7 @@ public class FingerManager : MonoBehaviour {
 							LeftFingerId = t.fingerId;
 						}
 					}else{
-						if(canAnchoring || canRotate){
+						if((canAnchoring || canRotate) && RightFingerId == -100){
 							prevScreenPoint = t.position;
 							// Camera rotation is stored at touch start so a drag sets rotation to
 							// start plus total offset instead of adding up per frame.
