@@ -77,6 +77,8 @@ namespace GAuth
                     Stream resStream = res.GetResponseStream();
                     StreamReader reader = new StreamReader(resStream, Encoding.UTF8);
                     resData = reader.ReadToEnd();
+                    reader.Close();
+                    res.Close();
                     
                     if (succeeded != null)
                     {
@@ -160,12 +162,15 @@ namespace GAuth
 
                     Stream reqStream = req.GetRequestStream();
                     reqStream.Write(postDataBytes, 0, postDataBytes.Length);
+                    reqStream.Close();
                     WebResponse res = req.GetResponse();
                     string resData = string.Empty;
 
                     Stream resStream = res.GetResponseStream();
                     StreamReader reader = new StreamReader(resStream, Encoding.UTF8);
                     resData = reader.ReadToEnd();
+                    reader.Close();
+                    res.Close();
 
                     if (succeeded != null)
                     {
