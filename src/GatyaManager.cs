@@ -243,11 +243,11 @@ public abstract class GatyaManager : MonoBehaviour
 			Debug.Log("[GatyaManager] skill is max");
 			SimpleDialog.showDialog(informDialogPrehab, LanguageManager.getString(0), ()=>
 			{
-				statusBar = (GameObject)Instantiate(statusPrehab);
-				statusBar.GetComponent<StatusBar>().ChangeStatus(StatusBar.STATUS_COIN);
-				statusBar.GetComponent<StatusBar>().showAtLeftBottom(0);
+				GameObject skillMaxBar = (GameObject)Instantiate(statusPrehab);
+				skillMaxBar.GetComponent<StatusBar>().ChangeStatus(StatusBar.STATUS_COIN);
+				skillMaxBar.GetComponent<StatusBar>().showAtLeftBottom(0);
 				
-				SimpleDialog.showDialog(informDialogPrehab, LanguageManager.getString(1), ()=>{statusBar.GetComponent<StatusBar>().HideAndDestroy();}, null);
+				SimpleDialog.showDialog(informDialogPrehab, LanguageManager.getString(1), ()=>{skillMaxBar.GetComponent<StatusBar>().HideAndDestroy();}, null);
 			}, null);
 		}
 	}
