@@ -236,7 +236,10 @@ public class GuildAccount : MonoBehaviour
 
 					done_info (Account.Get (str, g_str) );
 				};
-				GuildConnecter.client.Get(ep, GuildConnecter.AppendToken(null), g_success, null);
+				GuildConnecter.client.Get(ep, GuildConnecter.AppendToken(null), g_success, (HTTPError g_e) => {
+					Debug.LogWarning("[GuildAccount:Get] Guild get is failed:" + g_e.body);
+					if(failed != null)failed();
+				});
 			}
 		};
 		Action<HTTPError> failure = (HTTPError d) => {
