@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Synced horse state. animType indexes animNames, and that order must match on every client.
@@ -37,13 +38,13 @@ public class HorseState {
 	/// Wire form "animType&lt;PS&gt;tilt&lt;PS&gt;horseType", which Set parses back.
 	/// </summary>
 	public override string ToString() {
-		return new ListX<string>(new string[] { animType.ToString(), tilt.ToString(), horseType.ToString() }).Join("<PS>");
+		return new ListX<string>(new string[] { animType.ToString(), tilt.ToString(CultureInfo.InvariantCulture), horseType.ToString() }).Join("<PS>");
 	}
 
 	public void Set(string str) {
 		ListX<string> values = ListX<string>.listWithSplit(str, "<PS>");
 		animType = int.Parse(values[0]);
-		tilt = float.Parse(values[1]);
+		tilt = float.Parse(values[1], CultureInfo.InvariantCulture);
 		horseType = int.Parse(values[2]);
 	}
 }
