@@ -31,15 +31,18 @@ public class ItemGatyaUIEffect : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The screen stays black until the data and logo have loaded. The callback runs first, then a
-	/// one-second fade, and the black object is turned off after it.
+	/// The screen stays black until the data and logo have loaded, or the data failed to load. The
+	/// callback runs first, when the data loaded, then a one-second fade, and the black object is
+	/// turned off after it.
 	/// </summary>
 	public void ShowLogo(string gatya_id, Action<GatyaData> callback) {
 		var black = transform.FindChild ("black").gameObject;
 		// 真っ黒け
 		black.SetActive(true);
 		StartCoroutine(LoadImage (gatya_id, (GatyaData data) => {
-			callback(data);
+			if(data != null) {
+				callback(data);
+			}
 			ScreenUtil.fadeUI(black, 1f, 0f, 1.0f, 0f, false);
 			SimpleTimer.setTimer(1f, () => {
 				if(black != null) {
@@ -52,13 +55,18 @@ public class ItemGatyaUIEffect : MonoBehaviour {
 
 	/// <summary>
 	/// The two downloads run in order, because the logo URL comes from the first response. The
-	/// callback runs only after both finish.
+	/// callback runs only after both finish, or with null when the data fails to load.
 	/// </summary>
 	public IEnumerator LoadImage(string id, Action<GatyaData> callback) {
 		Debug.Log("[ItemGatyaUIEffect] Load Gatya Data:" + ItemGatyaManager.gatyaApiBaseUrl + "/get/" + id);
 		// api から /get/Medieval -> logoのURL
 		WWW www = new WWW(ItemGatyaManager.gatyaApiBaseUrl + "/get/" + id);
 		yield return www;
+		if (!string.IsNullOrEmpty(www.error)) {
+			Debug.Log("[ItemGatyaUIEffect] Load Gatya Data error:" + www.error);
+			callback (null);
+			yield break;
+		}
 		GatyaData data = KSParser.Parse (www.text).ToObject<GatyaData> ();
 
 		// ロゴ画像のロード
