@@ -74,7 +74,7 @@ public class KSParser{
         public override string ToJsonString(){
             // A string const holding "null" serializes as a pair of quotes with nothing between
             // them, because ToString returns null there.
-            if(isString) return "\"" + ToString() + "\"";
+            if(isString) return "\"" + (ToString() ?? "").Replace("\"","\\\"") + "\"";
             return ToString() ?? "null";
         }
 
@@ -105,11 +105,11 @@ public class KSParser{
         /// </summary>
         public override int ToInt(){
             try{return int.Parse(data.ToString());}catch{}
-            return Mathf.RoundToInt(float.Parse(data.ToString()));
+            return Mathf.RoundToInt(float.Parse(data.ToString(),System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public override float ToFloat(){
-            return float.Parse(data.ToString());
+            return float.Parse(data.ToString(),System.Globalization.CultureInfo.InvariantCulture);
         }
         
         public static new PSConst Parse(ref string nowString,bool isString){
@@ -120,9 +120,8 @@ public class KSParser{
         public static new PSConst ParseObj(object obj){
             if(obj is string) return new PSConst((string)obj,true);
             if(obj is int) return new PSConst(obj.ToString(),false);
-            // Floats are written with the current culture's ToString, so a culture that uses a
-            // decimal comma produces text that this parser splits at ','.
-            if(obj is float) return new PSConst(obj.ToString(),false);
+            // Floats are written with the invariant culture, so the decimal separator is always '.'.
+            if(obj is float) return new PSConst(((float)obj).ToString(System.Globalization.CultureInfo.InvariantCulture),false);
             if(obj is bool) return new PSConst(((bool)obj)?"true":"false",false);
             // Vectors and quaternions are stored as quoted strings, and they are read back through
             // the string extension conversions.
@@ -186,7 +185,7 @@ public class KSParser{
                         }
                     }else if(pinfo.PropertyType==typeof(float)){
                         try{
-                            pinfo.SetValue(obj,float.Parse(kv.Value.ToString()),null);
+                            pinfo.SetValue(obj,float.Parse(kv.Value.ToString(),System.Globalization.CultureInfo.InvariantCulture),null);
                         }catch{
                             Debug.LogError("[KSParser] property (" + kv.Key + ") has different type (expected " + "float" + ")");
                         }
@@ -272,7 +271,7 @@ public class KSParser{
             dictionary.Add(key,new PSConst((value==true)?"true":"false",false));
         }
         public void Add(string key,float value){
-            dictionary.Add(key,new PSConst(value.ToString(),false));
+            dictionary.Add(key,new PSConst(value.ToString(System.Globalization.CultureInfo.InvariantCulture),false));
         }
         public void Add(string key,string value){
             dictionary.Add(key,new PSConst(value,true));
