@@ -98,7 +98,7 @@ public class LanguageManager  : MonoBehaviour {
 			nowLanguage = LANG_KO;
 		} else if (Application.systemLanguage.ToString().Equals("Spanish")) {
 			nowLanguage = LANG_ES;
-		} else if (Application.systemLanguage.ToString().Equals("Chinese")) {
+		} else if (Application.systemLanguage.ToString().StartsWith("Chinese")) {
 			nowLanguage = LANG_ZH;
 		} else {
 			nowLanguage = LANG_EN;
