@@ -53,7 +53,7 @@ public class LevelWindow : MonoBehaviour {
     public IEnumerator LoadImage(Transform widget, string url) {
         WWW www = new WWW(url);
         yield return www;
-        transform.gameObject.GetComponent<UITexture>().mainTexture = www.texture;
+        widget.gameObject.GetComponent<UITexture>().mainTexture = www.texture;
     }
 
     // Use this for initialization
