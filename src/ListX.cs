@@ -73,8 +73,8 @@ public class ListX<T> : List<T> {
                 float ret = 0;
                 // Numbers are compared by value and everything else by string order. For example,
                 // Max of "10" and "9" as strings is "9". On a tie, b wins.
-                if(a is int || a is float){
-                    ret = float.Parse(a.ToString())-float.Parse(b.ToString());
+                if(a is int || a is float || a is double || a is long){
+                    ret = Convert.ToDouble(a).CompareTo(Convert.ToDouble(b));
                 }else{
                     ret = a.ToString().CompareTo(b.ToString());
                 }
@@ -87,8 +87,8 @@ public class ListX<T> : List<T> {
         get{
             return ReduceLeft((a,b)=>{
                 float ret = 0;
-                if(a is int || a is float){
-                    ret = float.Parse(a.ToString())-float.Parse(b.ToString());
+                if(a is int || a is float || a is double || a is long){
+                    ret = Convert.ToDouble(a).CompareTo(Convert.ToDouble(b));
                 }else{
                     ret = a.ToString().CompareTo(b.ToString());
                 }
