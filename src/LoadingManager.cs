@@ -79,10 +79,22 @@ public class LoadingManager : MonoBehaviour {
 		}
 	}
 
-	private void Start ()
+	private float savedTimeScale = 1f;
+
+	private void OnEnable ()
 	{
 		// Game time runs at 100x while this component is active.
+		savedTimeScale = Time.timeScale;
 		Time.timeScale = 100;
+	}
+
+	private void OnDisable ()
+	{
+		Time.timeScale = savedTimeScale;
+	}
+
+	private void Start ()
+	{
 		ShowLoading ();
     }
 }
