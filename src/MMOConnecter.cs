@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Linq;
 using System;
+using System.Globalization;
 
 public class MMOConnecter : MonoBehaviour {
 	public const string SERVER_IP = "game-server.example";
@@ -156,7 +157,7 @@ public class MMOConnecter : MonoBehaviour {
 	void sendPos(){
         if (isSendPos)
         {
-            Send("POS " + Camera.main.transform.position.x + " " + Camera.main.transform.position.z);
+            Send("POS " + Camera.main.transform.position.x.ToString(CultureInfo.InvariantCulture) + " " + Camera.main.transform.position.z.ToString(CultureInfo.InvariantCulture));
         }
         else
         {
