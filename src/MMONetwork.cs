@@ -156,6 +156,8 @@ public class MMONetwork {
 		ThreadUtil.Handle (()=>{
 			SimpleTimer.setTimer(0.01f,delegate() {
 				Debug.Log("[OnRecvMake] Make Delegate Invoked." + objid);
+				if( makeDones.ContainsKey(objid) && makeDones[objid] == null)
+					makeDones.Remove(objid);
 				if( makeDones.ContainsKey(objid)){
 					makeDones[objid](g);	
 					makeDones.Remove(objid);
