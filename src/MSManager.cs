@@ -45,6 +45,8 @@ public class MSManager : MonoBehaviour {
 
 	private bool isOnline;
 	
+	private bool photonFailed;
+	
 	public void Start(){
 		
 		PlayerMarker.isDisabled = true;
@@ -255,10 +257,16 @@ public class MSManager : MonoBehaviour {
 			var nowLoading = NowLoading.show();
 			// Connects only to read the lobby room list for player counts, then disconnects once
 			// it has been read.
+			photonFailed = false;
 			PhotonNetwork.ConnectUsingSettings("2.0.0");
-			// Waits until insideLobby turns true; nothing here handles a connection that never
-			// reaches the lobby.
-			FlagTimer.Set(()=>(PhotonNetwork.insideLobby), ()=>{
+			// Waits until insideLobby turns true, or until the connection fails, in which case the
+			// list is drawn without player counts.
+			FlagTimer.Set(()=>(PhotonNetwork.insideLobby || photonFailed), ()=>{
+				if(photonFailed){
+					nowLoading.end();
+					_drawQuests();
+					return;
+				}
 				ListX<RoomInfo> rooms = PhotonNetwork.GetRoomList().ToListX();
 				Debug.Log("[MSManager] inside Lobby: " + rooms.Count);
 				nowLoading.end();
@@ -269,6 +277,14 @@ public class MSManager : MonoBehaviour {
 		}else{
 			_drawQuests();
 		}
+	}
+	
+	private void OnFailedToConnectToPhoton(){
+		photonFailed = true;
+	}
+	
+	private void OnConnectionFail(){
+		photonFailed = true;
 	}
 	
 	/// <summary>
