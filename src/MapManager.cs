@@ -86,9 +86,8 @@ public class MapManager : MonoBehaviour {
 				arr[i] = new Panel[PANEL_NUM+1];
 			}
 
-			// Assumes the server sent at least 16 panels; fewer throws inside the catch's own log
-			// line.
-			for(int i=0;i<(PANEL_NUM+1)*(PANEL_NUM+1);i++){
+			// Places at most 16 panels; if the server sent fewer, the remaining slots stay empty.
+			for(int i=0;i<(PANEL_NUM+1)*(PANEL_NUM+1) && i<panels.Length;i++){
 				try{
 					arr[panels[i].indexX-getX+1][panels[i].indexY-getY+1] = panels[i];
 				}catch{
