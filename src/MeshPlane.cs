@@ -102,7 +102,7 @@ public class MeshPlane
 			Vertex head = vertexes.Head;
 
 			while(true){
-				if(head.right == null && head.down==null){
+				if(head.right == null && head.down==null && vertexes.Find(v=>v.y == head.y+1)==null){
 					break;
 				}
 				if(head.right == null){
