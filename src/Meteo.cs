@@ -42,7 +42,7 @@ public class Meteo : MonoBehaviour
 	/* いずレア程度のスピードで移動中に、Y < 0を感知したら、爆発を起こす */
 	private void Update() {
 		if (isShooting) {
-			transform.position = transform.position + meteoForward * 100 * Time.deltaTime;
+			transform.position = transform.position + meteoForward * meteoVelocity * Time.deltaTime;
 			// This fires only on the first frame below y 0, since isShooting is cleared before
 			// anything else.
 			if (transform.position.y < 0) {
