@@ -16,7 +16,7 @@ public class NowLoading : MonoBehaviour
 	public GameObject loading5;
 	public GameObject loading_str;
 
-	bool deleteFlag = false;
+	volatile bool deleteFlag = false;
 	Server.OnGetInfo myDelegate;
 	object myContent;
 	
@@ -93,9 +93,9 @@ public class NowLoading : MonoBehaviour
 	/// </summary>
 	public void end(Server.OnGetInfo del = null, object content = null)
 	{
-		deleteFlag = true;
 		myContent = content;
 		myDelegate = del;
+		deleteFlag = true;
 	}
 
 
