@@ -64,7 +64,7 @@ public class OIList : OIComponent {
         bool isNextEnable = listCount > now+item_num*2;
         // Next moves now by item_num, half of the item_num*2 items shown, so pages overlap by one
         // page's worth.
-        bool isPrevEnable = 0 <= now-item_num*2;
+        bool isPrevEnable = 0 < now;
         GameObject prev = transform.FindChild("prev").gameObject;
         GameObject next = transform.FindChild("next").gameObject;
         prev.GetComponent<BoxCollider>().enabled = isPrevEnable;
