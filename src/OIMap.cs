@@ -85,9 +85,7 @@ public class OIMap : OIComponent {
 		}
 		
 		// Markers that would land outside a radius of 0.45 on the map are hidden.
-		if ((pos.magnitude) * mag > 0.45f) {
-			point.gameObject.SetActive(false);
-		}
+		point.gameObject.SetActive(!((pos.magnitude) * mag > 0.45f));
 	}
 	
 	static float[] MAGNIFY_MAP	= { 0.000026f, 0.0000126f, 0.00000595f, 0.0000032f };
