@@ -16,7 +16,7 @@ public class ORPlayerInfoManager : MonoBehaviour {
 	void Update () {
 	
 		//remove nulls
-		orpinfos.Remove(null);
+		orpinfos.RemoveAll(g => g == null);
 	}
 
 	public bool AddPI(GameObject orplayerinfo){
