@@ -396,7 +396,10 @@ public class OpeningManager : MonoBehaviour
 
 	public void goGame()
 	{	
-		img.SetActive (false);
+		if (img != null)
+		{
+			img.SetActive (false);
+		}
 		NotificationManager.Register ();
 
 		// Lets a version-expired reply show its own dialog during this request only; it is cleared
