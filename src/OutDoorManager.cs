@@ -84,7 +84,11 @@ public class OutDoorManager : MonoBehaviour
 
     void VersionInvalidAndBackToStreet(string version)
     {
-        GameObject.Find("BlackMask").GetComponent<UIWidget>().alpha = 1f;
+        GameObject mask = GameObject.Find("BlackMask");
+        if (mask != null)
+        {
+            mask.GetComponent<UIWidget>().alpha = 1f;
+        }
         BlackLoading.Dismiss(1f);
         SimpleDialog.showDialog(SimpleDialog.DialogType.Inform, LanguageManager.getString(391).Replace("@@",version), () =>
         {
