@@ -114,11 +114,11 @@ public class OutdoorChat : MonoBehaviour {
         }
         else
         {
-            // Messages that arrive while an account fetch is pending for the same id make a second
-            // Add throw on the duplicate key.
+            // Messages that arrive while an account fetch is pending for the same id start another
+            // fetch, and its result overwrites the cached entry.
             GuildAccount.Get(playerId, info => 
             {
-                accounts.Add(playerId, info);
+                accounts[playerId] = info;
                 DisplayMessage(info,sentence, OutdoorMessageManager.MessageTag.Battle);
             });
         }
