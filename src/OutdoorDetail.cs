@@ -44,7 +44,8 @@ public class OutdoorDetail : MonoBehaviour {
 				OutdoorGameManager.instance.OnRoomStatusChange(oldRoom);
 			}
 			// get new room status
-			room = MMONetwork.Room;
+			if(MMONetwork.Room != null && MMONetwork.Room.id == room.id)
+				room = MMONetwork.Room;
 			// update infomation
 			UpdateInformation();
 		};
