@@ -252,6 +252,10 @@ public class OutdoorGameManager : MonoBehaviour {
             });
             AudioUtil.fadeOut(Camera.main.gameObject, 2f);
         }
+        else if (callback != null)
+        {
+            callback();
+        }
 		isRoomGameStarted = false;
         OM_Battle.SetActive(false);
         purpose.gameObject.SetActive(true);
