@@ -102,6 +102,7 @@ public class PUNMessagePeer : MonoBehaviour
         }
 
         //マスター情報を更新
+        otherPeers.RemoveAll(p => p == null);
         PUNMessagePeer[] MMFPeers = GameObject.FindObjectsOfType<PUNMessagePeer>();
         foreach (PUNMessagePeer _peer in MMFPeers)
         {
@@ -297,7 +298,7 @@ public class PUNMessagePeer : MonoBehaviour
             // Network player, receive data
             stream.Serialize(ref PeerId);
             stream.Serialize(ref receivingMessage);
-            if (receivingMessage != null)
+            if (receivingMessage != null && masterPeer != null)
             {
                 masterPeer.ReceivedRequest(receivingMessage);
             }
