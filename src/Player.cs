@@ -195,8 +195,10 @@ public class Player : MonoBehaviour
 			RaderManager.manager.addTarget(gameObject, Color.blue);
 		}
 
-		HPManager.Set(1);
-		BladeManager.Set(1);
+		if (isMe) {
+			HPManager.Set(1);
+			BladeManager.Set(1);
+		}
 		state.playerVisualType = PlayerState.PLAYER_VISUAL_NORMAL;
 		MyVisualType = PlayerState.PLAYER_VISUAL_NORMAL;
 
@@ -1358,7 +1360,8 @@ public class Player : MonoBehaviour
 	}
     public static Vector3 getShadow(Vector3 origin, Vector3 direction) {
 		// Projection of origin onto direction; direction does not need to be a unit vector.
-		return Vector3.Dot(origin, direction) * Vector3.Normalize(direction);
+		direction.Normalize ();
+		return Vector3.Dot(origin, direction) * direction;
 	}
 
     public static Vector3 getShadowOf2DPlane(Vector3 point, Vector3 pointOnPlane, Vector3 normal)
@@ -1408,6 +1411,9 @@ public class Player : MonoBehaviour
 	}
 
 	private void OnTriggerEnter(Collider other) {
+		if (!this.isMe) {
+			return;
+		}
 		if (other.gameObject.name.Contains ("Door")) {
 			StreetManager.manager.OnDoor (other.gameObject);
 		}
