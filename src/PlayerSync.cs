@@ -80,6 +80,9 @@ public class PlayerSync : MMOSync {
 						return;
 					}
 				}	
+				if (grabTarget == null) {
+					return;
+				}
 				// While grabbed, the player follows the enemy's hand marker instead of
 				// extrapolating.
 				transform.position = grabTarget.handMarker.transform.position;
