@@ -18,6 +18,7 @@ public class PostConnector
 		Dictionary<string, string> postdata;
 		Server.OnGetInfo onGetInfo;
 		bool isShowLoading;
+		readonly object endLock = new object ();
 	
 			
 		/// <summary>
@@ -71,15 +72,28 @@ public class PostConnector
 				string resultp = sr.ReadToEnd ();
 				Debug.Log ("request Done ");
 			
+				// The flag is claimed before the result is delivered; if the timer claimed it first,
+				// end is not called again.
+				if (!claimEnd (true)) {
+					return;
+				}
 				// end is called from the worker thread, not the main thread.
 				if (!isShowLoading) {
 					l.end (onGetInfo, resultp);
 				} else {
 					n.end (onGetInfo, resultp);
 				}
-				// Set only after the result is delivered; if the timer fires first, end also gets
-				// called with null.
-				querySucceed = true;
+		}
+	
+		private bool claimEnd (bool required)
+		{
+				lock (endLock) {
+						if (querySucceed || !required) {
+								return false;
+						}
+						querySucceed = true;
+						return true;
+				}
 		}
 	
 		void setTimeout (bool isShowLoading, Server.OnGetInfo onGetInfo)
@@ -87,7 +101,7 @@ public class PostConnector
 				querySucceed = false;
 				SimpleTimer.setTimer (Server.CONSTANT_TIME_OUT, () => {
 						// With a null callback the timeout does nothing at all.
-						if (!querySucceed) {
+						if (claimEnd (onGetInfo != null)) {
 								if (onGetInfo != null) {
 										Debug.LogWarning ("TIME OUT");
 										if (!isShowLoading) {
