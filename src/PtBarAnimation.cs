@@ -83,6 +83,9 @@ public class PtBarAnimation:MonoBehaviour {
 			x = (float) startLine;
 		}
 		target.value = x;
+		if(Time.time > endTime){
+			Destroy(gameObject);
+		}
 	}
 	
 	public static GameObject Move(GameObject targetObj,double start,double end,float delay,float interval,int loop){
