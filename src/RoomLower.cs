@@ -263,6 +263,7 @@ public class RoomLower : MonoBehaviour {
 	private int count_stamina;
 	// decr myself -> make sure all player decred stamina -> start game
 	private bool isMyStaminaDecred; 
+	private bool isGameStarted;
 
 	private void msStaminaDecrReq(){
 		Debug.Log ("DecrStamina Req sent");
@@ -273,6 +274,10 @@ public class RoomLower : MonoBehaviour {
 	}
 
 	private void msStartGame(){
+		if (isGameStarted) {
+			return;
+		}
+		isGameStarted = true;
 		OnlineManager.isMasterClient = true;
 		OnlineManager.roomName = ScreenUtil.generateUniqueId(5);
 		OnlineManager.roomMemberNum = PhotonNetwork.room.playerCount;
