@@ -34,7 +34,7 @@ public class Server
 
 		Server.Player nowPlayer = Server.Player.myPlayer ();
 
-		Server.Player.PlayerJSON json = (Server.Player.PlayerJSON)obj;
+		Server.Player.PlayerJSON json = obj as Server.Player.PlayerJSON;
 
 		// A null result, a timeout or a "null" reply all report false and leave the saved player
 		// unchanged.

@@ -106,14 +106,14 @@ public class ServerTests : ServersTest
 	}
 
 	[Fact]
-	public void Banned_StopsTheQueryAndKeepsThePlayer()
+	public void Banned_FailsTheQueryAndKeepsThePlayer()
 	{
 		player("p19", "hana");
 		servers.game.banned.Add("p19");
 		bool? result = null;
 		new Server().sendQuary("goldIncr,id=p19,amount=5", b => result = b);
-		waitFor(() => result != null, 1.5f);
-		Assert.Null(result);
+		Assert.True(waitFor(() => result != null));
+		Assert.False(result.Value);
 		Assert.Equal(0, servers.game.players["p19"].gold);
 		Assert.Equal(0, Server.Player.myPlayer().json.gold);
 	}
