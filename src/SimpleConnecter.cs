@@ -41,7 +41,9 @@ public class SimpleConnecter : MonoBehaviour {
 			www = new WWW(url,post);
 		}
 		yield return www;
-		if(doneDelegate!=null)
+		if(!string.IsNullOrEmpty(www.error)){
+			Debug.LogError("SimpleConnecter: " + www.error);
+		}else if(doneDelegate!=null)
 			doneDelegate(www.text);
 		Destroy (this.gameObject);
 	}
