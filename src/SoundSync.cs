@@ -98,6 +98,7 @@ public class SoundSync : MMORPCReceiver {
 			if(clipName != string.Empty){
 				sounds [clipName].GetComponent<AudioSource> ().loop = true;
 				nowBGM = sounds [clipName].GetComponent<AudioSource> ();
+				nowBGM.Play();
 			}
 		}
 	}
