@@ -364,7 +364,7 @@ public class StatusManager : MonoBehaviour {
     //ページヲ0にする。
     nowItemsPageIndex = 0;
     //ステータスを決定させる。(暫定措置)
-    ((BasicParameter)items [selectedIndex % 8]).saveAsMe();
+    ((BasicParameter)itemsPage [selectedIndex / 8][selectedIndex % 8]).saveAsMe();
 
 		Debug.Log ("set sum");
 		StatusTab.SetParamsToAnalyzer (0, GameObject.Find ("StatusAnalyzer"), PlayerParameters.myParam (), false);
@@ -608,7 +608,7 @@ public class StatusManager : MonoBehaviour {
   // 磨くが動かす
   public void onPolishItem(int index){
     print ("pushed");
-    setSelected(index);
+    setSelected(index + nowItemsPageIndex * 8);
     // Turns off the tray colliders while the dialog is open; onBackDialog turns them back on, and
     // both dialog outcomes route there.
     ScreenUtil.setChildColiderEnabled(GameObject.Find ("right_tray"), false);
@@ -626,7 +626,7 @@ public class StatusManager : MonoBehaviour {
   public void onBuySelectedItem(){
     Server.Player me = Server.Player.myPlayer();
     new Server.Request<Server.Player.PlayerJSON>().SendreqAsync(
-      "activateChara,id=" + me.playerid + ",charaid=" + (nowItemsPageIndex*8 + selectedIndex) + ",cost=0",
+      "activateChara,id=" + me.playerid + ",charaid=" + selectedIndex + ",cost=0",
       delegate(object obj) {
       Server.Player.PlayerJSON json = (Server.Player.PlayerJSON)obj;
       if(json != null){
@@ -635,7 +635,7 @@ public class StatusManager : MonoBehaviour {
         // The server's returned level is already raised, so the item set spent is the one for the
         // previous level, found by subtracting 2 (one for the raise, one for the zero-based
         // array). It must match the set shown in onPolishItem.
-        int[] sub = ((CharacterParams)this.items [selectedIndex%8]).SkillUpItems[json.characters[nowItemsPageIndex*8 + selectedIndex] - 2];
+        int[] sub = ((CharacterParams)this.items [selectedIndex%8]).SkillUpItems[json.characters[selectedIndex] - 2];
         // Subtracts the spent items locally so the count matches the server without another fetch.
         me.items = (new ItemParameter.ItemList(me.items) - new ItemParameter.ItemList(sub)).list;
         me.saveAsMe();
