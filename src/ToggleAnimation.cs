@@ -39,6 +39,7 @@ public class ToggleAnimation : MonoBehaviour {
 			}else if(progress >= 1){
 				//強制的に終了時の場所に合わせる
 				target.relativeOffset.x = endRelativeOffset;
+				Destroy(gameObject);
 			}
 		}
 	}
