@@ -112,13 +112,16 @@ public class TutorialEffectManager : MonoBehaviour {
 		}
 		
 		ScreenUtil.fadeUI(purpose, 0.5f, 0f, 1f, 0f, true);
+		GameObject _purpose = purpose;
 		
 		SimpleTimer.setTimer(1f,()=>{
 			// Checked again because a dismiss without OK may have removed the box first.
-			if(purpose != null){
-				purpose.SetActive(false);
-				Destroy(purpose);
-				purpose = null;
+			if(_purpose != null){
+				_purpose.SetActive(false);
+				Destroy(_purpose);
+				if(purpose == _purpose){
+					purpose = null;
+				}
 			}
 		});
 
