@@ -245,7 +245,9 @@ public class CameraWork : MonoBehaviour {
 	/// toward.
 	/// </summary>
 	public void BakeCameraPosition (BasicEnemy e, int cameraBakeType){
-		curves.enabled = true;
+		if (curves != null) {
+			curves.enabled = true;
+		}
 		bakedTransform = (new GameObject()).transform;
 		bakedTransform.name = "BakePosition";
 		bakedTime = Time.time;

@@ -365,7 +365,10 @@ public class GameManager:MonoBehaviour
 		Player.myPlayer.state.playerVisualType = PlayerState.PLAYER_VISUAL_GHOST;
 
 		CameraWork.isCameraBaked = false;
-		((CameraWork)Camera.main.GetComponent<CameraWork>()).curves.enabled = false;
+		CameraWork cameraWork = Camera.main.GetComponent<CameraWork>();
+		if(cameraWork.curves != null){
+			cameraWork.curves.enabled = false;
+		}
 		
 		if(OnlineManager.isMMOMode){
 			//復帰できるようにしよう
