@@ -304,6 +304,7 @@ public class Server
 		bool isFullyAsync = false;
 
 		bool querySucceed = false;
+		readonly object endLock = new object ();
 		
 		public void SendreqFullyAsync(string request, OnGetInfo arg){
 			
@@ -352,7 +353,7 @@ public class Server
 			//タイムアウト判定
 			SimpleTimer.setTimer (Server.CONSTANT_TIME_OUT,
 			                      () => {
-				if(!querySucceed){
+				if(claimEnd (onGetInfo != null)){
 
 					if (onGetInfo != null) {
 
@@ -431,6 +432,12 @@ public class Server
 			
 			Debug.Log ("request Done :" + request);
 
+			// The flag is claimed before the result is delivered; if the timer claimed it first,
+			// end is not called again.
+			if (!claimEnd (true)) {
+				return;
+			}
+
 			if (isFullyAsync) {
 				
 				l.end (onGetInfo, returnObject);
@@ -441,10 +448,17 @@ public class Server
 				
 			}
 			
-			// This is set after end(), so a timeout firing in between can still deliver null as
-			// well.
-			querySucceed = true;
-			
+		}
+
+		private bool claimEnd (bool required)
+		{
+			lock (endLock) {
+				if (querySucceed || !required) {
+					return false;
+				}
+				querySucceed = true;
+				return true;
+			}
 		}
 		
 		//	受け取ったJSONをパース
