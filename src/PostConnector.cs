@@ -70,6 +70,7 @@ public class PostConnector
 				StreamReader sr = new StreamReader (resStream, Encoding.UTF8);
 				
 				string resultp = sr.ReadToEnd ();
+				sr.Close ();
 				Debug.Log ("request Done ");
 			
 				// The flag is claimed before the result is delivered; if the timer claimed it first,
