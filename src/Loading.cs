@@ -5,7 +5,7 @@ public class Loading : MonoBehaviour {
 
 	GameObject g;
 	public GameObject loading;
-	bool deleteFlag;
+	volatile bool deleteFlag;
 	Server.OnGetInfo myDelegate;
 	object myContent;
 
@@ -34,9 +34,9 @@ public class Loading : MonoBehaviour {
 
 	public void end(Server.OnGetInfo del, object content)
     {
-        deleteFlag = true;
         myContent = content;
         myDelegate = del;
+        deleteFlag = true;
     }
 
 
