@@ -29,6 +29,7 @@ public class ScaleAnimation : MonoBehaviour {
 			}else if (bairitu >= 1) {
 				target.relativeSize.x = x;
 				target.relativeSize.y = y;
+				Destroy(gameObject);
 			}
 			
 		}else{
