@@ -289,9 +289,15 @@ public class OpeningManager : MonoBehaviour
 		// A null mails array means the fetch never succeeded.
 		if (mailBox.mails == null)
 		{
-			img.SetActive (false);
+			if (img != null)
+			{
+				img.SetActive (false);
+			}
 			SimpleDialog.showDialog(dialogPrehab, LanguageManager.getString(LanguageManager.StringTableIndex.COLUMN_CANT_ACCESS_TO_MAILBOX), delegate {
-				img.SetActive (true);}, null);
+				if (img != null)
+				{
+					img.SetActive (true);
+				}}, null);
 			return ;
 		}
 
