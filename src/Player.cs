@@ -1422,6 +1422,9 @@ public class Player : MonoBehaviour
 		}
 	}
 	private void OnTriggerExit(Collider other) {
+		if (!this.isMe) {
+			return;
+		}
 		if (other.gameObject.name.Contains("Door")) {
 			StreetManager.manager.OnDoorExit(other.gameObject);
 		}
