@@ -121,7 +121,7 @@ public class MMONetwork {
 	void _SendMake(string objid , string fileName , Vector3 position , Quaternion rotation){
 		string rot = ScreenUtil.stringFromVector3 (position) + "," + ScreenUtil.stringFromQuaternion (rotation);
 			Debug.Log ("[SENDMAKE] " + objid + " [" + fileName + "] (" + position.x + "," + position.z + ")");
-			con.Send ("SENDMAKE " + (new ListX<string> (new string[]{objid, fileName, "" + position.x, "" + position.z, rot}) as ListX<string>).Join (" "));
+			con.Send ("SENDMAKE " + (new ListX<string> (new string[]{objid, fileName, position.x.ToString(System.Globalization.CultureInfo.InvariantCulture), position.z.ToString(System.Globalization.CultureInfo.InvariantCulture), rot}) as ListX<string>).Join (" "));
 	}
 
 	public void OnRecvMake(string objid,string fileName,string ownerId,string data,MMOTitan titanData=null){
@@ -236,7 +236,7 @@ public class MMONetwork {
 		instance._SendSerialize (obj.objId , obj.gameObject.transform.position , serialize_data);
 	}
 	void _SendSerialize(string objid , Vector3 pos , ListX<string> serialize_data){
-		con.Send ("SENDSERIALIZE " + (new ListX<string>(new string[]{objid , "" + pos.x , "" + pos.z , serialize_data.Join ("<SEP>")})).Join (" "));
+		con.Send ("SENDSERIALIZE " + (new ListX<string>(new string[]{objid , pos.x.ToString(System.Globalization.CultureInfo.InvariantCulture) , pos.z.ToString(System.Globalization.CultureInfo.InvariantCulture) , serialize_data.Join ("<SEP>")})).Join (" "));
 	}
 	 
 	public void OnRecvSerialize(string objid,string ownerId,string data){
