@@ -800,7 +800,7 @@ public class CreatePolygon : MonoBehaviour {
 			// Walks the grid cell by cell. Each full quad emits two triangles (right-down, down,
 			// left-up and up-left, right, down), and rows with missing vertices are skipped by
 			// jumping to the first existing vertex of the next row.
-			if (now.right == null && now.down == null) {
+			if (now.right == null && now.down == null && plane.Vertexes.Find(v => v.y == now.y + 1) == null) {
 				break;
 			}
 			if (now.right == null) {
