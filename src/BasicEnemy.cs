@@ -738,10 +738,10 @@ public class BasicEnemy : MonoBehaviour {
         if (!isFromRPC) {
             if (PhotonNetwork.inRoom || OnlineManager.isMMOMode) {
                 if (OnlineManager.isMMOMode) {
-                    mmoObject.RPC ("damageToSyncMMO", weakpointName, "" + damage, Server.Player.myPlayer().name);
+                    mmoObject.RPC ("damageToSyncMMO", weakpointName, damage.ToString(System.Globalization.CultureInfo.InvariantCulture), Server.Player.myPlayer().name);
                 } else {
                     mySync.peer.Send ("damageToSync", ScreenUtil.makeDictionary (
-                        new string[]{ "wn", "dm", "an" }, new string [] { weakpointName, "" + damage, Server.Player.myPlayer ().name }));
+                        new string[]{ "wn", "dm", "an" }, new string [] { weakpointName, damage.ToString(System.Globalization.CultureInfo.InvariantCulture), Server.Player.myPlayer ().name }));
                 }
             }
         }

@@ -42,11 +42,11 @@ public class BasicEnemySync : MMOSync {
 	}
 
 	public void damageToSyncMMO(string weakpointName, string damage, string attackedName){
-		enemy.damageTo(weakpointName, float.Parse(damage), true, attackedName);
+		enemy.damageTo(weakpointName, float.Parse(damage, System.Globalization.CultureInfo.InvariantCulture), true, attackedName);
 	}
 
 	public void damageToSync(Dictionary<string, string> mes){
-		enemy.damageTo(mes["wn"], float.Parse(mes["dm"]), true, mes["an"]);
+		enemy.damageTo(mes["wn"], float.Parse(mes["dm"], System.Globalization.CultureInfo.InvariantCulture), true, mes["an"]);
 	}
 
 	public override ListX<string> SendSerialize(){

@@ -1310,7 +1310,7 @@ public class Player : MonoBehaviour
 				"pt",
 			},new string[] {
 				Server.Player.myPlayer().name,
-				"" + point,
+				point.ToString(System.Globalization.CultureInfo.InvariantCulture),
 			}));
 		}
 		Instantiate (awakeCristaPrehab, transform.position, Quaternion.identity);

@@ -68,7 +68,7 @@ public class PlayerState : Object {
 	/// </summary>
 	public override string ToString ()
 	{
-		return new ListX<string>(new []{ScreenUtil.stringFromBool(isCharging), SmokeEmittion.ToString(), JetSndVolume.ToString(), WalkSndType.ToString(), animType.ToString(), grabbingKyojinId, playerVisualType.ToString(), horse_id}).Join("<PS>");
+		return new ListX<string>(new []{ScreenUtil.stringFromBool(isCharging), SmokeEmittion.ToString(System.Globalization.CultureInfo.InvariantCulture), JetSndVolume.ToString(System.Globalization.CultureInfo.InvariantCulture), WalkSndType.ToString(), animType.ToString(), grabbingKyojinId, playerVisualType.ToString(), horse_id}).Join("<PS>");
 	}
 	
 	/// <summary>
@@ -77,8 +77,8 @@ public class PlayerState : Object {
 	public void Set(string str){
 		ListX<string> list = ListX<string>.listWithSplit(str, "<PS>");
 		isCharging = ScreenUtil.boolFromString(list[0]);
-		SmokeEmittion = float.Parse(list[1]);
-		JetSndVolume = float.Parse(list[2]);
+		SmokeEmittion = float.Parse(list[1], System.Globalization.CultureInfo.InvariantCulture);
+		JetSndVolume = float.Parse(list[2], System.Globalization.CultureInfo.InvariantCulture);
 		WalkSndType = int.Parse(list[3]);
 		animType = int.Parse(list[4]);
 		grabbingKyojinId = list[5];

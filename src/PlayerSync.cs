@@ -225,7 +225,7 @@ public class PlayerSync : MMOSync {
 		SimpleTimer.setTimer(2f,()=>
 		               	MessageManager.Add(" ", LanguageManager.getString(28),2f)
 		               	);
-		Player.myPlayer.cristaRestore(float.Parse(mes["pt"]),true);
+		Player.myPlayer.cristaRestore(float.Parse(mes["pt"], System.Globalization.CultureInfo.InvariantCulture),true);
 	}
 	
 	public void ReceiveMessage(string message){

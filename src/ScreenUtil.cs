@@ -474,12 +474,12 @@ public static partial class ScreenUtil {
 	}
 
 	public static string stringFromQuaternion(Quaternion q){
-		return q.x + "|" + q.y + "|" + q.z + "|" + q.w;
+		return q.x.ToString(CultureInfo.InvariantCulture) + "|" + q.y.ToString(CultureInfo.InvariantCulture) + "|" + q.z.ToString(CultureInfo.InvariantCulture) + "|" + q.w.ToString(CultureInfo.InvariantCulture);
 	}
 
 	public static Quaternion quaternionFromString(string s){
 		string[] parts = s.Split('|');
-		return new Quaternion(float.Parse(parts[0]), float.Parse(parts[1]), float.Parse(parts[2]), float.Parse(parts[3]));
+		return new Quaternion(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture), float.Parse(parts[3], CultureInfo.InvariantCulture));
 	}
 	#endregion
 }

@@ -23,7 +23,7 @@ public static class StringExtensions {
 	{  
         // Expects "x|y|z" as written by Vector3.ToJsonString; missing parts throw.
         String[] vecData = str.Split("|".ToCharArray());
-        return new Vector3(float.Parse(vecData[0]), float.Parse(vecData[1]), float.Parse(vecData[2]));
+        return new Vector3(float.Parse(vecData[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(vecData[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(vecData[2], System.Globalization.CultureInfo.InvariantCulture));
 	}
 
     public static Vector2 ToVector2(this string str)

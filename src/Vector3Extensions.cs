@@ -31,6 +31,6 @@ public static class Vector3Extensions {
 
     public static string ToJsonString(this Vector3 vec)
     {
-        return vec.x + "|" + vec.y + "|" + vec.z;
+        return vec.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + "|" + vec.y.ToString(System.Globalization.CultureInfo.InvariantCulture) + "|" + vec.z.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 }
