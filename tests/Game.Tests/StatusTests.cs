@@ -40,6 +40,10 @@ public class StatusTests : ServersTest
 		Assert.Equal(0, Server.Player.myPlayer().items[7]);
 		Assert.Equal(0, Server.Player.myPlayer().items[8]);
 		input("click okButton");
+		// The tray closed on its second page keeps the character chosen on the first.
+		input("click nextButton");
+		input("click right_tray/back");
+		Assert.Equal(0, SecurePrefs.GetInt("CHARA_ID", 0));
 
 		input("click accessory");
 		Assert.True(waitFor(() => !string.IsNullOrEmpty(GameObject.Find("item_0/Label")?.GetComponent<UILabel>().text)));
