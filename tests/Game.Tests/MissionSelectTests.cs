@@ -87,4 +87,16 @@ public class MissionSelectTests : ServersTest
 		input("click Inform(Clone)/okButton");
 		Assert.True(waitFor(() => UnityEngine.Object.FindObjectsOfType<MissionChoice>().Length == 10));
 	}
+
+	// With the Photon cloud down, the quest tab still lists the quests, without their player counts.
+	[Fact]
+	public void QuestTab_WithTheCloudDown_ListsTheQuests()
+	{
+		player("p6", "Kaito");
+		StreetTests.guildAccount(servers);
+		servers.photon.Stop();
+		missionSelect();
+		input("click Quest");
+		Assert.True(waitFor(() => UnityEngine.Object.FindObjectsOfType<MissionChoice>().Any(c => c.MyMission.Data.isQuest)));
+	}
 }
