@@ -23,11 +23,17 @@ public class GuildTests : ServersTest
 	}
 
 	[Fact]
-	public void UnknownPlayer_ReachesTheFailedCallback()
+	public void UnknownPlayerOrGuild_ReachesTheFailedCallback()
 	{
 		player("p20", "kai");
 		bool failed = false, done = false;
 		GuildAccount.Get("nobody", a => done = true, () => failed = true);
+		Assert.True(waitFor(() => failed));
+		Assert.False(done);
+
+		servers.guild.user("p20").guild = "noguild";
+		failed = false;
+		GuildAccount.Get("p20", a => done = true, () => failed = true);
 		Assert.True(waitFor(() => failed));
 		Assert.False(done);
 	}
