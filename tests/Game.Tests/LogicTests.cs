@@ -22,6 +22,32 @@ public class PureLogicTests : EngineTest
 		Assert.Equal(json, v.ToJsonString());
 	}
 
+	// What a device writes it reads back, and another device reads it too: a quote in a text, and numbers on a device whose
+	// locale writes a decimal comma.
+	[Fact]
+	public void SavedAndSyncedText_ReadsBack()
+	{
+		System.Globalization.CultureInfo before = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			KSParser.PSObject o = new KSParser.PSObject();
+			o.Add("name", "a\"b");
+			o.Add("speed", 1.5f);
+			KSParser.PSValue v = KSParser.Parse(o.ToJsonString());
+			Assert.Equal("a'b", v.Get("name").ToString());
+			Assert.Equal(1.5f, v.Get("speed").ToFloat());
+			Assert.Equal("1.5|0|2.5", new UnityEngine.Vector3(1.5f, 0, 2.5f).ToJsonString());
+			HorseState horse = new HorseState(1);
+			horse.Set(new HorseState(1) { tilt = 0.5f }.ToString());
+			Assert.Equal(0.5f, horse.tilt);
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = before;
+		}
+	}
+
 	[Fact]
 	public void KSParser_MalformedInputIsLoggedAndStops()
 	{
