@@ -674,26 +674,26 @@ public class CreatePolygon : MonoBehaviour {
 		res [1] = new Vector3[roads.Length];
 
 		for (int j = 0; j < roads.Length; j++) {
-			Vector2 v14,v16;
+			Vector2 prev,next;
 			// The end samples have no outer neighbour, so a virtual one is built by mirroring the
 			// next sample across the panel edge. This keeps the road's cross direction
 			// perpendicular to that edge.
 			if (j == 0) {
-				var WA1 = ScreenUtil.ConvertVec (GetEdge (p, roads [j]));
-				v16 = ScreenUtil.ConvertVec (roads [1]);
-				var v17 = v16 - ScreenUtil.ConvertVec (roads [j]);
-				v14 = v16 - 2 * (v17 - ScreenUtil.GetShadow (v17, WA1));
+				var edge = ScreenUtil.ConvertVec (GetEdge (p, roads [j]));
+				next = ScreenUtil.ConvertVec (roads [1]);
+				var toNeighbour = next - ScreenUtil.ConvertVec (roads [j]);
+				prev = next - 2 * (toNeighbour - ScreenUtil.GetShadow (toNeighbour, edge));
 			} else if (j == roads.Length - 1) {
-				var WA2 = ScreenUtil.ConvertVec (GetEdge (p, roads [j]));
-				v14 = ScreenUtil.ConvertVec (roads [roads.Length - 2]);
-				var v17 = v14 - ScreenUtil.ConvertVec (roads [j]);
-				v16 = v14 - 2 * (v17 - ScreenUtil.GetShadow (v17, WA2));
+				var edge = ScreenUtil.ConvertVec (GetEdge (p, roads [j]));
+				prev = ScreenUtil.ConvertVec (roads [roads.Length - 2]);
+				var toNeighbour = prev - ScreenUtil.ConvertVec (roads [j]);
+				next = prev - 2 * (toNeighbour - ScreenUtil.GetShadow (toNeighbour, edge));
 			} else {
-				v14 = ScreenUtil.ConvertVec (roads [j - 1]);
-				v16 = ScreenUtil.ConvertVec (roads [j + 1]);
+				prev = ScreenUtil.ConvertVec (roads [j - 1]);
+				next = ScreenUtil.ConvertVec (roads [j + 1]);
 			}
-			var v15 = (ScreenUtil.ConvertVec (v16) - ScreenUtil.ConvertVec (v14)).normalized;
-			v15 = new Vector3 (v15.z, 0, -v15.x);
+			var side = (ScreenUtil.ConvertVec (next) - ScreenUtil.ConvertVec (prev)).normalized;
+			side = new Vector3 (side.z, 0, -side.x);
 			bool isReverseMat = false;
 			if (forcemat != -1) {
 				isReverseMat = forcemat == 1;
@@ -705,8 +705,8 @@ public class CreatePolygon : MonoBehaviour {
 				}
 				// Corners are clamped into the panel rectangle, then lifted onto the terrain plus
 				// Yoffset so the road sits just above the ground.
-				var v18 = VectorMax (p, roads [j] + v15 * (width * index - width / 2));
-				res [i] [j] = ScreenUtil.ChangeY (v18, GetMeshPosition (p, v18).y + Yoffset);
+				var corner = VectorMax (p, roads [j] + side * (width * index - width / 2));
+				res [i] [j] = ScreenUtil.ChangeY (corner, GetMeshPosition (p, corner).y + Yoffset);
 			}
 		}
 		return res;
