@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Job 21: Street's achievement button shows the unread count from the guild API and the newest one; reading them on the
+// Street's achievement button shows the unread count from the guild API and the newest one; reading them on the
 // page clears the badge. (The gold notice of an achievement completed by a mission's clear: RankingTests.)
 public class AchievementTests : ServersTest
 {

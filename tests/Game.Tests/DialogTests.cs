@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 31: the dialogs: the title's question, whose cancel lets the name be sent again; the player dialog from a player's
+// The dialogs: the title's question, whose cancel lets the name be sent again; the player dialog from a player's
 // marker on the field, which closes, and opens the player's profile page over a loading tip until the page returns.
 public class DialogTests : OutdoorTest
 {

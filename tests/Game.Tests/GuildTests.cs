@@ -1,6 +1,6 @@
 using Xunit;
 
-// Job 20: the guild account and the cloud backup over GAuth.Client, against the guild API stand-in.
+// The guild account and the cloud backup over GAuth.Client, against the guild API stand-in.
 public class GuildTests : ServersTest
 {
 	[Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 3: Home, where Language's done goes, leads on to the title, whose opening movie plays.
+// Home, where Language's done goes, leads on to the title, whose opening movie plays.
 public class HomeTests : ServersTest
 {
 	[Fact]

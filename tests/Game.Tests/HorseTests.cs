@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 26: the player's horse on the field: ridden off and on and called with the action button; taken by a titan it
+// The player's horse on the field: ridden off and on and called with the action button; taken by a titan it
 // dies on every client, its death goes to the horses API, and it is destroyed on the MMO network; a dead horse lives
 // again once its time has come.
 public class HorseTests : OutdoorTest

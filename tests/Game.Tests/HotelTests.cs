@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 14: the Hotel (Scenes/Hotel, the gacha's parts in Gatya/) by Street's door: the tray's draw takes its coins from the
+// The Hotel (Scenes/Hotel, the gacha's parts in Gatya/) by Street's door: the tray's draw takes its coins from the
 // guild account and activates the character drawn, whose name the result shows after the wall popup's tap; too few coins
 // says so. The equipment gacha by Street's door (Street's gatyaManagerPrehab) draws a character, a VMG or blades the same way.
 public class HotelTests : ServersTest

@@ -3,7 +3,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Job 13: the item gacha (Scenes/ItemGatya), opened from Status's gacha page by its message "gatya?<id>", with the gacha API of
+// The item gacha (Scenes/ItemGatya), opened from Status's gacha page by its message "gatya?<id>", with the gacha API of
 // the servers stand-in: the gacha's price and logo, a draw refused for too few coins, and a draw that takes them and shows the
 // item drawn; its status bar leads to Status and back, and its exit to Status.
 public class ItemGatyaTests : ServersTest

@@ -6,7 +6,7 @@ using System.Text;
 using System.Threading;
 using Xunit;
 
-// Job 32: pure logic for callers.
+// Pure logic for callers.
 public class PureLogicTests : EngineTest
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 28: the game's own client on the field (MMONetwork over MMOConnecter and MMOSocket) and a second client on the
+// The game's own client on the field (MMONetwork over MMOConnecter and MMOSocket) and a second client on the
 // MMO line server that sends the line commands by hand: each sees what the other makes and moves, chat and a room reach
 // the other, a titan taken down in the room's game scores for the team, and leaving destroys the player's objects.
 public class MMONetworkingTests : OutdoorTest

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Job 22: the title's news lists the game API's mails for the player in the mailbox; a mail opened stays read after a restart.
+// The title's news lists the game API's mails for the player in the mailbox; a mail opened stays read after a restart.
 public class MailTests : ServersTest
 {
 	static string sprite(string name)

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 27: the map server's getAround panels around the gate the player goes out of become the field's meshes, with their
+// The map server's getAround panels around the gate the player goes out of become the field's meshes, with their
 // props, the gates and the road along the wall.
 public class MapFromJsonTests : OutdoorTest
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Jobs 8, 25, 29 and 30: a mission scene (Main_<n>, the shipped layout Scenes/Main) played with the pad, taps on the
+// A mission scene (Main_<n>, the shipped layout Scenes/Main) played with the pad, taps on the
 // titans' weak points and the attack button, as a user plays it.
 public class MissionPlayTests : ServersTest
 {
@@ -84,7 +84,7 @@ public class MissionPlayTests : ServersTest
 		Assert.True(titan.isDead);
 	}
 
-	// Job 8: mission 1's titan falls to the player's cuts, which clears the mission (the clear flag saved, the clear logged
+	// Mission 1's titan falls to the player's cuts, which clears the mission (the clear flag saved, the clear logged
 	// on the servers) and its end goes to Ranking; chosen again and left alone, the time runs out and it fails.
 	[Fact]
 	public void MissionPlay()
@@ -108,8 +108,8 @@ public class MissionPlayTests : ServersTest
 		Assert.False(Result.lastResult.rank.iscleared);
 	}
 
-	// Job 29: the titans of each kind that the missions' data send go from state to state as the frames run (the cuts of
-	// the simple and the tutorial titans are the other jobs' tests).
+	// The titans of each kind that the missions' data send go from state to state as the frames run (the cuts of
+	// the simple and the tutorial titans are tested elsewhere).
 	[Fact]
 	public void Titans()
 	{
@@ -132,7 +132,7 @@ public class MissionPlayTests : ServersTest
 		}
 	}
 
-	// Job 25: a first launch registers its player and lands in the tutorial, whose steps go one by one: the pad alone
+	// A first launch registers its player and lands in the tutorial, whose steps go one by one: the pad alone
 	// until the player has walked, then anchors alone until a tap on a wall holds; its titan's cuts end it in Street.
 	[Fact]
 	public void Tutorial()

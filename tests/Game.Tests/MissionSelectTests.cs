@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 6: mission select in the street: the missions of mission_<n>_<lang> with their open and clear flags, the quests of getQuest
+// Mission select in the street: the missions of mission_<n>_<lang> with their open and clear flags, the quests of getQuest
 // (the servers' starting quests); an offline mission goes to its story, an online quest checks stamina and goes to the online room.
 public class MissionSelectTests : ServersTest
 {

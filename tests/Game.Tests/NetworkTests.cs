@@ -3,7 +3,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Xunit;
 
-// Job 32: MTPClient against the MMO line server of the servers stand-in: it registers for one transaction and gets the
+// MTPClient against the MMO line server of the servers stand-in: it registers for one transaction and gets the
 // reply to its message, the number of players on the field.
 public class MTPClientTests : ServersTest
 {

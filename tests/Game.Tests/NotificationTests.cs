@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 24: push notifications: the news' way on registers the device's token with the notification server; a push that
+// Push notifications: the news' way on registers the device's token with the notification server; a push that
 // arrives shows the dialog.
 public class NotificationTests : ServersTest
 {

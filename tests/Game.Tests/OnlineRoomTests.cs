@@ -6,7 +6,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-// Job 10: the online co-op room over the Photon cloud of the servers stand-in, from the lobby's choices to the mission scene.
+// The online co-op room over the Photon cloud of the servers stand-in, from the lobby's choices to the mission scene.
 // The other game in the room is a second connection to the cloud that sends the lines another game's client sends.
 public class OnlineRoomTests : ServersTest, IDisposable
 {

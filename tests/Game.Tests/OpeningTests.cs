@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 1: the title (Opening) asks a new player's name and registers it; a later launch goes through the news to Street.
+// The title (Opening) asks a new player's name and registers it; a later launch goes through the news to Street.
 public class OpeningTests : ServersTest
 {
 	SimpleDialog dialog(string name)

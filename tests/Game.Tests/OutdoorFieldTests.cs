@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 17: the outdoor field loads the horses, the dropped items and the map, registers on the MMO line server with the
+// The outdoor field loads the horses, the dropped items and the map, registers on the MMO line server with the
 // player's guild id and makes the player and its horse, which it rides; titans come; the report saved while on the field
 // is kept when the field's menu suspends it, and the next entry offers it.
 public class OutdoorFieldTests : OutdoorTest

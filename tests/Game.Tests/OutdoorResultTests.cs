@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 18: a titan taken down on the field counts in the report and drops an item, which the player picks up; riding back
+// A titan taken down on the field counts in the report and drops an item, which the player picks up; riding back
 // inside the wall completes the field, and its result lists the items (their coins go to the guild API) and the titans;
 // Go goes back to the street.
 public class OutdoorResultTests : OutdoorTest

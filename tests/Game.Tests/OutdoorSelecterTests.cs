@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 16: the gate choice before the field shows how many players are on the MMO server and follows it; a gate tapped
+// The gate choice before the field shows how many players are on the MMO server and follows it; a gate tapped
 // and Go enter the field in MMO mode at that gate.
 public class OutdoorSelecterTests : OutdoorTest
 {

@@ -6,7 +6,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-// Base of the outdoor field's job tests: the servers stand-in (with the map, items, horses and MMO line servers), the
+// Base of the outdoor field's tests: the servers stand-in (with the map, items, horses and MMO line servers), the
 // game's player saved on this device as a first launch leaves it (its guild account has an id of its own, made before the
 // player) and that account fetched, as the title does; and a second client on the MMO line server whose lines a test
 // types by hand.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 4: the title's portal button leads to the password setting, which joins the player to a portal account (one of the
+// The title's portal button leads to the password setting, which joins the player to a portal account (one of the
 // servers' starting accounts) through user/appauth; a wrong password is refused.
 public class PasswordSettingTests : ServersTest
 {

@@ -5,7 +5,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Job 15: mission select's exterior tab leads to Prepare, whose web view opens the exterior page at the address
+// Mission select's exterior tab leads to Prepare, whose web view opens the exterior page at the address
 // ZenveTraConnecter signs; the page's "next" leads to OutdoorSelecter and its "return" to Street.
 public class PrepareTests : ServersTest
 {

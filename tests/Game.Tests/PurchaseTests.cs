@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 23: the purchase window (UIPrefabs/PurchaseWindow), opened from the gold popup of the status bar in the item gacha of a
+// The purchase window (UIPrefabs/PurchaseWindow), opened from the gold popup of the status bar in the item gacha of a
 // gacha paid in gold, over the billing stand-in, which answers unpaid: the products listed, a purchase fails and adds no gold;
 // only a purchase this test marks as paid reaches goldIncr.
 public class PurchaseTests : ServersTest

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 9: the Ranking scene after a mission (the shipped layout Scenes/Ranking), against the servers stand-in.
+// The Ranking scene after a mission (the shipped layout Scenes/Ranking), against the servers stand-in.
 public class RankingTests : ServersTest
 {
 	static string label(string name)
@@ -24,10 +24,10 @@ public class RankingTests : ServersTest
 		}
 	}
 
-	// Job 9: after mission 1 cleared, Ranking's taps show the result, the character, the coins and the items won, then the
+	// After mission 1 cleared, Ranking's taps show the result, the character, the coins and the items won, then the
 	// weekly and daily lists of the cleared runs, where the player's run stands below twelve others' and a run given up
 	// does not; next goes to Street, with the coins shown on the guild account and the items shown in the saved player. The
-	// pad, held as the mission ends and let go in Ranking, walks in Street. There (job 21) the clear has completed the
+	// pad, held as the mission ends and let go in Ranking, walks in Street. There the clear has completed the
 	// achievement that start.txt gives for it: its gold notice's OK takes the gold and goes to the Hotel.
 	[Fact]
 	public void Ranking()

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Job 19: the player record on the game API through Server.Request and APIConnecter.
+// The player record on the game API through Server.Request and APIConnecter.
 public class ServerTests : ServersTest
 {
 	[Fact]

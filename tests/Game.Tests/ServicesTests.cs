@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 31: the small services: Street's camera setting, kept after a restart; the title's online picture.
+// The small services: Street's camera setting, kept after a restart; the title's online picture.
 public class ServicesTests : ServersTest
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 11: the Shop (Scenes/Shop) by Street's VMG door: the list of VMGs, the coins, the materials an upgrade needs, a purchase
+// The Shop (Scenes/Shop) by Street's VMG door: the list of VMGs, the coins, the materials an upgrade needs, a purchase
 // refused without them and one made with them (activateWeapon; the materials spent on the saved player); by the blade door,
 // 20 blades bought.
 public class ShopTests : ServersTest

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 12: Status (Scenes/Status) from the Shop's status bar: choosing a VMG saves the choice and shows its name and the
+// Status (Scenes/Status) from the Shop's status bar: choosing a VMG saves the choice and shows its name and the
 // changed parameters, each under its own name; polishing a character with the materials it needs sends activateChara and
 // spends them; an accessory chosen in the item selecter is posted to the guild API as worn; the exit goes back to the Shop.
 public class StatusTests : ServersTest

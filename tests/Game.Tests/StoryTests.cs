@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 7: the story of the mission chosen offline runs its subtitles on the label, then (or on a skip) its stage is loaded.
+// The story of the mission chosen offline runs its subtitles on the label, then (or on a skip) its stage is loaded.
 public class StoryTests : ServersTest
 {
 	static void story()

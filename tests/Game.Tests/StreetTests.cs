@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 5: the player walks the street with the pad into a door, whose board is tapped to enter: mission select, the equipment
+// The player walks the street with the pad into a door, whose board is tapped to enter: mission select, the equipment
 // gacha, the shops and the Hotel; the stamina gauge's restore button opens the stamina page until its return.
 public class StreetTests : ServersTest
 {
