@@ -49,7 +49,7 @@ public class RegionNamesManager : MonoBehaviour {
         now_region = string.Empty;
         Vector3 wallCenter = new Vector3(3000f, 0, 3000f);
         // Within the ring wall plus 300, the name comes from the wall's compass direction.
-        if ((camPos - wallCenter).magnitude < 10000f + 300) {
+        if ((camPos - wallCenter).magnitude < 10000f + DIST_WALL_AROUND) {
             var data = GetDirectionalName(LanguageManager.getString(272), camPos, wallCenter, DirectionType.Eight);
             // Converts the angle to units of π/256, where 128 units is a quarter turn. Gates sit
             // at exact multiples of 128, so for example rad = π/2 gives 128.

@@ -25,7 +25,7 @@ public class StatusAnalyzerManager : MonoBehaviour {
 	
 	public void selectType(int type){
 		// Only CHARACTER (1) and WEAPON (2) are handled; any other value is ignored.
-		if(type < 1 || type > 2) return;
+		if(type < CHARACTER || type > WEAPON) return;
 		
 		switch(type){
 		case CHARACTER:

@@ -120,7 +120,7 @@ public class StatusManager : MonoBehaviour {
     ScreenUtil.dismissBlackOut (1f);
 
     //初期化
-    nowType = -1;
+    nowType = SELECT_TYPE_NONE;
     
     //ステータス画面に来たフラグを立てる
     FlagManager.setFlag(FlagManager.FLAG_DONE_GOING_STATUS, true);

@@ -110,7 +110,7 @@ public class WeaponGatyaManager : GatyaManager {
 
 	public override void lastCameraTake ()
 	{
-		statusAnalyzerManager.selectType (2);
+		statusAnalyzerManager.selectType (StatusAnalyzerManager.WEAPON);
 		base.lastCameraTake ();
 	}
 
