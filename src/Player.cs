@@ -225,8 +225,7 @@ public class Player : MonoBehaviour
 		} else {
 			Debug.Log("[Player] initialize");
 		}
-		PlayerParameters p = parameter;
-		this.param = new LivePlayerParameter(p);
+		this.param = new LivePlayerParameter(parameter);
 		this.param.initialize();
 
 		initialized = true;

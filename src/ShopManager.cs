@@ -343,8 +343,7 @@ public class ShopManager : MonoBehaviour
 				VMGParams upgrade=(VMGParams)VMGParams.allData()[selectedItem.id];
 				upgrade.skilllevel=selectedItem.skilllevel + 1;
 				
-				BasicParameter nows = (BasicParameter)selectedItem;
-				StatusAnalyzer.setParams( GameObject.Find("Params"), upgrade, true, nows);
+				StatusAnalyzer.setParams( GameObject.Find("Params"), upgrade, true, selectedItem);
 			}
 		}
 		else 
@@ -549,8 +548,7 @@ public class ShopManager : MonoBehaviour
 			pf = (ParameterFields)VMGParams.allData()[selectedItem.id];
 			if(((VMGParams)b).skilllevel != 3)
 			{
-				BasicParameter nows = (BasicParameter)selectedItem;
-				StatusAnalyzer.setParams( GameObject.Find("Params"), pf, true, nows);
+				StatusAnalyzer.setParams( GameObject.Find("Params"), pf, true, selectedItem);
 			}
 			else
 			{
