@@ -57,7 +57,7 @@ public class ItemSelecter : MonoBehaviour
 		instance = null;
 
 		ItemRarity.Dismiss ();
-		StatusTab.SetAnalyzerEmpty (1, GameObject.Find ("StatusAnalyzer"));
+		StatusTab.SetAnalyzerEmpty (StatusTab.STATUS_ITEM, GameObject.Find ("StatusAnalyzer"));
 		
 		ScreenUtil.shakeUI (temp_instance.gameObject, 0.70f, 1f, 0f, 1f, false);
 		SimpleTimer.setTimer (0.7f, () => {
@@ -235,10 +235,10 @@ public class ItemSelecter : MonoBehaviour
 			
 			//ステータスアナライザに表示を装着時と装着後に修正する
 			if (isAdding) {
-				StatusTab.SetParamsToAnalyzer (0, GameObject.Find ("StatusAnalyzer"), PlayerParameters.myParam (), true, p_param);
-				StatusTab.SetParamsToAnalyzer (1, GameObject.Find ("StatusAnalyzer"), asset.param, false, null);
+				StatusTab.SetParamsToAnalyzer (StatusTab.STATUS_SUM, GameObject.Find ("StatusAnalyzer"), PlayerParameters.myParam (), true, p_param);
+				StatusTab.SetParamsToAnalyzer (StatusTab.STATUS_ITEM, GameObject.Find ("StatusAnalyzer"), asset.param, false, null);
 			} else {
-				StatusTab.SetParamsToAnalyzer (0, GameObject.Find ("StatusAnalyzer"), PlayerParameters.myParam (), false, null);
+				StatusTab.SetParamsToAnalyzer (StatusTab.STATUS_SUM, GameObject.Find ("StatusAnalyzer"), PlayerParameters.myParam (), false, null);
 			}
 			
 			
@@ -307,7 +307,7 @@ public class ItemSelecter : MonoBehaviour
 
 	public void Back ()
 	{
-		StatusTab.SetParamsToAnalyzer (0, GameObject.Find ("StatusAnalyzer"), PlayerParameters.myParam (), false, null);
+		StatusTab.SetParamsToAnalyzer (StatusTab.STATUS_SUM, GameObject.Find ("StatusAnalyzer"), PlayerParameters.myParam (), false, null);
 		if (type == ListType.Item) {
 			now = 0;
 			showGroupList ();

@@ -24,7 +24,7 @@ public class LanguageManager  : MonoBehaviour {
 	/// </summary>
 	public static string[] LANG_NAMES = {"ja", "en", "ko", "zh", "es"};
 
-	private static int _nowLanguage = 0;
+	private static int _nowLanguage = LANG_JA;
 
 	/// <summary>
 	/// Indices of named entries of the string tables.

@@ -146,11 +146,11 @@ public class Panel {
 	}
 
 	/// <summary>
-	/// Square from (x, y) in world x/z, with the side fixed at 4000 to match PANEL_SIZE.
+	/// Square from (x, y) in world x/z, with the side PANEL_SIZE.
 	/// </summary>
 	public Rect Size {
 		get {
-			return new Rect(ToVector3().x,ToVector3().z,4000f,4000f);
+			return new Rect(ToVector3().x,ToVector3().z,MapManager.PANEL_SIZE,MapManager.PANEL_SIZE);
 		}
 	}
 

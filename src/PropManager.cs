@@ -61,8 +61,8 @@ public class PropManager : MonoBehaviour {
         public Quaternion rotation;
         public string name;
 
-        public float MinDistance = 500;
-        public float MaxDistance = 500;
+        public float MinDistance = IN_DISTANCE;
+        public float MaxDistance = OUT_DISTANCE;
 
 
         public Prop(string prefabName, Vector3 position, Quaternion rotation, string name) {

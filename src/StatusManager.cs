@@ -137,7 +137,7 @@ public class StatusManager : MonoBehaviour {
     
     // The analyzer is filled after a short delay rather than during Start.
     SimpleTimer.setTimer(0.3f, ()=>{
-      StatusTab.SetParamsToAnalyzer(0, GameObject.Find("StatusAnalyzer"), PlayerParameters.myParam(), false);
+      StatusTab.SetParamsToAnalyzer(StatusTab.STATUS_SUM, GameObject.Find("StatusAnalyzer"), PlayerParameters.myParam(), false);
     });
   }
 
@@ -367,8 +367,8 @@ public class StatusManager : MonoBehaviour {
     ((BasicParameter)itemsPage [selectedIndex / 8][selectedIndex % 8]).saveAsMe();
 
 		Debug.Log ("set sum");
-		StatusTab.SetParamsToAnalyzer (0, GameObject.Find ("StatusAnalyzer"), PlayerParameters.myParam (), false);
-		StatusTab.SetAnalyzerEmpty (1, GameObject.Find ("StatusAnalyzer"));
+		StatusTab.SetParamsToAnalyzer (StatusTab.STATUS_SUM, GameObject.Find ("StatusAnalyzer"), PlayerParameters.myParam (), false);
+		StatusTab.SetAnalyzerEmpty (StatusTab.STATUS_ITEM, GameObject.Find ("StatusAnalyzer"));
     
     GameObject target = targets [nowType];
     GameObject target_next = Player.findObject (target.transform, "next");
@@ -686,8 +686,8 @@ public class StatusManager : MonoBehaviour {
     
 		Debug.Log ("set sum and item");
 
-		StatusTab.SetParamsToAnalyzer (0, GameObject.Find ("StatusAnalyzer"), param, true, old);
-		StatusTab.SetParamsToAnalyzer (1, GameObject.Find ("StatusAnalyzer"), (ParameterFields)this.items [index], false, null);
+		StatusTab.SetParamsToAnalyzer (StatusTab.STATUS_SUM, GameObject.Find ("StatusAnalyzer"), param, true, old);
+		StatusTab.SetParamsToAnalyzer (StatusTab.STATUS_ITEM, GameObject.Find ("StatusAnalyzer"), (ParameterFields)this.items [index], false, null);
     
     setTexts ();
   }

@@ -54,7 +54,7 @@ public class TransViewManager : MonoBehaviour {
 	private void setLabel(GameObject transView){
 		int lang = LanguageManager.nowLanguage;
 		UILabel label = transView.GetComponentInChildren<UILabel> ();
-		if (lang == 0) {
+		if (lang == LanguageManager.LANG_JA) {
 			label.text = "マスターを切り替えています…";
 		}else{
 			label.text = "Changing the master client...";
