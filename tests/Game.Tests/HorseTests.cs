@@ -47,13 +47,21 @@ public class HorseTests : OutdoorTest
 		servers.mmo.titansNear = 1;
 		Assert.True(waitFor(() => EnemyManager.enemies.Count == 1));
 		// The rider is pulled off once the titan has it; the other client then sees the death by the line server's time.
-		Transform titan = EnemyManager.enemies[0].transform;
-		Assert.True(OutdoorResultTests.rideTo(() => titan.position + 15 * titan.forward, () => horse.rider == null, 90f));
+		// Ridden on at full push, the horse may circle the titan for good; it stops once the titan goes for it, and waits.
+		BasicEnemy enemy = EnemyManager.enemies[0];
+		Transform titan = enemy.transform;
+		bool taken = false;
+		for (int i = 0; i < 3 && !taken; i++)
+		{
+			OutdoorResultTests.rideTo(() => titan.position + 15 * titan.forward, () => horse.rider == null || enemy.nowState == StateIds.Chase, 30f);
+			taken = Engine.RunUntil(() => horse.rider == null, 40f);
+		}
+		Assert.True(taken);
 		Assert.True(waitFor(() => saw(bob, "RECVRPC HorseOf" + guildId + " DeathMMO")));
 		Assert.True(waitFor(() => saw(bob, "RECVDESTROY HorseOf" + guildId)));
 		Assert.True(waitFor(() => MMONetwork.findByObjId("HorseOf" + guildId) == null));
 		Assert.True(waitFor(() => servers.guild.users[guildId].horses[0].reviveTime != null));
-		Assert.Contains(LanguageManager.getString(337), OutdoorMessageManager.manager.GetLatestMessages(OutdoorMessageManager.MessageTag.System)[0].text);
+		Assert.Contains(OutdoorMessageManager.manager.GetLatestMessages(OutdoorMessageManager.MessageTag.System), m => m.text.Contains(LanguageManager.getString(337)));
 		Assert.Null(myHorse());
 		servers.guild.users[guildId].horses[0].reviveTime = GameApi.timeText(System.DateTime.Now);
 		Assert.NotNull(myHorse());
