@@ -75,7 +75,7 @@ public class PostConnector
 			
 				// The flag is claimed before the result is delivered; if the timer claimed it first,
 				// end is not called again.
-				if (!claimEnd (true)) {
+				if (!Server.claimEnd (endLock, ref querySucceed)) {
 					return;
 				}
 				// end is called from the worker thread, not the main thread.
@@ -86,23 +86,12 @@ public class PostConnector
 				}
 		}
 	
-		private bool claimEnd (bool required)
-		{
-				lock (endLock) {
-						if (querySucceed || !required) {
-								return false;
-						}
-						querySucceed = true;
-						return true;
-				}
-		}
-	
 		void setTimeout (bool isShowLoading, Server.OnGetInfo onGetInfo)
 		{
 				querySucceed = false;
 				SimpleTimer.setTimer (Server.CONSTANT_TIME_OUT, () => {
 						// With a null callback the timeout does nothing at all.
-						if (claimEnd (onGetInfo != null)) {
+						if (onGetInfo != null && Server.claimEnd (endLock, ref querySucceed)) {
 								if (onGetInfo != null) {
 										Debug.LogWarning ("TIME OUT");
 										if (!isShowLoading) {

@@ -353,7 +353,7 @@ public class Server
 			//タイムアウト判定
 			SimpleTimer.setTimer (Server.CONSTANT_TIME_OUT,
 			                      () => {
-				if(claimEnd (onGetInfo != null)){
+				if(onGetInfo != null && claimEnd (endLock, ref querySucceed)){
 
 					if (onGetInfo != null) {
 
@@ -434,7 +434,7 @@ public class Server
 
 			// The flag is claimed before the result is delivered; if the timer claimed it first,
 			// end is not called again.
-			if (!claimEnd (true)) {
+			if (!claimEnd (endLock, ref querySucceed)) {
 				return;
 			}
 
@@ -449,17 +449,6 @@ public class Server
 			}
 			
 		}
-
-		private bool claimEnd (bool required)
-		{
-			lock (endLock) {
-				if (querySucceed || !required) {
-					return false;
-				}
-				querySucceed = true;
-				return true;
-			}
-		}
 		
 		//	受け取ったJSONをパース
 		public T Parse (string str)
@@ -469,6 +458,18 @@ public class Server
 			
 		}
 		
+	}
+
+	// A request's result and its timeout race to end it; the first to claim the flag ends it, and the other does not.
+	public static bool claimEnd (object endLock, ref bool querySucceed)
+	{
+		lock (endLock) {
+			if (querySucceed) {
+				return false;
+			}
+			querySucceed = true;
+			return true;
+		}
 	}
 
 	public static string toJson(System.Object obj) {
