@@ -134,6 +134,7 @@ public class HorseScript : MMOSync {
 		} else {
 			isMe = true;
 		}
+		latestCorrectPos = transform.position;
 
 		anim.SetBool("isMe", isMe);
 
@@ -602,8 +603,8 @@ public class HorseScript : MMOSync {
 			return;
 		}
 
-		// Velocity comes from the last two samples over the elapsed time. The first sample and a
-		// zero interval give invalid values, which are dropped.
+		// Velocity comes from the last two samples over the elapsed time; the first sample is taken
+		// from where the horse was made. A zero interval gives invalid values, which are dropped.
 		lastMovement = (pos - latestCorrectPos) / (Time.time - lastTime);
 		if(ScreenUtil.isInvalidValue(lastMovement)) {
 			lastMovement = Vector3.zero;

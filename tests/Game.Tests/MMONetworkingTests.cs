@@ -23,6 +23,8 @@ public class MMONetworkingTests : OutdoorTest
 		Assert.False(his.GetComponent<MMOObject>().isMine);
 		other.WriteLine("SENDSERIALIZE HorseOfbob 3070 13170 3070|0|13170<SEP>0|0|0|1<SEP>" + new HorseState(1));
 		Assert.True(waitFor(() => his.GetComponent<MMOObject>().RecvSerializeCount == 1));
+		// His first sample takes his horse on from where it was made, not from the field's origin.
+		Assert.True(Vector3.Distance(his.transform.position.ToFlatVector3(), new Vector3(3060, 0, 13160)) < 10f);
 		input("click menu_info");
 		Engine.Run(1f);
 		input("click btn_map");
