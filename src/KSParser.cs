@@ -127,6 +127,7 @@ public class KSParser{
             // the string extension conversions.
             if(obj is Quaternion) return new PSConst(((Quaternion)obj).ToJsonString(),true);
             if(obj is Vector3) return new PSConst(((Vector3)obj).ToJsonString(),true);
+            if(obj is Vector2) return new PSConst(((Vector2)obj).x.ToString(System.Globalization.CultureInfo.InvariantCulture) + "|" + ((Vector2)obj).y.ToString(System.Globalization.CultureInfo.InvariantCulture),true);
             throw new ArgumentException("this is not constant value!");
         }
     }

@@ -29,7 +29,7 @@ public static class StringExtensions {
     public static Vector2 ToVector2(this string str)
     {
         String[] vecData = str.Split("|".ToCharArray());
-        return new Vector2(float.Parse(vecData[0]), float.Parse(vecData[1]));
+        return new Vector2(float.Parse(vecData[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(vecData[1], System.Globalization.CultureInfo.InvariantCulture));
     }
 
     public static Quaternion ToQuaterion(this string str)

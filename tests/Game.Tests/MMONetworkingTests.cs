@@ -78,6 +78,27 @@ public class MMONetworkingTests : OutdoorTest
 		Assert.True(waitFor(() => Application.loadedLevelName == "Street"));
 	}
 
+	// A room that bob makes where he stands, which the player joins from the room list, ends on its time limit; the game's
+	// log of its end keeps the room's first position.
+	[Fact]
+	public void ARoomGameEndsOnTimeAndIsLoggedWithItsPosition()
+	{
+		string guildId = enterField();
+		second();
+		other.WriteLine("POS 3050 13150");
+		other.WriteLine("REQCREATEROOM TAIMAN 2 3 none quick 1 1400");
+		Assert.True(waitFor(() => saw(bob, "RESCREATEROOM ")));
+		input("click menu_room");
+		Engine.Run(1f);
+		input("click item_0");
+		Engine.Run(1f);
+		input("click join");
+		Assert.True(waitFor(() => MMONetwork.Room != null));
+		other.WriteLine("REQSTARTGAME " + MMONetwork.Room.id);
+		Assert.True(waitFor(() => servers.guild.users[guildId].activities.Exists(a => a.Contains("GameEnd")), 15f));
+		Assert.Contains("3050|13150", servers.guild.users[guildId].activities.Find(a => a.Contains("GameEnd")));
+	}
+
 	[Fact]
 	public void AWrongVersionIsRefusedWithTheServersVersion()
 	{
