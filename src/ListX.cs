@@ -289,10 +289,8 @@ public class ListX<T> : List<T> {
     public ListX<T> Unique<S>(Func<T,S> UniqueKey){
         ListX<T> res = new ListX<T>();
         ForEach(v=>{
-            // A list-wide Find is run for every element, so the cost is quadratic. Because Find
-            // returns default(T), this check only works for reference types. For value types,
-            // default(T) is never null, so nothing is ever added.
-            if(res.Find(b=>UniqueKey(b).Equals(UniqueKey(v))) == null){
+            // A list-wide search is run for every element, so the cost is quadratic.
+            if(!res.Exists(b=>UniqueKey(b).Equals(UniqueKey(v)))){
                 res.Add(v);
             }
         });
