@@ -203,10 +203,8 @@ public class TitanNavigationComponent : MonoBehaviour
     // the same as StopNavigation(), but the destination is not set.
     public void StopHere()
     {
-      this.m_mode = Mode.stop;
-      // The mode becomes position, so Update keeps requesting a path to the origin at almost zero
-      // speed instead of stopping.
       MoveToPosition(Vector3.zero, 0.001f);
+      this.m_mode = Mode.stop;
     }
 
     // set moving speed
