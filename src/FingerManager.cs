@@ -433,9 +433,9 @@ public class FingerManager : MonoBehaviour {
 			Vector3 origin = Player.myPlayer.transform.position + Vector3.up * 1.5f;
 			Vector3 dir = weakPoint.position - origin;
 			RaycastHit hit;
-			// Distance is measured on the Vector2 casts, so only x and y count; the ray must first
-			// hit an object whose name contains "marker", so blocked weak points are skipped.
-			if(Vector2.Distance(origin, weakPoint.position) < CameraWork.AUTOLOCK_DISTANCE
+			// The ray must first hit an object whose name contains "marker", so blocked weak points
+			// are skipped.
+			if(Vector3.Distance(origin, weakPoint.position) < CameraWork.AUTOLOCK_DISTANCE
 			&& Physics.Raycast(origin, dir, out hit, Mathf.Infinity)
 			&& hit.collider.gameObject.name.Contains("marker")){
 				if(nearest == null){
